@@ -1,0 +1,646 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+namespace AlleLio
+{
+public class InfoPanel : MonoBehaviour
+{
+    private string userId;
+    ApiConfig apiConfig;
+    public string m_BaseUrl;
+
+    [Header("API Configuration")]
+    public string gameId = "wbzegyzA";
+
+    [Header("History Panel")]
+    [Tooltip("EXE mode: fetch up to 100 records and spawn history items from the prefab instead of reusing the pre-placed ones.")]
+    public bool GameHistoryEXE;
+    private const int HistoryLimitDefault = 10;
+    private const int HistoryLimitEXE = 100;
+    [SerializeField] private Button m_GameHistory;
+    [SerializeField] private GameObject GameHistory;
+    [SerializeField] private GameObject gameHistoryItemPrefab; // Assign prefab in Inspector
+    [SerializeField] private Transform gameHistoryContentParent; // Parent for Content (items)
+    [Header("Date Range - History")]
+    public string historyStartDate = "2025-06-25";
+    public string historyEndDate = "2025-06-25";
+
+    public Button HistoryRefresh;
+
+    [Header("Result Details Panel")]
+    [SerializeField] private Button m_ResultDetails;
+    [SerializeField] private GameObject ResultDetails;
+    [SerializeField] private GameObject reportDetailsItemPrefab; // Assign prefab in Inspector
+    [SerializeField] private Transform reportDetailsContentParent; // Parent for Content (items)
+    [Header("Date Range - Report")]
+    public string reportStartDate = "2025-06-23";
+    public string reportEndDate = "2025-06-25";
+    public Button ReportRefresh;
+
+    public Button FetchWithSelectedDateHistory;
+    public Button FetchWithSelectedDateReport;
+
+    [Header("Cancel Ticket")]
+    public Button CancelTicketButton;
+
+    [Header("Calim Ticket")]
+    public Button CalimTicketButton;
+
+    [Header("Details")]
+    public Button m_DetailsButton;
+
+    [Header("Reprint Button")]
+    public Button ReprintButton;
+
+    [Header("Print Report Button")]
+    public Button PrintReportButton;
+
+    [Header("All Claim Button")]
+    public Button AllClaimButton;
+    public GameObject m_HistoryNoData;
+    public GameObject m_ReportNoData;
+
+    [Header("Cancel Ticket Message Box UI")]
+    public GameObject cancelTicketMessageBox;
+    public TextMeshProUGUI cancelTicketText;
+
+    void Awake()
+    {
+        apiConfig = Resources.Load<ApiConfig>("ApiConfig");
+
+        if (apiConfig == null)
+        {
+            Debug.LogError("ApiConfig not found in Resources");
+        }
+        else
+        {
+            m_BaseUrl = apiConfig.baseUrl;
+            Debug.Log("Base URL set to: " + m_BaseUrl);
+        }
+
+        m_HistoryNoData.SetActive(false);
+        m_ReportNoData.SetActive(false);
+        
+        m_GameHistory.onClick.AddListener(() => ShowPanel(m_GameHistory, GameHistory));
+        m_ResultDetails.onClick.AddListener(() => ShowPanel(m_ResultDetails, ResultDetails));
+        FetchWithSelectedDateHistory.onClick.AddListener(OnNewDateSelectedHistory);
+        FetchWithSelectedDateReport.onClick.AddListener(OnNewDateSelectedReport);
+        HistoryRefresh.onClick.AddListener(OnGameHistoryRefreshButtonClicked);
+        ReportRefresh.onClick.AddListener(OnGameReportRefreshButtonClicked);
+
+        CancelTicketButton.onClick.AddListener(OnCancelTicketClicked);
+
+        CalimTicketButton.onClick.AddListener(OnClaimTicketClicked);
+
+        m_DetailsButton.onClick.AddListener(OnDetailsButtonClicked);
+
+        ReprintButton.onClick.AddListener(OnReprintButtonClicked);
+
+        AllClaimButton.onClick.AddListener(OnAllClaimButtonClicked);
+
+        PrintReportButton.onClick.AddListener(OnPrintReportClicked);
+
+
+        ClearGameHistoryItems();
+    }
+
+    private void ClearGameHistoryItems()
+    {
+        GameHistoryData[] allHistoryItems = gameHistoryContentParent.GetComponentsInChildren<GameHistoryData>(true);
+        foreach (GameHistoryData data in allHistoryItems)
+        {
+            if (GameHistoryEXE)
+            {
+                Destroy(data.gameObject);
+            }
+            else
+            {
+                data.gameObject.SetActive(false);
+            }
+        }
+
+        if (GameHistoryEXE)
+        {
+            GameHistoryData.currentlySelected = null;
+        }
+    }
+
+    void OnEnable()
+    {
+        userId = PlayerPrefs.GetString("user_id");
+        Debug.LogError(".......User ID: "+userId);
+
+        historyStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        historyEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+
+        cancelTicketMessageBox.SetActive(false);
+
+        GameHistoryRefresh();
+    }
+
+    void OnNewDateSelectedHistory()
+    {
+        historyStartDate = DateSelected.Instance.GetHistoryFromDate().ToString("yyyy-MM-dd");
+        historyEndDate = DateSelected.Instance.GetHistoryToDate().ToString("yyyy-MM-dd");
+        Debug.Log($"Selected Date Range: {historyStartDate} to {historyEndDate}");
+        StartCoroutine(FetchGameHistory(historyStartDate, historyEndDate));
+    }
+    void OnNewDateSelectedReport()
+    {
+        reportStartDate = DateSelected.Instance.GetReportFromDate().ToString("yyyy-MM-dd");
+        reportEndDate = DateSelected.Instance.GetReportToDate().ToString("yyyy-MM-dd");
+        Debug.Log($"Selected Date Range: {reportStartDate} to {reportEndDate}");
+        StartCoroutine(FetchReportDetails(reportStartDate, reportEndDate));
+    }
+
+    public void GameReportRefresh()
+    {
+        StartCoroutine(FetchReportDetails(reportStartDate, reportEndDate));
+    }
+    public void GameHistoryRefresh()
+    {
+        StartCoroutine(FetchGameHistory(historyStartDate, historyEndDate));
+    }
+    private void ShowPanel(Button activeButton, GameObject activePanel)
+    {
+        GameHistory.SetActive(activePanel == GameHistory);
+        ResultDetails.SetActive(activePanel == ResultDetails);
+
+        m_GameHistory.GetComponent<Image>().enabled = (activeButton == m_GameHistory);
+        m_ResultDetails.GetComponent<Image>().enabled = (activeButton == m_ResultDetails);
+
+        if (activePanel == GameHistory)
+        {
+            StartCoroutine(FetchGameHistory(historyStartDate, historyEndDate));
+        }
+        else if (activePanel == ResultDetails)
+        {
+            StartCoroutine(FetchReportDetails(reportStartDate, reportEndDate));
+        }
+    }
+
+    private IEnumerator FetchGameHistory(string startDate, string endDate)
+    {
+        int limit = GameHistoryEXE ? HistoryLimitEXE : HistoryLimitDefault;
+        string url = $"{m_BaseUrl}/api/app/gamehistory?id={userId}&startDate={startDate}&endDate={endDate}&gameId={gameId}&limit={limit}";
+        Debug.LogError("Game History URL: " + url);
+
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
+        {
+            yield return request.SendWebRequest();
+            m_HistoryNoData.SetActive(false);
+            if (request.result != UnityWebRequest.Result.Success)
+            {
+                m_HistoryNoData.SetActive(true);
+                ClearGameHistoryItems();
+                Debug.LogError("Request failed: " + request.error);
+            }
+            else
+            {
+                Debug.Log("GameHistory Response: " + request.downloadHandler.text);
+                string json = "{\"data\":" + request.downloadHandler.text + "}";
+                GameHistoryResponseWrapper wrapper = JsonUtility.FromJson<GameHistoryResponseWrapper>(json);
+                GameHistoryResponse response = wrapper.data;
+
+                ClearGameHistoryItems();
+                if (response.success && response.data != null && response.data.Count > 0)
+                {
+                    m_HistoryNoData.SetActive(false);
+                    if (GameHistoryEXE)
+                    {
+                        int maxItems = Mathf.Min(response.data.Count, HistoryLimitEXE);
+                        
+                        for (int i = 0; i < maxItems; i++)
+                        {
+                            GameObject newItem = Instantiate(gameHistoryItemPrefab, gameHistoryContentParent);
+                            newItem.SetActive(true);
+                        
+                            GameHistoryData itemData = newItem.GetComponent<GameHistoryData>();
+                            if (itemData != null)
+                            {
+                                itemData.SetData(response.data[i]);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        GameHistoryData[] historyItems = gameHistoryContentParent.GetComponentsInChildren<GameHistoryData>(true);
+                        for (int i = 0; i < response.data.Count && i < historyItems.Length; i++)
+                        {
+                            GameHistoryData itemData = historyItems[i];
+                            itemData.gameObject.SetActive(true);
+                            itemData.SetData(response.data[i]);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    private IEnumerator FetchReportDetails(string startDate, string endDate)
+    {
+        string url = m_BaseUrl + "/api/app/accounts?id=" + userId + "&startDate=" + startDate + "&endDate=" + endDate + "&gameId=" + gameId;
+        Debug.LogError("Report URL: " + url);
+
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
+        {
+            yield return request.SendWebRequest();
+            m_ReportNoData.SetActive(false);
+
+            // Clear previous report data
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+
+            if (request.result != UnityWebRequest.Result.Success)
+            {
+                m_ReportNoData.SetActive(true);
+                Debug.LogError("Report Details Request Failed: " + request.error);
+                yield break;
+            }
+
+            Debug.Log("Report Details Response: " + request.downloadHandler.text);
+            ReportDetailsResponse response = JsonUtility.FromJson<ReportDetailsResponse>(request.downloadHandler.text);
+
+            if (response.success && response.data != null)
+            {
+                m_ReportNoData.SetActive(false);
+                // Instantiate the prefab
+                GameObject newItem = Instantiate(reportDetailsItemPrefab, reportDetailsContentParent);
+
+                // Populate the instance with response.data
+                ReportDetailsData itemData = newItem.GetComponent<ReportDetailsData>();
+                if (itemData != null)
+                {
+                    itemData.SetData(response.data);
+                }
+            }
+            else
+            {
+                Debug.LogWarning("Failed to load report details: " + response.message);
+            }
+        }
+    }
+
+    // Cancel Ticket
+    public void OnCancelTicketClicked()
+    {
+        print("Cancel Ticket Button Clicked");
+        if (GameHistoryData.currentlySelected == null)
+        {
+            Debug.LogWarning("No ticket selected to cancel.");
+            return;
+
+        }
+
+        string ticketId = GameHistoryData.currentlySelected.GetTicketId();
+
+        if (!PlayerPrefs.HasKey("user_id"))
+        {
+            Debug.LogWarning("User ID not found in PlayerPrefs.");
+            return;
+        }
+
+        string userId = PlayerPrefs.GetString("user_id");
+
+        StartCoroutine(CancelTicketAPI(ticketId, userId));
+    }
+    IEnumerator CancelTicketAPI(string ticketId, string userId)
+    {
+
+        string url = m_BaseUrl + "/api/app/cancelticket";
+
+        WWWForm form = new WWWForm();
+        form.AddField("ticketid", ticketId);
+        form.AddField("id", userId);
+
+        Debug.Log($"Sending CancelTicket request for Ticket ID: {ticketId}, User ID: {userId}");
+
+        using (UnityWebRequest request = UnityWebRequest.Post(url, form))
+        {
+            yield return request.SendWebRequest();
+
+            if (request.result != UnityWebRequest.Result.Success)
+            {
+                Debug.LogError("Cancel Ticket Request Failed: " + request.error);
+                cancelTicketMessageBox.SetActive(true);
+                cancelTicketText.text = "Failed to cancel ticket. Please try again.";
+            }
+            else
+            {
+                Debug.Log("Cancel Ticket Response: " + request.downloadHandler.text);
+                // Parse response if it includes success/msg
+                try
+                {
+                    CancelTicketResponse response = JsonUtility.FromJson<CancelTicketResponse>(request.downloadHandler.text);
+                    if (response.success)
+                    {
+                        cancelTicketMessageBox.SetActive(true);
+                        cancelTicketText.text = "Ticket cancelled successfully";
+                    }
+                    else
+                    {
+                        cancelTicketMessageBox.SetActive(true);
+                        cancelTicketText.text = response.message;
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogError("Failed to parse cancel ticket response: " + e.Message);
+                    cancelTicketMessageBox.SetActive(true);
+                    cancelTicketText.text = "Failed to process response";
+                }
+            }
+
+            Invoke("DisableCancelMessageBox", 2);
+        }
+
+        RefreshInfo();
+    }
+
+    public void DisableCancelMessageBox()
+    {
+        cancelTicketMessageBox.SetActive(false);
+    }
+
+
+    public void RefreshInfo()
+    {
+        PlayerData.Instance.SetPlayerBalance();
+        UIManager.Instance.infoPanel.GameHistoryRefresh();
+    }
+
+    public void OnGameHistoryRefreshButtonClicked()
+    {
+        Debug.Log("Game History Refresh Button Clicked");
+        UIManager.Instance.m_FromHistoryDatePicker.ResetDatesToCurret();
+        UIManager.Instance.m_ToHistoryDatePicker.ResetDatesToCurret();
+        historyStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        historyEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        RefreshInfo();
+    }
+    public void OnGameReportRefreshButtonClicked()
+    {
+        Debug.Log("Game Report Refresh Button Clicked");
+        UIManager.Instance.m_FromReportDatePicker.ResetDatesToCurret();
+        UIManager.Instance.m_ToReportDatePicker.ResetDatesToCurret();
+        reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+        GameReportRefresh();
+    }
+
+    // Claim Ticket
+    public void OnClaimTicketClicked()
+    {
+        print("Cancel Ticket Button Clicked");
+        if (GameHistoryData.currentlySelected == null)
+        {
+            Debug.LogWarning("No ticket selected to cancel.");
+            return;
+
+        }
+
+        string ticketId = GameHistoryData.currentlySelected.GetTicketId();
+
+        if (!PlayerPrefs.HasKey("user_id"))
+        {
+            Debug.LogWarning("User ID not found in PlayerPrefs.");
+            return;
+        }
+
+        string userId = PlayerPrefs.GetString("user_id");
+
+        if (!string.IsNullOrEmpty(UIManager.Instance.claimInputManager.claimInputField.text))
+        {
+            UIManager.Instance.claimInputManager.claimInputField.text = ticketId;
+        }
+
+        ApiHandler.Instance.OnClaimButtonClicked(ticketId);
+    }
+    // Details of Ticket
+    public void OnDetailsButtonClicked()
+    {
+        print("Details Button Clicked");
+        if (GameHistoryData.currentlySelected == null)
+        {
+            Debug.LogWarning("No ticket selected to cancel.");
+            return;
+
+        }
+
+        string ticketId = GameHistoryData.currentlySelected.GetTicketId();
+
+        if (!PlayerPrefs.HasKey("user_id"))
+        {
+            Debug.LogWarning("User ID not found in PlayerPrefs.");
+            return;
+        }
+
+        string userId = PlayerPrefs.GetString("user_id");
+
+        ApiHandler.Instance.FetchTicketDetails(ticketId);
+    }
+
+    public void OnReprintButtonClicked()
+    {
+        if (GameHistoryData.currentlySelected == null)
+        {
+            Debug.LogWarning("No ticket selected to cancel.");
+            return;
+
+        }
+
+        string ticketId = GameHistoryData.currentlySelected.GetTicketId();
+
+        if (!PlayerPrefs.HasKey("user_id"))
+        {
+            Debug.LogWarning("User ID not found in PlayerPrefs.");
+            return;
+        }
+
+        string userId = PlayerPrefs.GetString("user_id");
+
+        ApiHandler.Instance.OnReprintButtonClicked(ticketId);
+    }
+    
+    [System.Serializable]
+    public class CancelTicketResponse
+    {
+        public bool success;
+        public string message;
+    }
+    
+    public void OnPrintReportClicked()
+    {
+        print("Print Report Button Clicked");
+    
+        ReportDetailsData reportData = reportDetailsContentParent.GetComponentInChildren<ReportDetailsData>();
+        if (reportData == null)
+        {
+            Debug.LogWarning("No report data available to print.");
+            return;
+        }
+    
+        var summary = new ReportSummaryData
+        {
+            retailerName = reportData.nameText.text,
+            fromDate = reportStartDate,
+            toDate = reportEndDate,
+            salePoint = reportData.playPointsText.text,
+            winPoint = reportData.winPointsText.text,
+            claimPoint = reportData.claimText.text,
+            commiPoint = reportData.commissionText.text,
+            ntpPoint = reportData.ntpText.text
+        };
+        var barcode = UIManager.Instance.barcodeGenerator;
+
+        if (barcode != null)
+        {
+            barcode.PrintReportSummary(summary);
+            
+        }
+        else
+        {
+            Debug.LogError("BarcodeGenerator_Metro not found!");
+        }
+    }
+
+    
+    public void OnAllClaimButtonClicked()
+    {
+        StartCoroutine(AllClaimCoroutine());
+    }
+    
+    System.Collections.IEnumerator AllClaimCoroutine()
+    {
+        string userId = PlayerPrefs.GetString("user_id");
+        string url = m_BaseUrl + "/api/app/allclaimbet";
+    
+        AllClaimRequest requestData = new AllClaimRequest(userId,gameId);
+        string json = JsonUtility.ToJson(requestData);
+        Debug.Log("All Claim URL: " + url);
+        Debug.Log("All Claim Request Body: " + json);
+
+        using (UnityWebRequest www = new UnityWebRequest(url, "POST"))
+        {
+            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(json);
+            www.uploadHandler = new UploadHandlerRaw(bodyRaw);
+            www.downloadHandler = new DownloadHandlerBuffer();
+            www.SetRequestHeader("Content-Type", "application/json");
+            
+            yield return www.SendWebRequest();
+            
+            Debug.Log($"All Claim Raw Response ({www.responseCode}): {www.downloadHandler.text}");
+
+            if (www.result == UnityWebRequest.Result.Success)
+            {
+                AllClaimResponse response = JsonUtility.FromJson<AllClaimResponse>(www.downloadHandler.text);
+
+                if (response.success)
+                {
+                    Debug.Log("🎉 " + response.message);
+                    Debug.Log($"Total Win Amount: {response.totalWinAmount}");
+
+                    foreach (var claim in response.claimDetails)
+                    {
+                        Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
+                    }
+                    GameHistoryRefresh();
+                }
+                else
+                {
+                    Debug.LogWarning("⚠\uFE0F " + response.message);
+                }
+            }
+            else
+            {
+                Debug.LogError("❌ API Error: " + www.error);
+            }
+            
+            GameHistoryRefresh();
+            PlayerData.Instance.SetPlayerBalance();
+        }
+    }
+    
+    [System.Serializable]
+    public class AllClaimRequest
+    {
+        public string userId;
+        public string gameId;
+        public AllClaimRequest(string userId, string gameId)
+        {
+            this.userId = userId;
+            this.gameId = gameId;
+        }
+    }
+
+    [System.Serializable]
+    public class AllClaimResponse
+    {
+        public bool success;
+        public string message;
+        public int totalWinAmount;
+        public ClaimDetail[] claimDetails;
+    }
+
+    [System.Serializable]
+    public class ClaimDetail
+    {
+        public string ticketid;
+        public string luckynumber;
+        public int wonpoints;
+        public string drawtime;
+    }
+    [System.Serializable]
+    public class ReportSummaryData
+    {
+        public string retailerName;
+        public string fromDate;
+        public string toDate;
+
+        public string salePoint;
+        public string winPoint;
+        public string claimPoint;
+        public string commiPoint;
+        public string ntpPoint;
+    }
+    #region Response Models
+
+    [System.Serializable] public class GameHistoryResponseWrapper { public GameHistoryResponse data; }
+    [System.Serializable]
+    public class GameHistoryItem
+    {
+        public string ticketId;
+        public string gameId;
+        public int played;
+        public int won;
+        public int end;
+        public int status;
+        public string statusName;
+        public string result;
+        public string drawtime;
+        public string tickettime;
+    }
+
+    [System.Serializable]
+    public class GameHistoryResponse
+    {
+        public bool success;
+        public string message;
+        public List<GameHistoryItem> data;
+    }
+
+    [System.Serializable] public class ReportDetailsResponseWrapper { public ReportDetailsResponse data; }
+    [System.Serializable] public class ReportDetailsResponse { public bool success; public string message; public ReportDetailsDataModel data; }
+    [System.Serializable] public class ReportDetailsDataModel { public string userId; public string name; public int playpoints; public int winpoints; public int claim; public int unclaim; public int net; public int commission; public int ntp; public int totalTickets; }
+    #endregion
+}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace VALNEVAN
+{
+    public class HistoryBase : MonoBehaviour
+    {
+        public Image m_HistoryResult;
+    }
+}
