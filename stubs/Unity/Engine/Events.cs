@@ -1,0 +1,51 @@
+// Stand-in for UnityEngine.Events: UnityEvent and UnityAction with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 a);
+    public delegate void UnityAction<T0, T1>(T0 a, T1 b);
+    public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
+
+    public abstract class UnityEventBase
+    {
+        internal readonly List<Delegate> m_Calls = new List<Delegate>();
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public int GetPersistentEventCount() => 0;
+        protected void Call(params object[] args)
+        {
+            foreach (var d in m_Calls.ToArray())
+            {
+                try { d.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+        }
+        public int ListenerCount => m_Calls.Count;
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
+        public void Invoke() => Call();
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
+        public void Invoke(T0 a) => Call(a);
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => m_Calls.Remove(call);
+        public void Invoke(T0 a, T1 b) => Call(a, b);
+    }
+}

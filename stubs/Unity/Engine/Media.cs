@@ -1,0 +1,108 @@
+// Stand-in for Unity's textures and audio: Texture2D keeps real pixels (the barcode printers encode
+// them to PNG); audio is silent.
+using System;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
+
+    public class Texture2D : Texture
+    {
+        Color32[] m_Pixels;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public bool isReadable => true;
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width; this.height = height; this.format = format;
+            m_Pixels = new Color32[width * height];
+        }
+        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(new Color32[16].Fill(new Color32(255, 255, 255, 255))); return t; } }
+
+        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
+        public Color[] GetPixels() => Array.ConvertAll(m_Pixels, c => (Color)c);
+        public Color GetPixel(int x, int y) => m_Pixels[y * width + x];
+        public void SetPixel(int x, int y, Color c) => m_Pixels[y * width + x] = c;
+        public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
+        public void SetPixels(Color[] colors) => SetPixels32(Array.ConvertAll(colors, c => (Color32)c));
+        public void LoadRawTextureData(byte[] data)
+        {
+            for (int i = 0; i < m_Pixels.Length && i * 4 + 3 < data.Length; i++)
+                m_Pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
+        }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public bool Reinitialize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; return true; }
+        public bool LoadImage(byte[] data)
+        {
+            using (var bmp = new System.Drawing.Bitmap(new MemoryStream(data)))
+            {
+                Reinitialize(bmp.Width, bmp.Height);
+                for (int y = 0; y < bmp.Height; y++)
+                    for (int x = 0; x < bmp.Width; x++)
+                    {
+                        var p = bmp.GetPixel(x, bmp.Height - 1 - y);
+                        m_Pixels[y * width + x] = new Color32(p.R, p.G, p.B, p.A);
+                    }
+            }
+            return true;
+        }
+
+        /// <summary>Unity's rows run bottom-up; the PNG's run top-down.</summary>
+        public byte[] EncodeToPNG()
+        {
+            using (var bmp = new System.Drawing.Bitmap(width, height, PixelFormat.Format32bppArgb))
+            {
+                var data = bmp.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                var row = new byte[width * 4];
+                for (int y = 0; y < height; y++)
+                {
+                    for (int x = 0; x < width; x++)
+                    {
+                        var c = m_Pixels[(height - 1 - y) * width + x];
+                        row[x * 4] = c.b; row[x * 4 + 1] = c.g; row[x * 4 + 2] = c.r; row[x * 4 + 3] = c.a;
+                    }
+                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+                }
+                bmp.UnlockBits(data);
+                using (var ms = new MemoryStream()) { bmp.Save(ms, ImageFormat.Png); return ms.ToArray(); }
+            }
+        }
+    }
+
+    static class ArrayFill
+    {
+        public static T[] Fill<T>(this T[] a, T v) { for (int i = 0; i < a.Length; i++) a[i] = v; return a; }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public float length => 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        public float time { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = clip != null;
+        public void Play(ulong delay) => Play();
+        public void PlayOneShot(AudioClip c) { }
+        public void PlayOneShot(AudioClip c, float volumeScale) { }
+        public void PlayDelayed(float d) => Play();
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void UnPause() { }
+        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
+    }
+
+    public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
+}

@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Sets up, builds and runs every test (xunit under Mono) against the server and printer stand-ins.
+set -euo pipefail
+cd "$(dirname "$0")"
+scripts/setup.sh
+export MONO_IOMAP=all
+dotnet test tests/Tests.csproj -nologo "$@"

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>One player for the test process: each test loads the scene it drives, with fresh
+    /// PlayerPrefs and a fresh server stand-in state.</summary>
+    public static class Harness
+    {
+        public const string Server = "http://127.0.0.1";
+        static readonly HttpClient s_Http = new HttpClient();
+        static bool s_Booted;
+
+        public static void Load(string scene)
+        {
+            if (!s_Booted)
+            {
+                Environment.SetEnvironmentVariable("PROGRAM_DATA", Path.Combine(Path.GetTempPath(), "program-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id));
+                Player.ExitOnQuit = false;
+                Start.Scenes.Register();
+            }
+            Player.Run(() => PlayerPrefs.DeleteAll());
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Post("/standin/reset", "{}");
+            if (!s_Booted) { Player.Boot(scene); s_Booted = true; }
+            else Player.Run(() => UnityEngine.SceneManagement.SceneManager.LoadScene(scene));
+            WaitFor(() => Console("scene") == scene, 5);
+            Thread.Sleep(100);
+        }
+
+        public static string Console(string line) => PlayerConsole.Execute(line);
+
+        /// <summary>What the screen shows under an object's path.</summary>
+        public static string Text(string path) =>
+            PlayerConsole.Show().Select(l => l.Split(new[] { ": " }, 2, StringSplitOptions.None))
+                .Where(p => p[0] == path || p[0].EndsWith("/" + path)).Select(p => p[1]).FirstOrDefault() ?? "";
+
+        public static void WaitFor(Func<bool> condition, double seconds)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!Player.Run(condition))
+            {
+                if (DateTime.UtcNow > end) throw new TimeoutException("condition not met in " + seconds + " s");
+                Thread.Sleep(50);
+            }
+        }
+
+        public static string Get(string path) => s_Http.GetStringAsync(Server + path).Result;
+        public static string Post(string path, string json) =>
+            s_Http.PostAsync(Server + path, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+    }
+}
