@@ -15,7 +15,7 @@ namespace Tests
     /// PlayerPrefs and a fresh server stand-in state.</summary>
     public static class Harness
     {
-        public const string Server = "http://127.0.0.1";
+        public static string Server => Resources.Load<ApiConfig>("ApiConfig").baseUrl;
         static readonly HttpClient s_Http = new HttpClient();
         static bool s_Booted;
 

@@ -240,6 +240,13 @@ const routes = {
   'POST /standin/reset': standinReset,
 };
 
+// The game endpoints live in games.js, which gets the shared state and helpers.
+if (fs.existsSync(path.join(__dirname, 'games.js'))) {
+  Object.assign(routes, require('./games.js')({
+    state: () => state, newId, money, findUserById, findUserByIdOrName, approvedGamesFor,
+  }));
+}
+
 // Paths matched by prefix; the rest of the path is passed as params.rest.
 const prefixRoutes = [
   { method: 'GET', prefix: '/standin/firebase', handler: firebaseGet },
