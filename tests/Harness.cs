@@ -27,6 +27,13 @@ namespace Tests
                 Player.ExitOnQuit = false;
                 Start.Scenes.Register();
             }
+            // A fresh start of the program: what the last test left across scene loads goes too.
+            if (s_Booted)
+                Player.Run(() =>
+                {
+                    foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+                        if (go.scene.name == "DontDestroyOnLoad" && go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
+                });
             Player.Run(() => PlayerPrefs.DeleteAll());
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Post("/standin/reset", "{}");

@@ -54,6 +54,7 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
+        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
         [SerializeField] string m_Text = "";
         public TMP_Text textComponent;
@@ -65,6 +66,8 @@ namespace TMPro
         public CharacterValidation characterValidation;
         public bool readOnly;
         public bool richText = true;
+        public char asteriskChar = '*';
+        public OnValidateInput onValidateInput;
         public int caretPosition { get; set; }
         public int stringPosition { get; set; }
         public int selectionAnchorPosition { get; set; }
@@ -107,7 +110,7 @@ namespace TMPro
         {
             m_Text = value ?? "";
             if (textComponent != null)
-                textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin || inputType == InputType.Password ? new string('*', m_Text.Length) : m_Text;
+                textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin || inputType == InputType.Password ? new string(asteriskChar, m_Text.Length) : m_Text;
             if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
         }
 
