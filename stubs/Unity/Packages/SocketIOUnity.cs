@@ -1,13 +1,10 @@
 // Stand-in for the SocketIOUnity package: SocketIOUnity hands on to the served SocketIOClient 3.0.6
-// (its SocketIO does the real Socket.IO work) and adds the blocking calls and the JSON-string emit
-// that Unity scripts make; SocketIOClient.Newtonsoft.Json's serializer is here too.
+// (its SocketIO does the real Socket.IO work) and adds the connect, disconnect and JSON-text emit
+// that the scripts call.
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SocketIOClient;
-using SocketIOClient.JsonSerializer;
 
 public class SocketIOUnity : SocketIO
 {
@@ -30,24 +27,5 @@ public class SocketIOUnity : SocketIO
             ? (object)JToken.Parse(json)
             : System.Text.Json.JsonDocument.Parse(json).RootElement;
         Task.Run(() => EmitAsync(eventName, value));
-    }
-}
-
-namespace SocketIOClient.Newtonsoft.Json
-{
-    /// <summary>SocketIOClient's serializer on Newtonsoft.Json: the arguments of an emit as one JSON
-    /// array; binary arguments are not sent.</summary>
-    public class NewtonsoftJsonSerializer : IJsonSerializer
-    {
-        readonly JsonSerializerSettings m_Settings = new JsonSerializerSettings();
-
-        public JsonSerializeResult Serialize(object[] data) => new JsonSerializeResult
-        {
-            Json = JsonConvert.SerializeObject(data ?? new object[0], m_Settings),
-            Bytes = new List<byte[]>(),
-        };
-
-        public T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json, m_Settings);
-        public T Deserialize<T>(string json, IList<byte[]> incomingBytes) => Deserialize<T>(json);
     }
 }
