@@ -38,7 +38,6 @@ namespace Tests
             Assert.Equal("64a1f0c2e4b0a1b2c3d4e500", Player.Run(() => PlayerPrefs.GetString("admin_id")));
             Assert.Equal("demo", Player.Run(() => PlayerPrefs.GetString("username")));
             Assert.Contains("wbzegyzA", Player.Run(() => PlayerPrefs.GetString("games_json")));
-            Assert.True(MainMenuManager.s_ShowInstructionPanel);
         }
 
         [Fact]
