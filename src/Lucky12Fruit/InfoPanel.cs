@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using System.Text;
 using TMPro;
-using Classic.Networking;
 using DG.Tweening;
 
 namespace Lucky12Fruit

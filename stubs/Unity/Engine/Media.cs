@@ -1,5 +1,5 @@
 // Stand-in for Unity's textures and audio: Texture2D keeps real pixels (the barcode printers encode
-// them to PNG); audio is silent.
+// them to PNG); audio is silent but takes its clip's time.
 using System;
 using System.Drawing.Imaging;
 using System.IO;
@@ -83,6 +83,8 @@ namespace UnityEngine
         public float length => 1f;
     }
 
+    /// <summary>Silent, but plays for its clip's length as Unity's does: isPlaying is true while
+    /// the clip (or a one-shot) has time left, or for ever while a looping clip plays.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -91,16 +93,22 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
+        float m_Until, m_Paused = -1f;
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = clip != null;
+        public bool isPlaying => m_Paused < 0 && (Time.time < m_Until);
+        float Length(AudioClip c) => c.length / (pitch > 0 ? pitch : 1f);
+        public void Play()
+        {
+            m_Paused = -1f;
+            m_Until = clip == null ? 0f : loop ? float.PositiveInfinity : Time.time + Length(clip);
+        }
         public void Play(ulong delay) => Play();
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
+        public void PlayOneShot(AudioClip c) { if (c != null) { m_Paused = -1f; m_Until = Math.Max(m_Until, Time.time + Length(c)); } }
+        public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void PlayDelayed(float d) => Play();
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void UnPause() { }
+        public void Stop() { m_Until = 0f; m_Paused = -1f; }
+        public void Pause() { if (isPlaying) m_Paused = m_Until - Time.time; }
+        public void UnPause() { if (m_Paused >= 0) { m_Until = Time.time + m_Paused; m_Paused = -1f; } }
         public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
     }
 

@@ -107,6 +107,7 @@ namespace UnityEngine
             RunQueue();
             if (s_PendingScene != null) { var n = s_PendingScene; s_PendingScene = null; LoadSceneNow(n); }
             RunStarts();
+            Physics2D.Step(Time.deltaTime);
             foreach (var b in Behaviours()) Send(b, "Update");
             Coroutines.Step(false);
             RunTimers();
@@ -166,7 +167,7 @@ namespace UnityEngine
                 if (s_Methods.TryGetValue((t, name), out var m)) return m;
                 for (var k = t; k != null && m == null && k != typeof(MonoBehaviour); k = k.BaseType)
                     m = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+                        .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
                 return s_Methods[(t, name)] = m;
             }
         }
