@@ -6,6 +6,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using ZXing;
 using ZXing.Common;
+using Graphics = System.Drawing.Graphics;
+using Font = System.Drawing.Font;
+using Image = System.Drawing.Image;
 
 namespace GrandChance
 {

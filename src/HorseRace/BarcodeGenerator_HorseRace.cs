@@ -8,6 +8,10 @@ using System.Drawing;
 using System.IO;
 using UnityEngine.UI;
 using static Lucky12Fruit.ApiHandler;
+using Graphics = System.Drawing.Graphics;
+using Font = System.Drawing.Font;
+using Image = System.Drawing.Image;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace HorseRace
 {
