@@ -17,7 +17,6 @@ using FontStyle = System.Drawing.FontStyle;
 using LuckyCards16;
 using LuckyCards12;
 using LuckyCards12_LanvoNo;
-using LuckyCards16.InfoPanel;
 
 /// <summary>
 /// Prints game tickets and report summaries on the default Windows printer. A ticket is either the

@@ -7,7 +7,10 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System;
 using System.Collections.Generic;
-using LuckyCards12.InfoPanel;
+using static LuckyCards12.InfoPanel;
+using Graphics = System.Drawing.Graphics;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
 
 /// <summary>
 /// Builds a CODE_128 barcode image, writes it to disk, then prints a ticket with stakes and the

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using UI.Dialogs;
-using com.mirzabeig.libraries;
 using UI.Dates;
 using System;
 using UnityEngine.Networking;
