@@ -5,7 +5,6 @@ using TMPro;
 using UI.Dates;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ZXing;

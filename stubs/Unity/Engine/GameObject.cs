@@ -98,6 +98,11 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) => Player.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public void SendMessage(string method, object value = null) => Player.SendMessage(this, method, value);
+        public void SendMessage(string method, SendMessageOptions options)
+        {
+            if (!Player.SendMessage(this, method, null) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError($"SendMessage {method} has no receiver!");
+        }
         public void BroadcastMessage(string method, object value = null)
         {
             foreach (var t in transform.SelfAndDescendants()) Player.SendMessage(t.gameObject, method, value);
@@ -128,7 +133,10 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string method, object value = null) => m_GameObject.SendMessage(method, value);
+        public void SendMessage(string method, SendMessageOptions options) => m_GameObject.SendMessage(method, options);
     }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Behaviour : Component
     {

@@ -185,9 +185,16 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        internal static void SendMessage(GameObject go, string name, object arg)
+        /// <summary>Calls the method on each behaviour of the object that has it; false when none has.</summary>
+        internal static bool SendMessage(GameObject go, string name, object arg)
         {
-            foreach (var b in go.m_Components.OfType<MonoBehaviour>().ToList()) Send(b, name, arg);
+            bool found = false;
+            foreach (var b in go.m_Components.OfType<MonoBehaviour>().ToList())
+            {
+                if (Method(b.GetType(), name) != null) found = true;
+                Send(b, name, arg);
+            }
+            return found;
         }
 
         static void AwakeAndEnable(MonoBehaviour b)

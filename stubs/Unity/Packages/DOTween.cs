@@ -84,8 +84,16 @@ namespace DG.Tweening
         public bool IsPlaying() => !m_Killed && m_Playing && !m_Complete;
         public bool IsComplete() => m_Complete;
         public void Goto(float to, bool andPlay) { m_Elapsed = to; Render(Mathf.Min(to, m_Duration), true); m_Playing = andPlay; }
-        public Tween WaitForCompletion() => this;
-        public YieldInstruction WaitForCompletion(bool returnCustomYieldInstruction) => null;
+        /// <summary>A yield instruction that waits until the tween completes or is killed.</summary>
+        public YieldInstruction WaitForCompletion() => new TweenWait(this);
+        public YieldInstruction WaitForCompletion(bool returnCustomYieldInstruction) => new TweenWait(this);
+    }
+
+    sealed class TweenWait : AsyncOperation
+    {
+        readonly Tween m_Tween;
+        internal TweenWait(Tween t) { m_Tween = t; }
+        public override bool isDone => m_Tween.m_Killed || m_Tween.m_Complete;
     }
 
     public class Tweener : Tween
