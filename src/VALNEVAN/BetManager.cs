@@ -597,7 +597,7 @@ namespace VALNEVAN
         /// </summary>
         public void GetLocalBetsData()
         {
-            int currentRoundId = ApiHandler.Instance != null ? ApiHandler.Instance.roundId : -1;
+            int currentRoundId = ApiHandler.Instance != null ? ApiHandler.Instance.CurrentRoundId : -1;
             int savedRoundId = PlayerPrefs.GetInt(BET_ROUND_ID_KEY, -1);
 
             Debug.Log($"[GetLocalBetsData] Current roundId = {currentRoundId}, Saved roundId = {savedRoundId}");
@@ -639,7 +639,7 @@ namespace VALNEVAN
         public void SaveBet(string betNumber, float totalAmount, string betType)
         {
             // ✅ Get current round
-            int currentRoundId = ApiHandler.Instance != null ? ApiHandler.Instance.roundId : -1;
+            int currentRoundId = ApiHandler.Instance != null ? ApiHandler.Instance.CurrentRoundId : -1;
             if (currentRoundId >= 0)
             {
                 PlayerPrefs.SetInt(BET_ROUND_ID_KEY, currentRoundId);
@@ -663,7 +663,7 @@ namespace VALNEVAN
 
                 string buttonName = fruitBet.bet.name; // e.g. "KING"
                 float betAmount = fruitBet.amount;     // actual placed bet
-                string betType1 = fruitBet.bet.BetType.ToString();
+                string betType1 = betType;
                 List<float> betValues = new List<float>(fruitBet.bet.BetValues);
 
                 var existingBet = savedData.bets.Find(x => x.BetNumber == betNumber);

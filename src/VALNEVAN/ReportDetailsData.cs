@@ -1,4 +1,4 @@
-using InfoPanel;
+using static VALNEVAN.InfoPanel;
 using TMPro;
 using UnityEngine;
 
