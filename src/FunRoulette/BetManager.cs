@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using System;
-using Michsky.MUIP;
 using Newtonsoft.Json;
 using UnityEngine.UI;
-using Michsky.UI.Rift;
 using Firebase.Database;
 
 namespace FunRoulette
