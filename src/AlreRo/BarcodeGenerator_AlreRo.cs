@@ -9,7 +9,6 @@ using System.Drawing.Printing;
 using UnityEngine.UI;
 using System.Text;
 using System;
-using InfoPanel; 
 using static Lucky12Fruit.ApiHandler;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
