@@ -7,7 +7,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting;
 using System.Text;
-using DusKaDum.ApiHandler;
+using static DusKaDum.ApiHandler;
 using UnityEngine;
 using UnityEngine.Device;
 using UnityEngine.UI;

@@ -12,6 +12,7 @@ using System.Runtime.InteropServices.ComTypes;
 using Font = System.Drawing.Font;
 using Graphics = System.Drawing.Graphics;
 using Image = System.Drawing.Image;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace DusKaDum
 {

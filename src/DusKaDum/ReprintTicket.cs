@@ -6,9 +6,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
-using ZenlefenApiForMax;
 using ZXing.Aztec.Internal;
-using UnityEngine.Playables;
 
 namespace DusKaDum{
     public class ReprintTicket : MonoBehaviour

@@ -103,6 +103,10 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
+    /// <summary>UnityEngine.Device.Application: Application as the device (or the Device
+    /// Simulator) reports it; nothing of it is called.</summary>
+    namespace Device { public static class Application { } }
+
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
