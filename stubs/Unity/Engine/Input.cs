@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: a key that the console presses is down for one frame.
+// Stand-in for UnityEngine.Input: a key that the console presses is down for one frame, and
+// types its character in that frame's inputString.
 using System;
 using System.Collections.Generic;
 
@@ -47,7 +48,24 @@ namespace UnityEngine
         public static bool anyKeyDown => s_Down.Count > 0;
         public static bool anyKey => s_Down.Count > 0;
         public static Vector3 mousePosition => Vector3.zero;
-        public static string inputString => "";
+        /// <summary>The characters that this frame's pressed keys type.</summary>
+        public static string inputString
+        {
+            get
+            {
+                var sb = new System.Text.StringBuilder();
+                foreach (var k in s_Down)
+                {
+                    if (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9) sb.Append((char)('0' + (k - KeyCode.Alpha0)));
+                    else if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) sb.Append((char)('0' + (k - KeyCode.Keypad0)));
+                    else if (k >= KeyCode.A && k <= KeyCode.Z) sb.Append((char)('a' + (k - KeyCode.A)));
+                    else if (k == KeyCode.Space) sb.Append(' ');
+                    else if (k == KeyCode.Backspace) sb.Append('\b');
+                    else if (k == KeyCode.Return || k == KeyCode.KeypadEnter) sb.Append('\n');
+                }
+                return sb.ToString();
+            }
+        }
         public static int touchCount => 0;
         public static float GetAxis(string axis) => 0f;
     }
