@@ -107,6 +107,7 @@ namespace UnityEngine
             RunQueue();
             if (s_PendingScene != null) { var n = s_PendingScene; s_PendingScene = null; LoadSceneNow(n); }
             RunStarts();
+            Physics2D.Step(Time.deltaTime);
             foreach (var b in Behaviours()) Send(b, "Update");
             Coroutines.Step(false);
             RunTimers();
@@ -166,7 +167,7 @@ namespace UnityEngine
                 if (s_Methods.TryGetValue((t, name), out var m)) return m;
                 for (var k = t; k != null && m == null && k != typeof(MonoBehaviour); k = k.BaseType)
                     m = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+                        .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
                 return s_Methods[(t, name)] = m;
             }
         }
@@ -184,9 +185,16 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        internal static void SendMessage(GameObject go, string name, object arg)
+        /// <summary>Calls the method on each behaviour of the object that has it; false when none has.</summary>
+        internal static bool SendMessage(GameObject go, string name, object arg)
         {
-            foreach (var b in go.m_Components.OfType<MonoBehaviour>().ToList()) Send(b, name, arg);
+            bool found = false;
+            foreach (var b in go.m_Components.OfType<MonoBehaviour>().ToList())
+            {
+                if (Method(b.GetType(), name) != null) found = true;
+                Send(b, name, arg);
+            }
+            return found;
         }
 
         static void AwakeAndEnable(MonoBehaviour b)
