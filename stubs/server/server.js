@@ -16,6 +16,7 @@ const DATA_FILE = path.join(__dirname, 'data.json');
 // ---------------------------------------------------------------------------
 
 let state;
+let games = null; // the game endpoints (games.js), set up below
 
 function loadState() {
   const data = JSON.parse(fs.readFileSync(DATA_FILE, 'utf8'));
@@ -34,6 +35,7 @@ function loadState() {
     receivables: [],
     firebase: data.firebase || {},
   };
+  if (games) games.reset(state);
 }
 
 function newId() {
@@ -240,11 +242,13 @@ const routes = {
   'POST /standin/reset': standinReset,
 };
 
-// The game endpoints live in games.js, which gets the shared state and helpers.
+// The game endpoints live in games.js, which gets the shared state and helpers; its reset()
+// builds the games' rounds and tickets each time the state is loaded.
 if (fs.existsSync(path.join(__dirname, 'games.js'))) {
-  Object.assign(routes, require('./games.js')({
+  games = require('./games.js')({
     state: () => state, newId, money, findUserById, findUserByIdOrName, approvedGamesFor,
-  }));
+  });
+  Object.assign(routes, games.routes);
 }
 
 // Paths matched by prefix; the rest of the path is passed as params.rest.
@@ -297,7 +301,10 @@ async function handleRequest(req, res) {
     const query = Object.fromEntries(url.searchParams);
     const rawBody = await readBody(req);
     let body = {};
-    if (rawBody.trim() !== '') {
+    const contentType = String(req.headers['content-type'] || '');
+    if (contentType.startsWith('application/x-www-form-urlencoded')) {
+      body = Object.fromEntries(new URLSearchParams(rawBody)); // WWWForm posts (cancelticket)
+    } else if (rawBody.trim() !== '') {
       try {
         body = JSON.parse(rawBody);
       } catch (e) {
