@@ -29,6 +29,7 @@ const hms12 = (ms) => { const d = new Date(ms); return `${pad(d.getHours() % 12 
 const ampm = (ms) => (new Date(ms).getHours() < 12 ? 'AM' : 'PM');
 const dateTime = (ms) => `${ymd(ms)} ${hms(ms)}`;
 const drawTime = (ms) => `${hms12(ms)} ${ampm(ms)}`;
+const usDateTime = (ms) => { const d = new Date(ms); return `${pad(d.getMonth() + 1)}/${pad(d.getDate())}/${d.getFullYear()} ${d.getHours() % 12 || 12}:${pad(d.getMinutes())}:${pad(d.getSeconds())} ${ampm(ms)}`; };
 const mmss = (s) => `${pad(Math.floor(s / 60))}:${pad(s % 60)}`;
 
 function localMidnight(ms) {
@@ -98,20 +99,23 @@ module.exports = function games(shared) {
   }
 
   // Rounds follow each other without gaps; the first one ends on the clock, at a whole multiple
-  // of the round length since local midnight.
+  // of the round length since local midnight. So that a bet made just after a reset is never
+  // refused, a first round with less than half a round left runs on to the next such time.
   function initGame(g) {
     const live = { seq: 0, past: [], ahead: [], byId: {} };
     st().draws[g.gameId] = live;
     const L = lengthMs(g);
     const now = Date.now();
     const mid = localMidnight(now);
-    const end = mid + Math.ceil((now - mid + 1) / L) * L;
+    let end = mid + Math.ceil((now - mid + 1) / L) * L;
+    const start = end - L;
+    if (end - now < L / 2) end += L;
     for (let k = PAST_ROUNDS; k >= 1; k--) {
-      const r = newRound(g, end - (k + 1) * L, end - k * L);
+      const r = newRound(g, start - k * L, start - (k - 1) * L);
       r.drawn = true;
       live.past.push(r);
     }
-    live.ahead.push(newRound(g, end - L, end));
+    live.ahead.push(newRound(g, start, end));
     topUp(g);
   }
 
@@ -263,10 +267,17 @@ module.exports = function games(shared) {
       balance: user.balance,
     }),
     claimReply: (t, win, user) => ({ success: true, message: `Congratulations! You won ${win} points`, wonpoints: win, balance: user.balance }),
+    cancelRefusedStatus: 200, // the InfoPanels read {success:false, message} from a 200
   };
 
   // Per game: only where its code reads a call in another shape than the common one.
-  const adaptors = {};
+  const adaptors = {
+    // GameHistoryData splits tickettime on spaces and wants "date time AM/PM" (three parts).
+    FenroNo: { historyTicketTime: (t) => usDateTime(t.createdAt) },
+    // UIManager's "cancel last ticket" shows success for any 2xx and "Ticket Already Expired"
+    // for any other status.
+    PingPong2: { cancelRefusedStatus: 400 },
+  };
 
   function adaptor(g) {
     return Object.assign({}, base, (g && adaptors[g.gameName]) || {});
@@ -465,7 +476,7 @@ module.exports = function games(shared) {
     if (!user) return fail('User not found');
     const t = findTicket(body.ticketid || body.ticketId);
     const refusal = cancelRefusal(t, user);
-    if (refusal) return fail(refusal);
+    if (refusal) return [t ? adaptor(ticketGame(t)).cancelRefusedStatus : 200, { success: false, message: refusal }];
     t.status = STATUS.CANCELLED;
     t.cancelledAt = Date.now();
     user.balance = money(user.balance + t.playpoints);
