@@ -43,6 +43,24 @@ namespace Tests
             Thread.Sleep(100);
         }
 
+        /// <summary>Logs in as demo and opens a game from the main menu, as a person would.</summary>
+        public static void OpenGame(string scene)
+        {
+            Load("Login");
+            Console("type m_userName demo");
+            Console("type m_password demo123");
+            Console("click m_LoginButton");
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+            Console("click " + scene);
+            WaitFor(() => Console("scene") == scene, 5);
+            Thread.Sleep(500);
+        }
+
+        /// <summary>Ends the game's current round within a few seconds (the server stand-in's own
+        /// path), with the given result where one is named.</summary>
+        public static string EndRound(string gameId, string drawno = null, int? seconds = null) =>
+            Post("/standin/endround", "{\"gameId\":\"" + gameId + "\"" + (drawno != null ? ",\"drawno\":\"" + drawno + "\"" : "") + (seconds != null ? ",\"seconds\":" + seconds : "") + "}");
+
         public static string Console(string line) => PlayerConsole.Execute(line);
 
         /// <summary>What the screen shows under an object's path.</summary>
