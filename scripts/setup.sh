@@ -30,7 +30,7 @@ lpadmin -d PDF
 port=${PORT:-80}
 host=${HOST:-127.0.0.1}
 if ! curl -s -o /dev/null "http://$host:$port/standin/state"; then
-  (cd stubs/server && HOST=$host PORT=$port exec nohup node server.js) >/tmp/program-server.log 2>&1 </dev/null &
+  (cd stubs/server && HOST=$host PORT=$port exec nohup node server.js) >"/tmp/program-server-$host-$port.log" 2>&1 </dev/null &
   for _ in $(seq 50); do curl -s -o /dev/null "http://$host:$port/standin/state" && break; sleep 0.2; done
 fi
 
