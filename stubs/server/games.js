@@ -15,8 +15,9 @@ const ENDROUND_SECONDS = 6;
 const PAST_ROUNDS = 30; // drawn rounds made up at reset, so that result strips have rows
 const AHEAD_ROUNDS = 24; // rounds kept scheduled after the current one (advance draws pick from them)
 
-// Ticket status codes, as the games' ticket lists read them (0 Upcoming, 1 settled, 3 Canceled).
-const STATUS = { UPCOMING: 0, SETTLED: 1, CLAIMED: 2, CANCELLED: 3 };
+// Ticket status codes, as the games' ticket lists read them (0 Upcoming, 1 settled, 3 Canceled);
+// a claimed ticket is settled, its statusName says "Claimed".
+const STATUS = { UPCOMING: 0, SETTLED: 1, CANCELLED: 3 };
 
 // ---------------------------------------------------------------------------------------------
 // Time formats
@@ -176,8 +177,7 @@ module.exports = function games(shared) {
   const ticketGame = (t) => gameById(t.gameId);
   const ticketRound = (t) => roundById(ticketGame(t), t.roundId);
 
-  // What a ticket won: each draw line pays its stake times the game's multiplier times the
-  // round's booster when its number is the result; the game's own rule where it has one.
+  // What a ticket won: the sum of what its draw lines pay (base.linePays, or the game's own rule).
   function ticketWin(t) {
     if (t.status === STATUS.CANCELLED) return 0;
     const g = ticketGame(t);
@@ -185,27 +185,24 @@ module.exports = function games(shared) {
     if (!r || !isDeclared(r)) return 0;
     const a = adaptor(g);
     let win = 0;
-    for (const d of t.draws) {
-      win += a.linePays ? a.linePays(g, d, r) : (String(d.drawno) === String(r.drawno) ? d.drawtotal * multiplier(g) * r.booster : 0);
-    }
+    for (const d of t.draws) win += a.linePays(g, d, r);
     return money(win);
   }
 
   function ticketStatus(t) {
     if (t.status === STATUS.CANCELLED) return STATUS.CANCELLED;
-    if (t.claimed) return STATUS.CLAIMED;
     return isDeclared(ticketRound(t)) ? STATUS.SETTLED : STATUS.UPCOMING;
   }
 
   function statusName(t) {
     switch (ticketStatus(t)) {
       case STATUS.CANCELLED: return 'Cancelled';
-      case STATUS.CLAIMED: return 'Claimed';
-      case STATUS.SETTLED: return ticketWin(t) > 0 ? 'Won' : 'Lost';
+      case STATUS.SETTLED: return t.claimed ? 'Claimed' : (ticketWin(t) > 0 ? 'Won' : 'Lost');
       default: return 'Upcoming';
     }
   }
 
+  // A user's tickets (of one game), in the order they were made.
   function userTickets(user, g) {
     return st().tickets.filter((t) => t.userId === user._id && (!g || t.gameId === g.gameId));
   }
@@ -227,8 +224,7 @@ module.exports = function games(shared) {
   // Tickets made on local days [from, to] (yyyy-MM-dd; a missing end is the start day).
   function inDays(tickets, startDate, endDate) {
     const from = parseDay(startDate);
-    const toDay = parseDay(endDate);
-    const to = toDay === null ? (from === null ? null : from) : toDay;
+    const to = parseDay(endDate) === null ? from : parseDay(endDate);
     return tickets.filter((t) => (from === null || t.createdAt >= from) &&
       (to === null || t.createdAt < new Date(to).setDate(new Date(to).getDate() + 1)));
   }
@@ -239,7 +235,7 @@ module.exports = function games(shared) {
   function drawItem(g, r) {
     return {
       _id: r._id,
-      drawno: r.drawno,
+      drawno: adaptor(g).resultText(g, r),
       booster: r.booster,
       randomvalue: r.randomvalue,
       color: '',
@@ -252,26 +248,55 @@ module.exports = function games(shared) {
   }
 
   const base = {
+    // A round's result as the game reads it.
+    resultText: (g, r) => r.drawno,
+    // What endround's drawno names: the result as resultText writes it or as the outcome set does.
+    resultKey: (g, text) => text,
+    validDrawno: (g, drawno) => g.outcomes.includes(drawno),
+    // A draw line pays its stake times the game's multiplier times the round's booster when its
+    // number is the result.
+    linePays: (g, d, r) => (d.drawno === r.drawno ? d.drawtotal * multiplier(g) * r.booster : 0),
     // gettimer's "time": whole seconds left, rounded up so that a game's countdown never reaches
     // zero before the server's round has ended.
     timerTime: (g, secondsLeft) => String(secondsLeft),
-    drawItem,
-    ticketTime: (t) => dateTime(t.createdAt),
+    // gamehistory's tickettime; the games take the text before its first space as the date.
     historyTicketTime: (t) => dateTime(t.createdAt),
-    historyDrawTime: (r) => drawTime(r.end),
-    // createbet's reply: ticketData is an object here (the games index it with ["ticketid"]).
-    createbetReply: (g, t, user) => ({
-      success: true,
-      message: 'Bet placed successfully',
-      ticketData: ticketView(t),
-      balance: user.balance,
-    }),
-    claimReply: (t, win, user) => ({ success: true, message: `Congratulations! You won ${win} points`, wonpoints: win, balance: user.balance }),
     cancelRefusedStatus: 200, // the InfoPanels read {success:false, message} from a 200
   };
 
+  // Digit games: a bet on 1, 2 or 3 digits pays by its length (multiplier {"1": .., "3": ..}).
+  const byLength = (g, d) => Number((g.multiplier || {})[String(d.drawno.length)]) || 0;
+  const ank = (panel) => String([...panel].reduce((n, c) => n + Number(c), 0) % 10);
+
   // Per game: only where its code reads a call in another shape than the common one.
   const adaptors = {
+    // Timer as "mm:ss"; results "d-d-d"; bets on the last digit, the last two or all three.
+    FunTripleChance: {
+      timerTime: (g, secondsLeft) => mmss(secondsLeft),
+      timerExtra: () => ({ type: 'minutes' }),
+      resultText: (g, r) => r.drawno.split('').join('-'),
+      resultKey: (g, text) => text.replace(/-/g, ''),
+      validDrawno: (g, drawno) => /^\d{1,3}$/.test(drawno),
+      linePays: (g, d, r) => (r.drawno.endsWith(d.drawno) ? d.drawtotal * byLength(g, d) * r.booster : 0),
+    },
+    // Timer as "mm:ss"; the result is a panel and its digit sum's last digit, "128-1"; bets on a
+    // panel (three digits) or on that single digit.
+    AlleLio: {
+      timerTime: (g, secondsLeft) => mmss(secondsLeft),
+      timerExtra: () => ({ type: 'minutes' }),
+      resultText: (g, r) => `${r.drawno}-${ank(r.drawno)}`,
+      resultKey: (g, text) => text.split('-')[0],
+      validDrawno: (g, drawno) => /^\d$/.test(drawno) || g.outcomes.includes(drawno),
+      linePays: (g, d, r) => ((d.drawno.length === 1 ? d.drawno === ank(r.drawno) : d.drawno === r.drawno)
+        ? d.drawtotal * byLength(g, d) * r.booster : 0),
+    },
+    // TimeSpan "mm\:ss".
+    BraleTra: { timerTime: (g, secondsLeft) => mmss(secondsLeft), timerExtra: () => ({ type: 'minutes' }) },
+    // format "minutes" with "m:s"; otherwise seconds as a number.
+    DusKaDum: {
+      timerTime: (g, secondsLeft) => `${Math.floor(secondsLeft / 60)}:${pad(secondsLeft % 60)}`,
+      timerExtra: () => ({ type: 'minutes', format: 'minutes' }),
+    },
     // GameHistoryData splits tickettime on spaces and wants "date time AM/PM" (three parts).
     FenroNo: { historyTicketTime: (t) => usDateTime(t.createdAt) },
     // UIManager's "cancel last ticket" shows success for any 2xx and "Ticket Already Expired"
@@ -290,7 +315,7 @@ module.exports = function games(shared) {
       gameId: t.gameId,
       playpoints: t.playpoints,
       drawtime: drawTime(r.end),
-      ticketTime: adaptor(ticketGame(t)).ticketTime(t),
+      ticketTime: dateTime(t.createdAt),
       drawid: r._id,
     };
   }
@@ -326,15 +351,14 @@ module.exports = function games(shared) {
     const g = gameById(query.gameId);
     if (!g) return noGame();
     const limit = Math.max(1, Math.min(500, parseInt(query.limit, 10) || 10));
-    const a = adaptor(g);
-    return ok({ success: true, data: pastNewestFirst(g).slice(0, limit).map((r) => a.drawItem(g, r)) });
+    return ok({ success: true, data: pastNewestFirst(g).slice(0, limit).map((r) => drawItem(g, r)) });
   }
 
   function winresult({ query }) {
     const g = gameById(query.gameId);
     if (!g) return noGame();
     const r = declaredRound(g);
-    return ok({ success: true, data: [adaptor(g).drawItem(g, r)] });
+    return ok({ success: true, data: [drawItem(g, r)] });
   }
 
   function nextdraw({ query }) {
@@ -355,7 +379,7 @@ module.exports = function games(shared) {
       const drawno = d.drawno === undefined || d.drawno === null ? '' : String(d.drawno).trim();
       const total = toNumber(d.drawtotal);
       const qty = d.drawqty !== undefined ? toNumber(d.drawqty) : toNumber(d.qty);
-      if (!(a.validDrawno ? a.validDrawno(g, drawno) : g.outcomes.includes(drawno))) return { error: `Invalid draw number: ${drawno}` };
+      if (!a.validDrawno(g, drawno)) return { error: `Invalid draw number: ${drawno}` };
       if (!Number.isFinite(total) || total <= 0) return { error: `Invalid amount for ${drawno}` };
       draws.push({ drawno, drawqty: Number.isFinite(qty) ? qty : 1, drawtotal: money(total), label: d.label === undefined ? '' : String(d.label) });
     }
@@ -386,7 +410,8 @@ module.exports = function games(shared) {
     if (!user) return noUser();
     const res = placeBet(g, user, body.draws, current(g));
     if (res.error) return fail(res.error);
-    return ok(adaptor(g).createbetReply(g, res.ticket, user));
+    // ticketData is an object here (the games index it with ["ticketid"]).
+    return ok({ success: true, message: 'Bet placed successfully', ticketData: ticketView(res.ticket), balance: user.balance });
   }
 
   function printticket({ query }) {
@@ -412,7 +437,7 @@ module.exports = function games(shared) {
         gameId: t.gameId,
         playPoints: t.playpoints,
         winPoints: ticketWin(t),
-        drawno: declared ? r.drawno : '',
+        drawno: declared ? adaptor(ticketGame(t)).resultText(ticketGame(t), r) : '',
         booster: declared ? r.booster : 0,
         status: ticketStatus(t),
         statusName: statusName(t),
@@ -438,7 +463,14 @@ module.exports = function games(shared) {
     const refusal = claimRefusal(t, user);
     if (refusal) return fail(refusal);
     const win = pay(t, 'claim');
-    return ok(adaptor(ticketGame(t)).claimReply(t, win, user));
+    const g = ticketGame(t);
+    const r = ticketRound(t);
+    return ok({
+      success: true,
+      message: `Congratulations! You won ${win} points`,
+      // DusKaDum's win popup reads this
+      updated: { ticketid: t.ticketid, luckynumber: adaptor(g).resultText(g, r), wonpoints: win, drawtime: drawTime(r.end), newBalance: user.balance },
+    });
   }
 
   function allclaimbet({ body }) {
@@ -453,7 +485,7 @@ module.exports = function games(shared) {
       const win = pay(t, 'allclaim');
       total += win;
       const r = ticketRound(t);
-      return { ticketid: t.ticketid, luckynumber: r.drawno, wonpoints: Math.round(win), drawtime: drawTime(r.end) };
+      return { ticketid: t.ticketid, luckynumber: adaptor(g).resultText(g, r), wonpoints: Math.round(win), drawtime: drawTime(r.end) };
     });
     return ok({
       success: true,
@@ -496,8 +528,8 @@ module.exports = function games(shared) {
       end: r.drawn ? 1 : 0,
       status: ticketStatus(t),
       statusName: statusName(t),
-      result: declared ? String(r.drawno) : '',
-      drawtime: a.historyDrawTime(r),
+      result: declared ? a.resultText(g, r) : '',
+      drawtime: drawTime(r.end),
       tickettime: a.historyTicketTime(t),
     };
   }
@@ -509,7 +541,7 @@ module.exports = function games(shared) {
     if (!g) return fail('Game not found', { data: [] });
     const limit = Math.max(1, Math.min(1000, parseInt(query.limit, 10) || 10));
     const list = inDays(userTickets(user, g), query.startDate, query.endDate)
-      .sort((x, y) => y.createdAt - x.createdAt).slice(0, limit);
+      .reverse().slice(0, limit);
     return ok({ success: true, message: list.length ? 'Game history' : 'No tickets found', data: list.map(historyItem) });
   }
 
@@ -539,7 +571,8 @@ module.exports = function games(shared) {
     if (!user) return fail('User not found');
     const g = gameById(query.gameId);
     if (!g) return fail('Game not found');
-    const data = report(user, inDays(userTickets(user, g), query.startDate, query.endDate));
+    const data = Object.assign({ startDate: query.startDate || '', endDate: query.endDate || query.startDate || '' },
+      report(user, inDays(userTickets(user, g), query.startDate, query.endDate)), { servertime: dateTime(Date.now()) });
     return ok({ success: true, message: 'Account report', data });
   }
 
@@ -563,7 +596,7 @@ module.exports = function games(shared) {
     const g = gameById(query.gameId);
     if (!g) return noGame();
     const r = declaredRound(g);
-    return ok({ success: true, data: { _id: r._id, drawno: r.drawno, booster: r.booster, timeopen: hms12(r.end), timeclose: ampm(r.end) } });
+    return ok({ success: true, data: { _id: r._id, drawno: adaptor(g).resultText(g, r), booster: r.booster, timeopen: hms12(r.end), timeclose: ampm(r.end) } });
   }
 
   // The user's winnings not yet taken in the latest declared round, and what was played in it.
@@ -580,7 +613,7 @@ module.exports = function games(shared) {
     const list = tempTickets(user, g);
     const win = money(list.filter(claimable).reduce((s, t) => s + ticketWin(t), 0));
     const play = money(list.reduce((s, t) => s + t.playpoints, 0));
-    return ok({ success: true, winamount: win, playamount: play, drawno: declaredRound(g).drawno });
+    return ok({ success: true, winamount: win, playamount: play, drawno: adaptor(g).resultText(g, declaredRound(g)) });
   }
 
   function claimtempamount({ query }) {
@@ -600,6 +633,225 @@ module.exports = function games(shared) {
     return ok({ status: true, deviceId: user.lastDeviceId || '' });
   }
 
+  // ----------------------------------------------------------------- calls of some games only
+
+  // The current round's id, the timeid that createbetnew names (sic: "nextrdraw").
+  function nextdrawnew({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const r = current(g);
+    return ok({ success: true, nextrdraw: [{ _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end), date: ymd(r.end) }] });
+  }
+
+  // A round that still takes bets: the current one (or the one named by id), or a later one.
+  function openRound(g, id) {
+    const r = id ? roundById(g, String(id)) : current(g);
+    if (!r) return { error: 'Draw not found' };
+    tick(g);
+    if (r.drawn || isDeclared(r)) return { error: `The draw of ${drawTime(r.end)} is closed` };
+    return { round: r };
+  }
+
+  // createbetnew: a bet on the round named by timeid; ticketData is an array here.
+  function createbetnew({ body }) {
+    const g = gameById(body.gameId);
+    if (!g) return noGame();
+    const user = findUserById(body.userId);
+    if (!user) return noUser();
+    const open = openRound(g, body.timeid);
+    if (open.error) return fail(open.error);
+    const res = placeBet(g, user, body.draws, open.round);
+    if (res.error) return fail(res.error);
+    return ok({ success: true, message: 'Bet placed successfully', ticketData: [ticketView(res.ticket)], balance: user.balance });
+  }
+
+  // createbetlottory: the same lines on each of the chosen draws, one ticket a draw; all or none.
+  function createbetlottory({ body }) {
+    const g = gameById(body.gameId);
+    if (!g) return noGame();
+    const user = findUserById(body.userId);
+    if (!user) return noUser();
+    const ids = Array.isArray(body.advanceDraws) && body.advanceDraws.length ? body.advanceDraws : [null];
+    const rounds = [];
+    for (const id of ids) {
+      const open = openRound(g, id);
+      if (open.error) return fail(open.error);
+      if (!rounds.includes(open.round)) rounds.push(open.round);
+    }
+    const lines = Array.isArray(body.draws) ? body.draws : [];
+    const stake = money(lines.reduce((n, d) => n + (Number(d && d.drawtotal) || 0), 0) * rounds.length);
+    if (stake > user.balance) return fail('Insufficient balance');
+    const tickets = [];
+    for (const r of rounds) {
+      const res = placeBet(g, user, lines, r);
+      if (res.error) { // undo the tickets booked so far
+        for (const t of tickets) user.balance = money(user.balance + t.playpoints);
+        st().tickets = st().tickets.filter((t) => !tickets.includes(t));
+        return fail(res.error);
+      }
+      tickets.push(res.ticket);
+    }
+    return ok({ success: true, message: `${tickets.length} ticket(s) booked`, ticketData: tickets.map(ticketView), balance: user.balance });
+  }
+
+  // The draws a bet can be booked on: the current one and those after it (timestatus 0 = open).
+  function advancedraws({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    tick(g);
+    const draws = st().draws[g.gameId].ahead.map((r) => ({
+      _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end), date: ymd(r.end), timestatus: isDeclared(r) ? 1 : 0,
+    }));
+    return ok({ success: true, message: 'Advance draws', draws });
+  }
+
+  // BraleTra's and DusKaDum's draw labels: "currentdraw" is the last one held, "nextdraw" the one
+  // taking bets (DusKaDum shows gamenextdraw as its current draw).
+  function gamecurrentdraw({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const r = pastNewestFirst(g)[0];
+    return ok({ success: true, currentdraw: { _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end), drawno: adaptor(g).resultText(g, r) } });
+  }
+
+  function gamenextdraw({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const r = current(g);
+    return ok({ success: true, nextdraw: { _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end) } });
+  }
+
+  // BraleTra's result grid: a list of lists, one list per hour, each row with its date.
+  function gridresults({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const limit = Math.max(1, Math.min(500, parseInt(query.limit, 10) || 50));
+    const rows = pastNewestFirst(g).slice(0, limit).reverse();
+    const groups = [];
+    let key = null;
+    for (const r of rows) {
+      const k = `${ymd(r.end)} ${new Date(r.end).getHours()}`;
+      if (k !== key) { groups.push([]); key = k; }
+      groups[groups.length - 1].push(drawItem(g, r));
+    }
+    return ok({ success: true, data: groups });
+  }
+
+  // The results held on one local day (yyyy-MM-dd), newest first.
+  function resultsOn(g, date) {
+    const day = parseDay(date) === null ? localMidnight(Date.now()) : parseDay(date);
+    const next = new Date(day).setDate(new Date(day).getDate() + 1);
+    return pastNewestFirst(g).filter((r) => r.end >= day && r.end < next);
+  }
+
+  function gameresults({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const a = adaptor(g);
+    const list = resultsOn(g, query.date).map((r) => ({
+      timeopen: hms12(r.end), timeclose: ampm(r.end), generated_time: drawTime(r.end), drawno: a.resultText(g, r), booster: r.booster,
+    }));
+    return ok({ success: true, message: list.length ? 'Results' : 'No results for this date', ResultData: list });
+  }
+
+  // VALNEVAN's results of a day.
+  function dayresults({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const list = resultsOn(g, query.date).map((r) => Object.assign(drawItem(g, r), { gameid: g.gameId, time: drawTime(r.end) }));
+    return ok({ success: true, date: query.date || ymd(Date.now()), count: list.length, data: list });
+  }
+
+  // VALNEVAN's board of crossed tickets: today's results run in boards of data.json's
+  // resultBoard; currentCount is how many of the running board are held, data those results,
+  // oldest first.
+  function declareresultcount({ query }) {
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const today = resultsOn(g, '').reverse();
+    const board = Math.max(1, Number(g.resultBoard) || 12);
+    const count = today.length % board;
+    return ok({ success: true, currentCount: count, totalTodayResults: today.length, data: today.slice(today.length - count).map((r) => drawItem(g, r)) });
+  }
+
+  // The user's tickets of a game, newest first (BraleTra's and DusKaDum's cancel and reprint lists).
+  function tickets({ query }) {
+    const user = findUserById(query.id);
+    if (!user) return fail('User not found', { data: [] });
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const limit = Math.max(1, Math.min(1000, parseInt(query.limit, 10) || 10));
+    const list = userTickets(user, g).reverse().slice(0, limit).map((t) => {
+      const r = ticketRound(t);
+      return {
+        ticketid: t.ticketid, date: dateTime(r.end), timeopen: hms12(r.end), timeclose: ampm(r.end),
+        playpoints: t.playpoints, status: ticketStatus(t), statusName: statusName(t), winpoints: Math.round(ticketWin(t)),
+      };
+    });
+    return ok({ success: true, message: list.length ? 'Tickets' : 'No tickets found', data: list });
+  }
+
+  // The account report day by day (BraleTra's and DusKaDum's account panels).
+  function gamehistorybydatewise({ query }) {
+    const user = findUserById(query.id);
+    if (!user) return fail('User not found', { data: [] });
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const from = parseDay(query.startDate);
+    const to = parseDay(query.endDate) === null ? from : parseDay(query.endDate);
+    const data = [];
+    if (from !== null) {
+      for (let d = new Date(to); d.getTime() >= from && data.length < 366; d.setDate(d.getDate() - 1)) {
+        const day = ymd(d.getTime());
+        const rep = report(user, inDays(userTickets(user, g), day, day));
+        if (rep.totalTickets === 0) continue;
+        data.push({ date: day, userId: user._id, name: user.username, playpoints: rep.playpoints, winpoints: rep.winpoints, net: rep.net, totalTickets: rep.totalTickets });
+      }
+    }
+    return ok({ success: true, message: data.length ? 'Day-wise history' : 'No tickets found', data });
+  }
+
+  // The user's bets on the current round per label (FunRoulette, VALNEVAN): data is an object
+  // keyed by label, each a list of rows; resultDrawno once the round is declared.
+  function getBetDataNew({ query }) {
+    const user = findUserById(query.userId);
+    if (!user) return fail('User not found');
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const r = current(g);
+    const result = isDeclared(r) ? adaptor(g).resultText(g, r) : null;
+    const data = {};
+    for (const t of userTickets(user, g)) {
+      if (t.roundId !== r._id || t.status === STATUS.CANCELLED) continue;
+      for (const d of t.draws) {
+        const label = d.label || d.drawno;
+        if (!data[label]) data[label] = [{ sumDrawQty: 0, resultDrawno: result }];
+        data[label][0].sumDrawQty = money(data[label][0].sumDrawQty + d.drawtotal);
+      }
+    }
+    return ok({ success: true, data });
+  }
+
+  // The user's bets on the current round per number (AlleLio, FunTripleChance): _id is the bet's
+  // number, matched to a button name.
+  function getBetData({ query }) {
+    const user = findUserById(query.userId);
+    if (!user) return fail('User not found', { data: [] });
+    const g = gameById(query.gameId);
+    if (!g) return noGame();
+    const r = current(g);
+    const declared = isDeclared(r);
+    const sums = new Map();
+    for (const t of userTickets(user, g)) {
+      if (t.roundId !== r._id || t.status === STATUS.CANCELLED) continue;
+      for (const d of t.draws) sums.set(d.drawno, money((sums.get(d.drawno) || 0) + d.drawtotal));
+    }
+    const data = [...sums].map(([drawno, sum]) => ({
+      _id: drawno, sumDrawQty: Math.round(sum), resultDrawno: declared ? adaptor(g).resultText(g, r) : null, resultBooster: declared ? r.booster : 0,
+    }));
+    return ok({ success: true, data });
+  }
+
   // ----------------------------------------------------------------- the stand-in's own paths
 
   // Ends a game's current round within a few seconds (seconds=N to choose; drawno/booster to
@@ -610,7 +862,7 @@ module.exports = function games(shared) {
     if (!g) return noGame();
     const r = current(g);
     if (src.drawno !== undefined && src.drawno !== null && src.drawno !== '') {
-      const drawno = String(src.drawno);
+      const drawno = adaptor(g).resultKey(g, String(src.drawno));
       if (!g.outcomes.includes(drawno)) return [400, { success: false, message: `drawno must be one of ${g.outcomes.join(',')}` }];
       r.drawno = drawno;
     }
@@ -628,7 +880,7 @@ module.exports = function games(shared) {
       if (x !== r) x.start -= delta;
       x.end -= delta;
     }
-    return ok({ success: true, gameId: g.gameId, roundId: r._id, drawno: r.drawno, booster: r.booster, endsAt: new Date(r.end).toISOString(), secondsLeft: secondsLeft(r) });
+    return ok({ success: true, gameId: g.gameId, roundId: r._id, drawno: adaptor(g).resultText(g, r), booster: r.booster, endsAt: new Date(r.end).toISOString(), secondsLeft: secondsLeft(r) });
   }
 
   // The current round of a game, its result included (for tests and runs).
@@ -636,15 +888,30 @@ module.exports = function games(shared) {
     const g = gameByIdOrName(query.gameId);
     if (!g) return noGame();
     const r = current(g);
-    return ok({ success: true, gameId: g.gameId, roundId: r._id, no: r.no, drawno: r.drawno, booster: r.booster, secondsLeft: secondsLeft(r), declared: isDeclared(r) });
+    return ok({ success: true, gameId: g.gameId, roundId: r._id, no: r.no, drawno: adaptor(g).resultText(g, r), booster: r.booster, secondsLeft: secondsLeft(r), declared: isDeclared(r) });
   }
 
   // ----------------------------------------------------------------- routes
 
+  // data.json may give a game's outcomes as a range, "000-999" (zero-padded to the width of its
+  // ends) or "1-12".
+  function expandOutcomes(spec) {
+    if (Array.isArray(spec)) return spec.map(String);
+    const m = /^(\d+)-(\d+)$/.exec(String(spec || ''));
+    if (!m) throw new Error(`bad outcomes: ${spec}`);
+    const width = m[1].length === m[2].length && m[1].startsWith('0') ? m[1].length : 0;
+    const out = [];
+    for (let i = Number(m[1]); i <= Number(m[2]); i++) out.push(String(i).padStart(width, '0'));
+    return out;
+  }
+
   function reset(state) {
     state.draws = {};
     state.tickets = [];
-    for (const g of state.games) initGame(g);
+    for (const g of state.games) {
+      g.outcomes = expandOutcomes(g.outcomes);
+      initGame(g);
+    }
   }
 
   const routes = {
@@ -665,6 +932,20 @@ module.exports = function games(shared) {
     'GET /api/app/tempwinamount': tempwinamount,
     'GET /api/app/claimtempamount': claimtempamount,
     'GET /api/app/checkdeviceid': checkdeviceid,
+    'GET /api/app/nextdrawnew': nextdrawnew,
+    'POST /api/app/createbetnew': createbetnew,
+    'POST /api/app/createbetlottory': createbetlottory,
+    'GET /api/app/advancedraws': advancedraws,
+    'GET /api/app/gamecurrentdraw': gamecurrentdraw,
+    'GET /api/app/gamenextdraw': gamenextdraw,
+    'GET /api/app/gridresults': gridresults,
+    'GET /api/app/gameresults': gameresults,
+    'GET /api/app/dayresults': dayresults,
+    'GET /api/app/declareresultcount': declareresultcount,
+    'GET /api/app/tickets': tickets,
+    'GET /api/app/gamehistorybydatewise': gamehistorybydatewise,
+    'GET /api/app/getBetDataNew': getBetDataNew,
+    'GET /api/app/getBetData': getBetData,
 
     'POST /standin/endround': standinEndround,
     'GET /standin/round': standinRound,
