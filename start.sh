@@ -3,5 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+# From the exe's folder: the games save their barcode images under a Windows path (C:\TeltaTec_Barcodes),
+# which Mono makes a folder of that name in the current one.
+cd bin/Debug/net48
+exec mono Program.exe "$@"

@@ -809,7 +809,7 @@ namespace AlleLio
         
         public void SetTake()
         {
-            string id = PlayerPrefs.GetString("UserId");
+            string id = PlayerPrefs.GetString("user_id");
             string gameId = this.gameId;
             string url = m_BaseUrl+ m_Take;
 
