@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,9 +9,9 @@ using A = AlleLio;
 
 namespace Tests
 {
-    public class AlleLioTests
+    public class AlleLioTests : IDisposable
     {
-        const string GameId = "allelio", DemoId = "64a1f0c2e4b0a1b2c3d4e501";
+        const string GameId = "allelio";
 
         /// <summary>Logs in and opens AlleLio from the menu. With seconds, the current round ends
         /// that many seconds after the login, on drawno where one is named; without the printer,
@@ -38,6 +35,8 @@ namespace Tests
             Player.SceneLoaded += scene => { if (scene == "AlleLio") A.ApiHandler.Instance.isPrinterEnabled = s_Printer; };
         }
 
+        public void Dispose() => s_Printer = true;
+
         static void EnterFromMenu()
         {
             Console("click AlleLio");
@@ -48,39 +47,13 @@ namespace Tests
         static float Stake(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<A.BetAmount>().betAmount);
         static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
         static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
-        static float Balance() => JObject.Parse(Get("/api/app/getBalance?id=" + DemoId)).Value<float>("balance");
-        static JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
+        static float Balance() => PrintedTickets.Balance();
+        static JArray Tickets() => PrintedTickets.Tickets(GameId);
+        static string Printed(int count, params string[] texts) => PrintedTickets.Printed(count, texts);
 
         static void Click(params string[] names)
         {
             foreach (var name in names) Assert.Equal("", Console("click " + name));
-        }
-
-        /// <summary>The text of the newest printout under ~/PDF that holds all the given texts,
-        /// once there are count of them.</summary>
-        static string Printed(int count, params string[] texts)
-        {
-            var dir = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
-            var end = DateTime.UtcNow.AddSeconds(20);
-            var seen = new System.Collections.Generic.Dictionary<string, string>();
-            while (true)
-            {
-                if (Directory.Exists(dir))
-                    foreach (var f in new DirectoryInfo(dir).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc > DateTime.UtcNow.AddMinutes(-3)))
-                        if (!seen.ContainsKey(f.FullName) || seen[f.FullName] == "") seen[f.FullName] = Run("pdftotext", $"-layout \"{f.FullName}\" -");
-                var hits = seen.Where(p => texts.All(p.Value.Contains)).OrderBy(p => File.GetLastWriteTimeUtc(p.Key)).ToList();
-                if (hits.Count >= count) return hits.Last().Value + Run("pdfimages", $"-list \"{hits.Last().Key}\"");
-                if (DateTime.UtcNow > end) throw new TimeoutException("no printout with " + string.Join(", ", texts));
-                Thread.Sleep(300);
-            }
-        }
-
-        static string Run(string exe, string args)
-        {
-            var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false });
-            var text = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return text;
         }
 
         [Fact]
