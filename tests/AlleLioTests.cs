@@ -390,6 +390,20 @@ namespace Tests
         }
 
         [Fact]
+        public void OpenedWithoutInternetTheGameClosesAndRecordsIt()
+        {
+            Load("Login");
+            Console("type m_userName demo");
+            Console("type m_password demo123");
+            Console("click m_LoginButton");
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+            Console("network off");
+            Console("click AlleLio");
+            WaitFor(() => Player.Run(() => PlayerPrefs.GetInt("NoInternet")) == 1, 3);
+            WaitFor(() => Console("scene") != "AlleLio", 3);
+        }
+
+        [Fact]
         public void LoggingInOnAnotherDeviceSendsTheGameBackToTheLoginScreen()
         {
             Open();
