@@ -368,8 +368,8 @@ module.exports = function games(shared) {
     return ok({ success: true, data: [{ _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end), date: ymd(r.end) }] });
   }
 
-  // A bet on the current round: the stake is the sum of the draw lines' drawtotal, taken from the
-  // balance; the ticket keeps the lines as sent.
+  // A bet on a round: the stake is the sum of the draw lines' drawtotal (to the cent), taken from
+  // the balance; the ticket keeps the lines as sent (a split bet's shares may have more decimals).
   function placeBet(g, user, rawDraws, round) {
     const a = adaptor(g);
     if (!Array.isArray(rawDraws) || rawDraws.length === 0) return { error: 'No bets in the request' };
@@ -381,7 +381,7 @@ module.exports = function games(shared) {
       const qty = d.drawqty !== undefined ? toNumber(d.drawqty) : toNumber(d.qty);
       if (!a.validDrawno(g, drawno)) return { error: `Invalid draw number: ${drawno}` };
       if (!Number.isFinite(total) || total <= 0) return { error: `Invalid amount for ${drawno}` };
-      draws.push({ drawno, drawqty: Number.isFinite(qty) ? qty : 1, drawtotal: money(total), label: d.label === undefined ? '' : String(d.label) });
+      draws.push({ drawno, drawqty: Number.isFinite(qty) ? qty : 1, drawtotal: total, label: d.label === undefined ? '' : String(d.label) });
     }
     const stake = money(draws.reduce((s, d) => s + d.drawtotal, 0));
     if (stake > user.balance) return { error: 'Insufficient balance' };
@@ -587,7 +587,7 @@ module.exports = function games(shared) {
     const sums = new Map();
     for (const t of userTickets(user, g)) {
       if (t.roundId !== r._id || t.status === STATUS.CANCELLED) continue;
-      for (const d of t.draws) sums.set(d.drawno, money((sums.get(d.drawno) || 0) + d.drawtotal));
+      for (const d of t.draws) sums.set(d.drawno, (sums.get(d.drawno) || 0) + d.drawtotal);
     }
     return ok({ success: true, data: [...sums].map(([drawno, sum]) => ({ drawno, sumDrawQty: Math.round(sum) })) });
   }
@@ -599,7 +599,8 @@ module.exports = function games(shared) {
     return ok({ success: true, data: { _id: r._id, drawno: adaptor(g).resultText(g, r), booster: r.booster, timeopen: hms12(r.end), timeclose: ampm(r.end) } });
   }
 
-  // The user's winnings not yet taken in the latest declared round, and what was played in it.
+  // tempwinamount: the user's winnings not yet taken in the latest declared round, and what was
+  // played in it (the games ask just before their draw and on loading).
   function tempTickets(user, g) {
     const r = declaredRound(g);
     return userTickets(user, g).filter((t) => t.roundId === r._id && t.status !== STATUS.CANCELLED);
@@ -616,12 +617,14 @@ module.exports = function games(shared) {
     return ok({ success: true, winamount: win, playamount: play, drawno: adaptor(g).resultText(g, declaredRound(g)) });
   }
 
+  // Take: pays every win of the user in this game not yet collected, so that a Take pressed after
+  // the next round was declared still pays.
   function claimtempamount({ query }) {
     const user = findUserById(query.id);
     if (!user) return fail('User not found');
     const g = gameById(query.gameId);
     if (!g) return noGame();
-    const list = tempTickets(user, g).filter(claimable);
+    const list = userTickets(user, g).filter(claimable);
     if (list.length === 0) return fail('No win amount to claim');
     const total = money(list.reduce((s, t) => s + pay(t, 'take'), 0));
     return ok({ success: true, message: `${total} points added to your balance`, amount: total, balance: user.balance });
@@ -826,9 +829,10 @@ module.exports = function games(shared) {
       for (const d of t.draws) {
         const label = d.label || d.drawno;
         if (!data[label]) data[label] = [{ sumDrawQty: 0, resultDrawno: result }];
-        data[label][0].sumDrawQty = money(data[label][0].sumDrawQty + d.drawtotal);
+        data[label][0].sumDrawQty += d.drawtotal;
       }
     }
+    for (const rows of Object.values(data)) rows[0].sumDrawQty = money(rows[0].sumDrawQty);
     return ok({ success: true, data });
   }
 
@@ -844,7 +848,7 @@ module.exports = function games(shared) {
     const sums = new Map();
     for (const t of userTickets(user, g)) {
       if (t.roundId !== r._id || t.status === STATUS.CANCELLED) continue;
-      for (const d of t.draws) sums.set(d.drawno, money((sums.get(d.drawno) || 0) + d.drawtotal));
+      for (const d of t.draws) sums.set(d.drawno, (sums.get(d.drawno) || 0) + d.drawtotal);
     }
     const data = [...sums].map(([drawno, sum]) => ({
       _id: drawno, sumDrawQty: Math.round(sum), resultDrawno: declared ? adaptor(g).resultText(g, r) : null, resultBooster: declared ? r.booster : 0,
