@@ -3,5 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+# From beside the exe: the games save barcode images under a Windows path, a relative folder here.
+cd bin/Debug/net48
+exec mono Program.exe "$@"
