@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using GrandChance;
 using Newtonsoft.Json.Linq;
@@ -14,90 +12,16 @@ namespace Tests
     /// <summary>GrandChance, the digit wheel, from the main menu on the server and printer
     /// stand-ins: chips and slots, the table's buttons, the printed ticket, the round, claims and
     /// the info panel.</summary>
-    public class GrandChanceTests
+    public class GrandChanceTests : DrawGame
     {
-        const string Game = "GrandChance", GameId = "grandchance", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
-
-        /// <summary>Logs in and opens the game; with seconds, the current round is first cut to end
-        /// that soon with the given result, so that the game reads the short round on opening.</summary>
-        static void Open(int? seconds = null, string drawno = null, int booster = 1)
-        {
-            if (seconds == null) { OpenGame(Game); }
-            else
-            {
-                Load("Login");
-                Console("type m_userName demo");
-                Console("type m_password demo123");
-                Console("click m_LoginButton");
-                WaitFor(() => Console("scene") == "MainMenu", 5);
-                EndRoundWith(drawno, booster, seconds.Value);
-                Console("click " + Game);
-                WaitFor(() => Console("scene") == Game, 5);
-            }
-            WaitFor(() => Text("m_Coins") != "" && Text("m_TimerText") != "", 5);
-        }
-
-        static void EndRoundWith(string drawno, int booster, int seconds) =>
-            Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":{booster},\"seconds\":{seconds}}}");
-
-        /// <summary>A ticket bought on the server for the current round: number → stake.</summary>
-        static string Ticket(params (string drawno, int stake)[] lines)
-        {
-            var draws = string.Join(",", lines.Select(l => $"{{\"drawno\":\"{l.drawno}\",\"drawqty\":1,\"drawtotal\":{l.stake},\"label\":\"{l.stake}\"}}"));
-            var reply = JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"{lines.Sum(l => l.stake)}\",\"draws\":[{draws}]}}"));
-            return (string)reply["ticketData"]["ticketid"];
-        }
-
-        /// <summary>A ticket on 7 whose round is drawn now with 7 (booster 1): it won 9 × 20.</summary>
-        static string WinningTicket()
-        {
-            var id = Ticket(("7", 20));
-            EndRoundWith("7", 1, 0);
-            return id;
-        }
-
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
-        static string Balance() => Get("/api/app/getBalance?id=" + DemoId);
-
-        /// <summary>The text of the newest PDF printed since the given time that holds the needle.</summary>
-        static string Printed(string needle, DateTime since)
-        {
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
-            string found = null;
-            WaitFor(() =>
-            {
-                foreach (var file in new DirectoryInfo(folder).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc >= since.AddSeconds(-1)).OrderByDescending(f => f.LastWriteTimeUtc))
-                {
-                    var text = Run("pdftotext", $"-layout \"{file.FullName}\" -");
-                    if (text.Contains(needle)) { found = text + "\n" + Run("pdfimages", $"-list \"{file.FullName}\""); return true; }
-                }
-                return false;
-            }, 20);
-            return found;
-        }
-
-        static string Run(string exe, string args)
-        {
-            var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false });
-            var output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output;
-        }
-
-        static void SelectRow(string ticket)
-        {
-            Console("click m_InfoButton");
-            WaitFor(() => Text("Row1/ticketIdText") == ticket, 5);
-            Console("click Row1/selectButton");
-        }
+        public GrandChanceTests() : base("GrandChance", "grandchance") { }
 
         [Fact]
         public void OpeningShowsTheBalanceTheLastResultsTheNextDrawAndTheRunningTimer()
         {
             Open();
             WaitFor(() => Text("m_Coins") == "10000.00" && Text("m_NextDrawTimeText") != "", 5);
-            Assert.Equal(GameId, Text("m_GameIdText"));
+            Assert.Equal("grandchance", Text("m_GameIdText"));
             Assert.Equal("Print", Text("m_BetButton/Text (TMP)"));
             var results = JObject.Parse(Get($"/api/app/lastresults?adminId={AdminId}&gameId={GameId}&limit=10"))["data"];
             WaitFor(() => Text("HistoryBase_Special(Clone)/m_Result") == (string)results[0]["drawno"], 5);
@@ -106,8 +30,6 @@ namespace Tests
             Pause(1.5);
             Assert.True(int.Parse(Text("m_TimerText")) < first);
         }
-
-        static void Pause(double seconds) => System.Threading.Thread.Sleep((int)(seconds * 1000));
 
         [Fact]
         public void AChipPicksTheStakeThatEachClickOnASlotAddsAndTakesOffTheBalance()

@@ -1,5 +1,6 @@
 // The console of the engine stand-in, its screen: commands, one a line, that act on the active
-// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit).
+// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit);
+// "click NAME right" clicks with the right mouse button.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,7 +60,7 @@ namespace UnityEngine
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter) Player.Run(SubmitSelected);
                         Thread.Sleep(50);
                         return "";
-                    case "click": return Player.Run(() => Click(Find(arg)));
+                    case "click": return Player.Run(() => Click(Find(arg), rest == "right"));
                     case "type": return Player.Run(() => Type(Find(arg), parts.Length > 2 ? rest : ""));
                     case "submit": return Player.Run(() => Submit(Find(arg)));
                     case "toggle": return Player.Run(() => Toggle(Find(arg), rest == "on"));
@@ -85,10 +86,10 @@ namespace UnityEngine
             return all[0];
         }
 
-        static string Click(GameObject go)
+        static string Click(GameObject go, bool right)
         {
             if (!go.activeInHierarchy) return go.name + " is not active";
-            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
+            var ev = new PointerEventData(EventSystem.current) { button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left, pointerPress = go };
             var target = go;
             while (target != null && !target.GetComponents<IEventSystemHandler>().Any()) target = target.transform.parent?.gameObject;
             if (target == null) return go.name + " has nothing to click";
