@@ -256,11 +256,15 @@ namespace UnityEngine
                 var list = s_PendingStart.ToList();
                 s_PendingStart.Clear();
                 foreach (var b in list)
-                    if (!b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled) { b.m_Started = true; Send(b, "Start"); }
+                    if (!b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled && !DestroyQueued(b)) { b.m_Started = true; Send(b, "Start"); }
             }
         }
 
         // ---------------- destroy ----------------
+        /// <summary>What was destroyed this frame gets no Start, as in Unity.</summary>
+        static bool DestroyQueued(MonoBehaviour b) =>
+            s_DestroyQueue.Any(o => o == b || (o is GameObject g && b.transform.IsChildOf(g.transform)));
+
         internal static void QueueDestroy(Object o) { if (!s_DestroyQueue.Contains(o)) s_DestroyQueue.Add(o); }
         static void Destroys()
         {
