@@ -3,5 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+# The program runs in its output folder, where the tickets' barcode PNGs are written (their
+# Windows folder name, C:\TeltaTec_Barcodes, is a plain folder name under Mono).
+cd bin/Debug/net48
+exec mono Program.exe "$@"

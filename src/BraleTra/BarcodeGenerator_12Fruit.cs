@@ -91,6 +91,13 @@ namespace BraleTra
         public int m_BetValue12 = 0;
         public string[,] ticketItems = new string[6, 4];
 
+        [Header("Report Print Settings")]
+        public int reportLeftOffset = 0;
+        public int reportTopOffset = 50;
+        public float reportLineSpacing = 20f;
+        public int reportFontSize = 9;
+        public int reportLabelWidth = 16;
+
 
         void Start()
         {
@@ -509,6 +516,100 @@ namespace BraleTra
             m_BetValue5 = m_BetValue6 = m_BetValue7 = m_BetValue8 = 0;
             m_BetValue9 = m_BetValue10 = m_BetValue11 = m_BetValue12 = 0;
 
+        }
+
+        /// <summary>
+        /// Print report summary directly
+        /// </summary>
+        public void PrintReportSummary(InfoPanel.ReportSummaryData summaryData)
+        {
+            PrintReportDirectly(summaryData);
+        }
+
+        /// <summary>
+        /// Print report directly using Windows printer system
+        /// </summary>
+        private void PrintReportDirectly(InfoPanel.ReportSummaryData summaryData)
+        {
+            // Log the report preview
+            ShowReportPreview(summaryData);
+
+            PrintDocument printDoc = new PrintDocument();
+            printDoc.DefaultPageSettings.Margins = new Margins(20, 20, 20, 20);
+
+            printDoc.PrintPage += (sender, args) => {
+                Graphics g = args.Graphics;
+                Font reportFont = new Font("Consolas", reportFontSize, FontStyle.Regular);
+                Font boldFont = new Font("Consolas", reportFontSize, FontStyle.Bold);
+                Brush brush = Brushes.Black;
+                float x = reportLeftOffset;
+                float y = reportTopOffset;
+                float lineSpacing = reportLineSpacing;
+
+                g.DrawString("For Amusement Only", boldFont, brush, x, y);
+                y += lineSpacing * 2;
+
+                g.DrawString("Dream Casino", boldFont, brush, x, y);
+                y += lineSpacing * 2;
+
+                int labelWidth = reportLabelWidth;
+
+                g.DrawString("Game Name".PadRight(labelWidth) + ": " + gameName, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("Retailer Name".PadRight(labelWidth) + ": " + summaryData.retailerName, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("From Date".PadRight(labelWidth) + ": " + summaryData.fromDate, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("To Date".PadRight(labelWidth) + ": " + summaryData.toDate, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("Sale Point".PadRight(labelWidth) + ": " + summaryData.salePoint, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("Win Point".PadRight(labelWidth) + ": " + summaryData.winPoint, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("Claim Point".PadRight(labelWidth) + ": " + summaryData.claimPoint, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("Commi Point".PadRight(labelWidth) + ": " + summaryData.commiPoint, reportFont, brush, x, y);
+                y += lineSpacing;
+
+                g.DrawString("NTP Point".PadRight(labelWidth) + ": " + summaryData.ntpPoint, reportFont, brush, x, y);
+                y += lineSpacing;
+            };
+
+            try {
+                printDoc.Print();
+                Debug.Log("Report summary printed successfully");
+            }
+            catch (Exception ex) {
+                Debug.LogError("Report printing failed: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Log the report summary preview
+        /// </summary>
+        private void ShowReportPreview(InfoPanel.ReportSummaryData summaryData)
+        {
+            Debug.Log($@"
+            For Amusement Only
+
+            Dream Casino
+
+            Retailer Name : {summaryData.retailerName}
+            From Date : {summaryData.fromDate}
+            To Date : {summaryData.toDate}
+            Sale Point : {summaryData.salePoint}
+            Win Point : {summaryData.winPoint}
+            Claim Point : {summaryData.claimPoint}
+            Commi Point : {summaryData.commiPoint}
+            NTP Point : {summaryData.ntpPoint}
+            ");
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 
 namespace BraleTra
 {
@@ -17,6 +18,7 @@ namespace BraleTra
         public GameObject resultItemPrefab;
         public GameObject m_NoDataGameResult;
         public Sprite[] m_ResultSprites;
+        public Button FetchWithSelectedDate;
 
         private ApiConfig apiConfig;
         public string m_BaseUrl;
@@ -39,6 +41,8 @@ namespace BraleTra
             // Each time the panel opens it shows today's results, using the local device date.
             fixedDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             StartCoroutine(FetchGameResults(fixedDate));
+            FetchWithSelectedDate.onClick.RemoveListener(OnNewDateSelected);
+            FetchWithSelectedDate.onClick.AddListener(OnNewDateSelected);
         }
 
         /// <summary>

@@ -566,6 +566,10 @@ namespace BraleTra
             {
                 Debug.LogError("BarcodeGenerator_HorseRace not found!");
             }
+            else
+            {
+                UIManager.Instance.barcodeGenerator.PrintReportSummary(reportSummary);
+            }
         }
 
 
