@@ -584,6 +584,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDusKaDumButtonSwitchesToThatBuildsDusKaDum()
+        {
+            Open();
+            Do("click dumGameButton");
+            WaitFor(() => Console("scene") == "DusKaDam", 5);
+            Player.Run(() => SceneManager.LoadScene("BraleTra_T"));
+            WaitFor(() => Console("scene") == "BraleTra_T", 5);
+            Do("click dumGameButton");
+            WaitFor(() => Console("scene") == "DusKaDam_T", 5);
+            Player.Run(() => SceneManager.LoadScene("BraleTra_M"));
+            WaitFor(() => Console("scene") == "BraleTra_M", 5);
+            Do("click dumGameButton");
+            WaitFor(() => Console("scene") == "DusKaDam_M", 5);
+        }
+
+        [Fact]
         public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
         {
             Open();
