@@ -3,7 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-# From the exe's folder: the games save their barcode images under a Windows path (C:\TeltaTec_Barcodes),
-# which Mono makes a folder of that name in the current one.
+# From beside the exe: the games save barcode images under a Windows path, a relative folder here.
 cd bin/Debug/net48
 exec mono Program.exe "$@"
