@@ -9,25 +9,12 @@ using A = AlleLio;
 
 namespace Tests
 {
-    public class AlleLioTests : IDisposable
+    public class AlleLioTests : DrawGame, IDisposable
     {
-        const string GameId = "allelio";
+        public AlleLioTests() : base("AlleLio", "allelio") { }
 
-        /// <summary>Logs in and opens AlleLio from the menu. With seconds, the current round ends
-        /// that many seconds after the login, on drawno where one is named; without the printer,
-        /// the scene is the one of a terminal that has none (its ApiHandler's inspector value).</summary>
-        static void Open(int? seconds = null, string drawno = null, bool printer = true)
-        {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            if (seconds != null) EndRound(GameId, drawno, seconds);
-            s_Printer = printer;
-            EnterFromMenu();
-        }
-
+        /// <summary>Whether the scene is the one of a terminal with a printer (its ApiHandler's
+        /// inspector value); the tests of the jobs that only run without one switch it off.</summary>
         static bool s_Printer = true;
 
         static AlleLioTests()
@@ -41,15 +28,12 @@ namespace Tests
         {
             Console("click AlleLio");
             WaitFor(() => Console("scene") == "AlleLio", 5);
-            WaitFor(() => Text("UIManager/m_TimerText") != "" && Text("m_Coins") != "", 5);
+            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
         }
 
         static float Stake(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<A.BetAmount>().betAmount);
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
-        static float Balance() => PrintedTickets.Balance();
-        static JArray Tickets() => PrintedTickets.Tickets(GameId);
-        static string Printed(int count, params string[] texts) => PrintedTickets.Printed(count, texts);
+        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
+        JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         static void Click(params string[] names)
         {
@@ -173,14 +157,15 @@ namespace Tests
         public void PrintSendsTheBetAndPrintsItsTicketWithABarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Click("Tab_1", "Chip_10", "Bet_128", "Bet_128", "Bet_1", "m_BetButton");
             Assert.Equal("Your Bet Has Been Accepted.", Text("m_BottomMessageBox"));
             WaitFor(() => Tickets().Count == 1, 5);
-            Assert.Equal(9970, Balance());
+            Assert.Equal(9970, Coins());
             // A printing terminal clears the board for the next ticket.
             Assert.Equal("0", Text("m_TotalBetPlaced"));
             var id = (string)Tickets()[0]["ticketId"];
-            var ticket = Printed(1, "Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game Name: AlleLio", ticket);
             Assert.Contains("Game ID: allelio", ticket);
             Assert.Contains("Total Point: 30", ticket);
@@ -214,7 +199,7 @@ namespace Tests
             Console("type claimInputField " + ids[0]);
             Console("submit claimInputField");
             WaitFor(() => Text("WinClaimMessage").Contains("1980"), 5);
-            WaitFor(() => Balance() == 10000 - 40 + 1980, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 1980, 5);
             Console("type claimInputField " + ids[0]);
             Console("submit claimInputField");
             WaitFor(() => Text("NoWinMessage") == "Ticket already claimed", 5);
@@ -222,10 +207,10 @@ namespace Tests
             Click("m_InfoButton");
             WaitFor(() => Text("HistoryRow_2/ticketIdText") == ids[1], 5);
             Click("HistoryRow_2", "CalimTicketButton");
-            WaitFor(() => Balance() == 10000 - 40 + 1980 * 2, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 1980 * 2, 5);
             // All the rest.
             Click("AllClaimButton");
-            WaitFor(() => Balance() == 10000 - 40 + 1980 * 2 + 90, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 1980 * 2 + 90, 5);
             WaitFor(() => Text("HistoryRow_1/statusText") == "Claimed", 5);
             Assert.Equal("Lost", Text("HistoryRow_0/statusText"));
         }
@@ -233,12 +218,13 @@ namespace Tests
         [Fact]
         public void WithoutAPrinterTheBetsComeBackOnReturnAndAWinIsTakenThenRebet()
         {
-            Open(26, "128", printer: false);
+            s_Printer = false;
+            Open(26, "128");
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Click("Tab_1", "Chip_10", "Bet_128", "Bet_1");
             Assert.Equal("", Console("key Return"));
             Assert.Equal("Your Bet Has Been Accepted.", Text("m_BottomMessageBox"));
-            WaitFor(() => Balance() == 9980, 5);
+            WaitFor(() => Coins() == 9980, 5);
             Assert.False(Interactable("Bet_128"));
             // Back from the menu, the round's bets are on the board again, locked.
             Click("m_CloseButton");
@@ -250,7 +236,7 @@ namespace Tests
             WaitFor(() => Active("TakeWinPopUp"), 30);
             Assert.Equal("2070", Text("TotalWinAmount_Popup"));
             Click("m_TakeButton");
-            WaitFor(() => Balance() == 9980 + 2070, 5);
+            WaitFor(() => Coins() == 9980 + 2070, 5);
             WaitFor(() => Text("m_Coins") == "12050.00" && Active("m_RebetButton"), 5);
             Assert.False(Active("TakeWinPopUp"));
             Click("m_RebetButton");
@@ -300,7 +286,7 @@ namespace Tests
         }
 
         /// <summary>A ticket of this round, its row selected in the history.</summary>
-        static string SelectATicket()
+        string SelectATicket()
         {
             Open();
             Click("Tab_1", "Chip_10", "Bet_128", "m_BetButton");
@@ -329,7 +315,7 @@ namespace Tests
             SelectATicket();
             Click("CancelTicketButton");
             WaitFor(() => Text("CancelTicketText") == "Ticket cancelled successfully", 5);
-            WaitFor(() => Balance() == 10000 && Text("m_Coins") == "10000.00", 5);
+            WaitFor(() => Coins() == 10000 && Text("m_Coins") == "10000.00", 5);
             WaitFor(() => Text("HistoryRow_0/statusText") == "Cancelled", 5);
             Click("CancelTicketButton");
             WaitFor(() => Text("CancelTicketText") == "Ticket already cancelled", 5);
@@ -339,9 +325,12 @@ namespace Tests
         public void ReprintPrintsTheSelectedTicketAgain()
         {
             var id = SelectATicket();
-            Printed(1, "Ticket ID: " + id);
+            // Its first printout, then the one the reprint makes.
+            Printed("Ticket ID: " + id, DateTime.UtcNow.AddMinutes(-1));
+            Pause(1.5);
+            var since = DateTime.UtcNow;
             Click("ReprintButton");
-            var ticket = Printed(2, "Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("128 10", ticket);
             Assert.Contains("Total Point: 10", ticket);
         }
@@ -359,8 +348,10 @@ namespace Tests
             Console("type ToReportDate 2020-01-31");
             Click("FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportDetailsItem(Clone)/playPointsText") == "0", 5);
+            var since = DateTime.UtcNow;
             Click("PrintReportButton");
-            var report = Printed(1, "AlleLio", "From Date : 2020-01-01");
+            var report = Printed("From Date : 2020-01-01", since);
+            Assert.Contains("AlleLio", report);
             Assert.Contains("Retailer Name : demo", report);
             Assert.Contains("To Date : 2020-01-31", report);
             Assert.Contains("Sale Point : 0", report);

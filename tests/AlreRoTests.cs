@@ -9,39 +9,31 @@ using R = AlreRo;
 
 namespace Tests
 {
-    public class AlreRoTests
+    public class AlreRoTests : DrawGame, IDisposable
     {
-        const string GameId = "alrero";
+        public AlreRoTests() : base("AlreRo", "alrero") { }
 
-        /// <summary>Logs in and opens AlreRo from the menu. With seconds, the current round ends
-        /// that many seconds after the login, on drawno and booster where named; mobile runs it
-        /// on a device that DeviceCheck finds mobile (no printer there).</summary>
-        static void Open(int? seconds = null, string drawno = null, int booster = 1, bool mobile = false)
+        /// <summary>Whether DeviceCheck reports a mobile (no printer there) from the main menu on.</summary>
+        static bool s_Mobile;
+
+        static AlreRoTests()
         {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            if (seconds != null)
-                Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":{booster},\"seconds\":{seconds}}}");
-            if (mobile) Player.Run(() => DeviceCheck.Instance.isMobile = true);
-            EnterFromMenu();
+            Player.SceneLoaded += scene => { if (scene == "MainMenu" && s_Mobile) DeviceCheck.Instance.isMobile = true; };
         }
+
+        public void Dispose() => s_Mobile = false;
 
         static void EnterFromMenu()
         {
             Console("click AlreRo");
             WaitFor(() => Console("scene") == "AlreRo", 5);
-            WaitFor(() => Text("UIManager/m_TimerText") != "" && Text("m_Coins") != "", 5);
+            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
         }
 
         static float Stake(int n) => Player.Run(() => PlayerConsole.Find("Number_" + n).GetComponent<R.BetAmount>().betAmount);
         static string Chip(int n) => Text($"Number_{n}/Chips/Chip(Clone)/chipsValueText");
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
-        static float Balance() => PrintedTickets.Balance();
-        static JArray Tickets() => PrintedTickets.Tickets(GameId);
+        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
+        JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         static void Click(params string[] names)
         {
@@ -114,12 +106,13 @@ namespace Tests
         public void PrintSendsTheBetAndPrintsItsTicketWithABarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Click("Chip_10", "Number_7", "Number_7", "Number_3", "Number_0", "m_BetButton");
             WaitFor(() => Tickets().Count == 1, 5);
-            Assert.Equal(9960, Balance());
+            Assert.Equal(9960, Coins());
             Assert.Equal(0, Stake(7));
             var id = (string)Tickets()[0]["ticketId"];
-            var ticket = PrintedTickets.Printed(1, "Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game Name: AlreRo", ticket);
             Assert.Contains("Total Point: 40", ticket);
             Assert.Contains("3      10     7      20", ticket);
@@ -155,7 +148,7 @@ namespace Tests
             Console("type claimInputField " + ids[0]);
             Console("submit claimInputField");
             WaitFor(() => Text("WinClaimMessage").Contains("180"), 5);
-            WaitFor(() => Balance() == 10000 - 40 + 180, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 180, 5);
             Console("type claimInputField " + ids[3]);
             Click("claimButton");
             WaitFor(() => Text("NoWinMessage").StartsWith("Better luck next time"), 5);
@@ -164,22 +157,23 @@ namespace Tests
             WaitFor(() => Text("HistoryRow_2/ticketIdText") == ids[1], 5);
             Assert.Equal("alrero", Text("HistoryRow_2/gameIdText"));
             Click("HistoryRow_2", "CalimTicketButton");
-            WaitFor(() => Balance() == 10000 - 40 + 360, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 360, 5);
             // All the rest, from the home button.
             Click("m_InfoCloseButton", "AllClaimHomeButton");
-            WaitFor(() => Balance() == 10000 - 40 + 540, 5);
+            WaitFor(() => Coins() == 10000 - 40 + 540, 5);
             WaitFor(() => Text("m_Coins") == "10500.00", 5);
         }
 
         [Fact]
         public void OnAMobileTheBetsComeBackOnReturnAndAWinIsTaken()
         {
-            Open(24, "7", mobile: true);
+            s_Mobile = true;
+            Open(24, "7");
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Assert.False(Active("claimInputField"));
             Click("Chip_10", "Number_7", "Number_7");
             Console("key Return");
-            WaitFor(() => Balance() == 9980, 5);
+            WaitFor(() => Coins() == 9980, 5);
             Assert.False(Interactable("Number_7"));
             // Back from the menu, the round's bets are on the board again, locked.
             Click("m_CloseButton");
@@ -191,7 +185,7 @@ namespace Tests
             WaitFor(() => Active("TakeWinPopUp"), 30);
             WaitFor(() => Text("TotalWinAmount_Popup") == "180" && Text("WinNumber") == "7", 5);
             Click("m_TakeButton");
-            WaitFor(() => Balance() == 9980 + 180, 5);
+            WaitFor(() => Coins() == 9980 + 180, 5);
             WaitFor(() => Text("m_Coins") == "10160.00", 5);
             Assert.False(Active("TakeWinPopUp"));
             Assert.True(Interactable("Number_7"));
@@ -231,7 +225,7 @@ namespace Tests
         }
 
         /// <summary>A ticket of this round, its row selected in the history.</summary>
-        static string SelectATicket()
+        string SelectATicket()
         {
             Open();
             Click("Chip_10", "Number_7", "m_BetButton");
@@ -259,7 +253,7 @@ namespace Tests
             SelectATicket();
             Click("CancelTicketButton");
             WaitFor(() => Text("CancelTicketText") == "Ticket cancelled successfully", 5);
-            WaitFor(() => Balance() == 10000 && Text("m_Coins") == "10000.00", 5);
+            WaitFor(() => Coins() == 10000 && Text("m_Coins") == "10000.00", 5);
             WaitFor(() => Text("HistoryRow_0/statusText") == "Cancelled", 5);
         }
 
@@ -267,9 +261,12 @@ namespace Tests
         public void ReprintPrintsTheSelectedTicketAgain()
         {
             var id = SelectATicket();
-            PrintedTickets.Printed(1, "Ticket ID: " + id);
+            // Its first printout, then the one the reprint makes.
+            Printed("Ticket ID: " + id, DateTime.UtcNow.AddMinutes(-1));
+            Pause(1.5);
+            var since = DateTime.UtcNow;
             Click("ReprintButton");
-            var ticket = PrintedTickets.Printed(2, "Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("7      10", ticket);
         }
 
@@ -285,8 +282,10 @@ namespace Tests
             Console("type ToReportDate 2019-03-17");
             Click("FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportDetailsItem(Clone)/playPointsText") == "0", 5);
+            var since = DateTime.UtcNow;
             Click("PrintReportButton");
-            var report = PrintedTickets.Printed(1, "Dream Casino", "From Date : 2019-03-07");
+            var report = Printed("From Date : 2019-03-07", since);
+            Assert.Contains("Dream Casino", report);
             Assert.Contains("To Date : 2019-03-17", report);
             Assert.Contains("Sale Point : 0", report);
         }
@@ -298,8 +297,8 @@ namespace Tests
             Click("Number_7", "m_BetButton");
             WaitFor(() => Tickets().Count == 1, 5);
             Click("m_InfoButton", "AllClaimButton");
-            System.Threading.Thread.Sleep(500);
-            Assert.Equal(9995, Balance());
+            Pause(0.5);
+            Assert.Equal(9995, Coins());
             Assert.Equal("Upcoming", Text("HistoryRow_0/statusText"));
         }
 
