@@ -3,5 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+# From the exe's folder: the printers write their barcode images under the working directory.
+cd bin/Debug/net48
+exec mono Program.exe "$@"
