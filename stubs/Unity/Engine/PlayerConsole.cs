@@ -1,5 +1,5 @@
 // The console of the engine stand-in, its screen: commands, one a line, that act on the active
-// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit).
+// scene as a person would (click, drag, type, submit, toggle, key, network, wait, show, scene, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,7 +59,8 @@ namespace UnityEngine
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter) Player.Run(SubmitSelected);
                         Thread.Sleep(50);
                         return "";
-                    case "click": return Player.Run(() => Click(Find(arg)));
+                    case "click": return Player.Run(() => Click(Find(arg), rest == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left));
+                    case "drag": return Player.Run(() => Drag(Find(arg), Find(rest)));
                     case "type": return Player.Run(() => Type(Find(arg), parts.Length > 2 ? rest : ""));
                     case "submit": return Player.Run(() => Submit(Find(arg)));
                     case "toggle": return Player.Run(() => Toggle(Find(arg), rest == "on"));
@@ -85,10 +86,10 @@ namespace UnityEngine
             return all[0];
         }
 
-        static string Click(GameObject go)
+        static string Click(GameObject go, PointerEventData.InputButton button)
         {
             if (!go.activeInHierarchy) return go.name + " is not active";
-            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
+            var ev = new PointerEventData(EventSystem.current) { button = button, pointerPress = go };
             var target = go;
             while (target != null && !target.GetComponents<IEventSystemHandler>().Any()) target = target.transform.parent?.gameObject;
             if (target == null) return go.name + " has nothing to click";
@@ -99,6 +100,31 @@ namespace UnityEngine
             if (sel != null) sel.Select();
             foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(ev);
             return "";
+        }
+
+        /// <summary>Drags an object onto another as a pointer does: the drag begins on the nearest
+        /// object holding drag handlers, the drop goes to the target's nearest drop handler, then the
+        /// drag ends.</summary>
+        static string Drag(GameObject from, GameObject to)
+        {
+            if (!from.activeInHierarchy) return from.name + " is not active";
+            if (!to.activeInHierarchy) return to.name + " is not active";
+            var dragged = Nearest<IDragHandler>(from);
+            if (dragged == null) return from.name + " can't be dragged";
+            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = from, pointerDrag = dragged, dragging = true };
+            foreach (var h in dragged.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
+            foreach (var h in dragged.GetComponents<IDragHandler>()) h.OnDrag(ev);
+            ev.pointerEnter = to;
+            var target = Nearest<IDropHandler>(to);
+            if (target != null) foreach (var h in target.GetComponents<IDropHandler>()) h.OnDrop(ev);
+            foreach (var h in dragged.GetComponents<IEndDragHandler>()) h.OnEndDrag(ev);
+            return "";
+        }
+
+        static GameObject Nearest<T>(GameObject go)
+        {
+            while (go != null && go.GetComponents<T>().Length == 0) go = go.transform.parent?.gameObject;
+            return go;
         }
 
         static string Type(GameObject go, string text)

@@ -89,6 +89,9 @@ namespace UnityEngine
                 {
                     var inside = pool.Where(ft.IsInstanceOfType).ToList();
                     if (inside.Count == 1) return inside[0];
+                    // A prefab points only within itself: a project component that it doesn't hold
+                    // is set by the code that makes its copies.
+                    if (IsProject(ft)) return null;
                 }
                 return Child(holder, fieldName).gameObject.AddComponent(ft);
             }
