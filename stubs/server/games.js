@@ -381,7 +381,8 @@ module.exports = function games(shared) {
       const qty = d.drawqty !== undefined ? toNumber(d.drawqty) : toNumber(d.qty);
       if (!a.validDrawno(g, drawno)) return { error: `Invalid draw number: ${drawno}` };
       if (!Number.isFinite(total) || total <= 0) return { error: `Invalid amount for ${drawno}` };
-      draws.push({ drawno, drawqty: Number.isFinite(qty) ? qty : 1, drawtotal: money(total), label: d.label === undefined ? '' : String(d.label) });
+      // Unrounded, so that a stake split over several numbers (10 as 3 × 3.333…) adds up again.
+      draws.push({ drawno, drawqty: Number.isFinite(qty) ? qty : 1, drawtotal: total, label: d.label === undefined ? '' : String(d.label) });
     }
     const stake = money(draws.reduce((s, d) => s + d.drawtotal, 0));
     if (stake > user.balance) return { error: 'Insufficient balance' };
@@ -826,9 +827,10 @@ module.exports = function games(shared) {
       for (const d of t.draws) {
         const label = d.label || d.drawno;
         if (!data[label]) data[label] = [{ sumDrawQty: 0, resultDrawno: result }];
-        data[label][0].sumDrawQty = money(data[label][0].sumDrawQty + d.drawtotal);
+        data[label][0].sumDrawQty += d.drawtotal;
       }
     }
+    for (const rows of Object.values(data)) rows[0].sumDrawQty = money(rows[0].sumDrawQty);
     return ok({ success: true, data });
   }
 
