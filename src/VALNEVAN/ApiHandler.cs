@@ -225,7 +225,7 @@ namespace VALNEVAN
                 onRoundIdFetched = onComplete;
             }
 
-            string adminId = PlayerPrefs.GetString("AdminId");
+            string adminId = PlayerPrefs.GetString("admin_id");
             string url = m_BaseUrl + "/roundid?adminId=" + adminId + "&gameId=" + gameId;
             StartCoroutine(GetRequest(url, ProcessRoundIdResponse));
         }
@@ -968,7 +968,7 @@ namespace VALNEVAN
 
         public void SetTake()
         {
-            string userId = PlayerPrefs.GetString("UserId");
+            string userId = PlayerPrefs.GetString("user_id");
             string gId = gameId;
 
             string fullUrl = m_BaseUrl + m_Take;

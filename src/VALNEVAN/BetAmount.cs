@@ -151,7 +151,7 @@ namespace VALNEVAN
                     t.betAmount += splitAmount;
                     t.specialBetShare += splitAmount; // Track that this portion came from special bet
                     t.UpdateBetInfoOnly();
-                    BetManager.Instance.SetLastSelectedBet(t);
+                    BetManager.Instance.SetLastSelectedBet(this);
                 }
 
                 // Update visuals once
