@@ -626,10 +626,10 @@ namespace FenroNo
                                     case "2":
                                         UIManager.Instance.barcodeGenerator.m_BetValue2 = drawtotal;
                                         break;
-                                    case "4":
+                                    case "3":
                                         UIManager.Instance.barcodeGenerator.m_BetValue3 = drawtotal;
                                         break;
-                                    case "3":
+                                    case "4":
                                         UIManager.Instance.barcodeGenerator.m_BetValue4 = drawtotal;
                                         break;
                                     case "5":

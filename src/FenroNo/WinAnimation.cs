@@ -99,12 +99,12 @@ namespace FenroNo
 
             if (blinkCoroutine2 != null)
                 StopCoroutine(blinkCoroutine2);
-            // This blinks the item one before targetIndex, while the CanvasGroup blink below acts
-            // on items[targetIndex]. A targetIndex of 0 makes this index -1.
+            // Both blinks act on the item shown last, items[targetIndex-1]. A targetIndex of 0 makes
+            // this index -1.
             blinkCoroutine2 = StartCoroutine(AlphaBlink(items[targetIndex-1]));
             Win();
             // Start blinking the selected item
-            CanvasGroup canvas = items[targetIndex].GetComponent<CanvasGroup>();
+            CanvasGroup canvas = items[targetIndex-1].GetComponent<CanvasGroup>();
             if (canvas != null)
             {
                 blinkCoroutine = StartCoroutine(BlinkItem(canvas));

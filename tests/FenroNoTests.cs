@@ -1,0 +1,449 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using FenroNo;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Tests.Harness;
+
+namespace Tests
+{
+    public class FenroNoTests
+    {
+        const string GameId = "fenrono", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
+
+        /// <summary>Logs in and opens FenroNo from the menu; setUp runs first on the fresh server
+        /// state. A terminal without a printer (a mobile device) is the scene with the printer off.</summary>
+        static void Open(Action setUp = null, bool printer = true)
+        {
+            Load("Login");
+            setUp?.Invoke();
+            Action<string> mobile = name => { if (name == "FenroNo") ApiHandler.Instance.isPrinterEnabled = false; };
+            if (!printer) Player.SceneLoaded += mobile;
+            try
+            {
+                Console("type m_userName demo");
+                Console("type m_password demo123");
+                Console("click m_LoginButton");
+                WaitFor(() => Console("scene") == "MainMenu", 5);
+                Console("click FenroNo");
+                WaitFor(() => Console("scene") == "FenroNo", 5);
+            }
+            finally { Player.SceneLoaded -= mobile; }
+            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
+        }
+
+        /// <summary>A ticket placed on the server for demo, as the game sends it (card, amount, ...): its id.</summary>
+        static string Ticket(params int[] cardsAndAmounts)
+        {
+            var draws = string.Join(",", Enumerable.Range(0, cardsAndAmounts.Length / 2).Select(i =>
+                $"{{\"drawno\":\"{cardsAndAmounts[2 * i]}\",\"drawqty\":1,\"drawtotal\":{cardsAndAmounts[2 * i + 1]},\"label\":\"{cardsAndAmounts[2 * i + 1]}\"}}"));
+            return (string)JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"0\",\"draws\":[{draws}]}}"))["ticketData"]["ticketid"];
+        }
+
+        static void EndRoundOn(string drawno, int seconds) =>
+            Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":1,\"seconds\":{seconds}}}");
+
+        static double Balance() => (double)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
+
+        static JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
+
+        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
+
+        static T Find<T>(string name) where T : Component => Player.Run(() => PlayerConsole.Find(name).GetComponent<T>());
+
+        /// <summary>The text of the newest PDF under ~/PDF that holds the texts given (a ticket id).</summary>
+        static string Printed(params string[] holding)
+        {
+            string found = null;
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            WaitFor(() =>
+            {
+                if (!Directory.Exists(folder)) return false;
+                foreach (var f in new DirectoryInfo(folder).GetFiles("*.pdf").OrderByDescending(f => f.LastWriteTimeUtc).Take(20))
+                    if (holding.All(Run("pdftotext", "-layout \"" + f.FullName + "\" -").Contains)) { found = f.FullName; return true; }
+                return false;
+            }, 30);
+            return Run("pdftotext", "-layout \"" + found + "\" -") + Run("pdfimages", "-list \"" + found + "\"");
+        }
+
+        static string Run(string exe, string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false }))
+            {
+                var output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ABetOnACardTakesTheChipsValueAndStacksIt()
+        {
+            Open();
+            Console("click Card_5");
+            Console("click Chip_100");
+            Console("click Card_5");
+            Console("click Card_5");
+            Assert.Equal("9799.00", Text("m_Coins"));
+            Assert.Equal("201", Text("m_TotalBetPlaced"));
+            Assert.Equal("201", Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText"));
+        }
+
+        [Fact]
+        public void ACardTakesAtMost5000()
+        {
+            Open();
+            Console("click Chip_500");
+            for (int i = 0; i < 11; i++) Console("click Card_2");
+            Assert.Equal("5000", Text("Card_2/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("5000.00", Text("m_Coins"));
+        }
+
+        [Fact]
+        public void AChipAboveTheBalanceShowsNotEnoughCoins()
+        {
+            Open();
+            Console("click Chip_500");
+            for (int i = 0; i < 20; i++) Console("click Card_" + (1 + i / 10));
+            Assert.Equal("5000", Text("Card_2/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("0.00", Text("m_Coins"));
+            Console("click Card_3");
+            Assert.True(Active("m_NotEnoughCoins"));
+            Assert.Equal("", Text("Card_3/chipsParrent/Chip(Clone)/chipsValueText"));
+        }
+
+        [Fact]
+        public void EachOfTheTwelveCardsBetsOnItsOwnNumber()
+        {
+            Open();
+            Console("click Chip_10");
+            for (int n = 1; n <= 12; n++)
+                for (int i = 0; i < n; i++) Console("click Card_" + n);
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            var draws = (JArray)JObject.Parse(Get($"/api/app/printticket?ticketid={Tickets()[0]["ticketId"]}&id={DemoId}"))["drawData"];
+            Assert.Equal(Enumerable.Range(1, 12).Select(n => $"{n}:{10 * n}"), draws.Select(d => $"{d["drawno"]}:{d["drawtotal"]}"));
+            Assert.Equal(10000 - 780, Balance());
+        }
+
+        [Fact]
+        public void UndoTakesBackTheLastCardsBet()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_1");
+            Console("click Card_7");
+            Console("click Card_7");
+            Console("click m_PreviousCancelButton");
+            Assert.Equal("9990.00", Text("m_Coins"));
+            Assert.Equal("10", Text("m_TotalBetPlaced"));
+            WaitFor(() => Text("Card_7/chipsParrent/Chip(Clone)/chipsValueText") == "", 1);
+        }
+
+        [Fact]
+        public void ClearTakesBackEveryBet()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_1");
+            Console("click Card_7");
+            Console("click m_ClearButton");
+            Assert.Equal("10000.00", Text("m_Coins"));
+            WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<ChipsGrand>().Length) == 0, 1);
+        }
+
+        [Fact]
+        public void DoubleDoublesEveryBet_NotWithoutTheCoinsForIt()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_1");
+            Console("click Card_7");
+            Console("click m_DoubleButton");
+            Assert.Equal("20", Text("Card_7/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("40", Text("m_TotalBetPlaced"));
+            Assert.Equal("9960.00", Text("m_Coins"));
+
+            Console("click Chip_500");
+            for (int i = 0; i < 11; i++) Console("click Card_" + (2 + i % 3));
+            Assert.Equal("5540", Text("m_TotalBetPlaced"));
+            Console("click m_DoubleButton");
+            Assert.True(Active("m_NotEnoughCoins"));
+            Assert.Equal("5540", Text("m_TotalBetPlaced"));
+        }
+
+        [Fact]
+        public void RebetPutsTheLastTicketsBetsBackOnce()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_4");
+            Console("click Card_11");
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<ChipsGrand>().Length) == 0, 1);
+            Console("click m_RebetButton");
+            Assert.Equal("10", Text("Card_11/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("20", Text("m_TotalBetPlaced"));
+            Assert.Equal("m_RebetButton is not interactable", Console("click m_RebetButton"));
+        }
+
+        [Fact]
+        public void SendingTheBetPrintsItsTicketWithABarcode()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_3");
+            Console("click Card_4");
+            Console("click Card_4");
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            var id = (string)Tickets()[0]["ticketId"];
+            var ticket = Printed("Ticket ID: " + id);
+            Assert.Contains("Game Name: FenroNo", ticket);
+            Assert.Contains("Game ID: fenrono", ticket);
+            Assert.Contains("Total Point: 30", ticket);
+            Assert.Matches(@"\n\s*10\s+20\s*\n", ticket);
+            Assert.Matches(@"\n\s*1\s+0\s+image\s+512\s+128", ticket);
+            Assert.Equal(9970, Balance());
+        }
+
+        [Fact]
+        public void AtElevenSecondsUnsentBetsComeOffAndBettingLocks()
+        {
+            Open(() => EndRoundOn("6", 16));
+            Console("click Chip_10");
+            Console("click Card_5");
+            WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "", 8);
+            Assert.Equal("Card_5 is not interactable", Console("click Card_5"));
+            Assert.Empty(Tickets());
+        }
+
+        [Fact]
+        public void TheRoundSpinsToItsResultCard12AndTheWinningTicketIsClaimed()
+        {
+            string thrown = null;
+            Action<LogType, string> onLog = (t, m) => { if (t == LogType.Exception) thrown = m; };
+            Open(() => EndRoundOn("12", 18));
+            UnityEngine.Debug.Logged += onLog;
+            try
+            {
+                Console("click Chip_10");
+                Console("click Card_12");
+                Console("click m_BetButton");
+                WaitFor(() => Tickets().Count == 1, 5);
+                WaitFor(() => Text("m_TotalWinAmount") == "110", 35);
+                Thread.Sleep(300);
+            }
+            finally { UnityEngine.Debug.Logged -= onLog; }
+            Assert.Null(thrown);
+            Assert.True(Active("WinCard_12"));
+            Assert.Equal(1, Player.Run(() => UIManager.Instance.winAnimation.items.Count(i => i.activeSelf)));
+            Console("type claimInputField " + Tickets()[0]["ticketId"]);
+            Console("submit claimInputField");
+            WaitFor(() => Active("WinClaimPopup"), 5);
+            WaitFor(() => Text("m_Coins") == "10100.00", 5);
+            Assert.Equal(10100, Balance());
+        }
+
+        [Fact]
+        public void WithoutAPrinterAWinLeftUntakenShowsAtTheStart_TakeAddsIt()
+        {
+            Open(() => { Ticket(5, 10); EndRoundOn("5", 0); }, printer: false);
+            WaitFor(() => Active("m_TakeButton") && Text("m_WinNumber") == "5", 5);
+            Assert.Equal("110", Text("m_TotalWinAmount_Popup"));
+            Console("click m_TakeButton");
+            Assert.False(Active("TakeWinPopUp"));
+            WaitFor(() => Text("m_Coins") == "10100.00" && Text("m_TotalWinAmount") == "0", 5);
+            Assert.Equal(10100, Balance());
+        }
+
+        [Fact]
+        public void WithoutAPrinterThisRoundsBetsComeBackOnTheCards()
+        {
+            Open(() => { Ticket(5, 10, 9, 10); Ticket(5, 20); }, printer: false);
+            WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "30", 5);
+            Assert.Equal("10", Text("Card_9/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("40", Text("m_TotalBetPlaced"));
+            Assert.Equal("Card_5 is not interactable", Console("click Card_5"));
+        }
+
+        [Fact]
+        public void ClaimingAWinningTicketByItsIdPaysIt_ALosingOneIsRefused()
+        {
+            string win = null, lose = null;
+            Open(() => { win = Ticket(8, 10); lose = Ticket(9, 10); EndRoundOn("8", 0); });
+            Console("type claimInputField " + win);
+            Console("submit claimInputField");
+            WaitFor(() => Active("WinClaimPopup"), 5);
+            Assert.StartsWith("Congratulations", Text("WinClaimPopup/Text"));
+            WaitFor(() => Text("m_Coins") == "10090.00", 5);
+            Console("type claimInputField " + lose);
+            Console("click claimButton");
+            WaitFor(() => Active("NoWinPopup"), 5);
+            Assert.StartsWith("Better luck next time", Text("NoWinPopup/Text"));
+            Assert.Equal(10090, Balance());
+        }
+
+        [Fact]
+        public void TheLastResultsShowTheirCardsAndADoubleBoostersBadge()
+        {
+            Open(() => Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"3\",\"booster\":2,\"seconds\":0}}"));
+            var last = (JArray)JObject.Parse(Get($"/api/app/lastresults?adminId={AdminId}&gameId={GameId}&limit=5"))["data"];
+            WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<HistoryBase>().Length) == 5, 5);
+            var shown = Player.Run(() => UnityEngine.Object.FindObjectsOfType<HistoryBase>()
+                .Select(h => h.m_BaseDrawNo.text + " " + h.m_BaseIcon.sprite.name + " " + (h.m_BoosterValue.gameObject.activeSelf ? h.m_BoosterValue.sprite.name : "-")).ToList());
+            Assert.Equal("3 Card3 Booster2x", shown[0]);
+            Assert.Equal(last.Select(r => $"{r["drawno"]} Card{r["drawno"]} {((int)r["booster"] == 2 ? "Booster2x" : "-")}"), shown);
+            Assert.Matches(@"^\d{1,2}:\d\d$", Text("m_NextDrawTimeText"));
+        }
+
+        [Fact]
+        public void TheInfoPanelListsTheTicketsOfTheDatesPickedAndCloses()
+        {
+            string id = null;
+            Open(() => id = Ticket(3, 20));
+            Assert.False(Active("InfoPanel"));
+            Console("click m_InfoButton");
+            WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
+            Assert.Equal("20", Text("HistoryRow_1/playedText"));
+            Assert.Equal("Upcoming", Text("HistoryRow_1/statusText"));
+            Assert.Matches(@"^\d{1,2}:\d\d [AP]M, \d{4}-\w{3}-\d\d$", Text("HistoryRow_1/ticketTimeText"));
+            Console("type FromHistoryDate " + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+            Console("type ToHistoryDate " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Console("click FetchWithSelectedDateHistory");
+            WaitFor(() => !Active("HistoryRow_1"), 5);
+            Console("click m_InfoCloseButton");
+            Assert.False(Active("InfoPanel"));
+        }
+
+        [Fact]
+        public void TheReportSumsTheDatesPicked_AndPrints()
+        {
+            Open(() => { Ticket(3, 20); Ticket(4, 30); EndRoundOn("4", 0); });
+            Console("click m_InfoButton");
+            Console("click m_ResultDetails");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
+            Assert.Equal("330", Text("ReportItem(Clone)/winPointsText"));
+            var from = DateTime.Today.AddDays(-222).ToString("yyyy-MM-dd");
+            Console("type FromReportDate " + from);
+            Console("type ToReportDate " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Console("click FetchWithSelectedDateReport");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "0", 5);
+            Console("type ToReportDate " + DateTime.Today.ToString("yyyy-MM-dd"));
+            Console("click FetchWithSelectedDateReport");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
+            Console("click PrintReportButton");
+            var report = Printed("Sample Arcade", "From Date : " + from);
+            Assert.Contains("Sale Point : 50", report);
+            Assert.Contains("Win Point : 330", report);
+        }
+
+        /// <summary>Opens the info panel on the newest ticket of this round and selects its row.</summary>
+        static string OpenOnATicket(Action more = null, params int[] cardsAndAmounts)
+        {
+            string id = null;
+            Open(() => { id = Ticket(cardsAndAmounts.Length > 0 ? cardsAndAmounts : new[] { 7, 10 }); more?.Invoke(); });
+            Console("click m_InfoButton");
+            WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
+            Console("click HistoryRow_1");
+            return id;
+        }
+
+        [Fact]
+        public void TicketDetailsShowTheSelectedTicketUntilClosed()
+        {
+            var id = OpenOnATicket(() => EndRoundOn("7", 0));
+            Console("click m_DetailsButton");
+            WaitFor(() => Text("TicketDetailsPopup/Text") == id, 5);
+            Assert.Equal("10", Text("m_PlayedAmount"));
+            Assert.Equal("110", Text("m_WonAmount"));
+            Assert.Equal("7", Text("m_Result"));
+            Assert.Equal("fenrono", Text("m_GameId"));
+            Console("click m_TicketDetailClose");
+            Assert.False(Active("TicketDetailsPopup"));
+        }
+
+        [Fact]
+        public void CancellingTheSelectedTicketRefundsIt()
+        {
+            OpenOnATicket();
+            Console("click CancelTicketButton");
+            WaitFor(() => Text("HistoryRow_1/statusText") == "Cancelled", 5);
+            WaitFor(() => Text("m_Coins") == "10000.00", 5);
+            Assert.Equal(10000, Balance());
+        }
+
+        [Fact]
+        public void ReprintPrintsTheSelectedTicketAgainWithCards3And4InPlace()
+        {
+            var id = OpenOnATicket(null, 3, 10, 4, 20);
+            Console("click ReprintButton");
+            var ticket = Printed("Ticket ID: " + id);
+            Assert.Contains("Total Point: 30", ticket);
+            Assert.Matches(@"\n\s*10\s+20\s*\n", ticket);
+        }
+
+        [Fact]
+        public void ClaimFromTheHistoryPaysTheSelectedTicket()
+        {
+            OpenOnATicket(() => EndRoundOn("7", 0));
+            Console("click CalimTicketButton");
+            WaitFor(() => Active("WinClaimPopup"), 5);
+            WaitFor(() => Text("m_Coins") == "10100.00", 5);
+            WaitFor(() => Text("HistoryRow_1/statusText") == "Claimed", 5);
+        }
+
+        [Fact]
+        public void ClaimAllFromTheInfoPanelPaysEveryWinningTicket()
+        {
+            Open(() => { Ticket(2, 10); Ticket(2, 20); Ticket(3, 10); EndRoundOn("2", 0); });
+            Console("click m_InfoButton");
+            Console("click AllClaimButton");
+            WaitFor(() => Text("m_Coins") == "10290.00", 5);
+            WaitFor(() => Text("HistoryRow_2/statusText") == "Claimed" && Text("HistoryRow_3/statusText") == "Claimed", 5);
+            Assert.Equal("Lost", Text("HistoryRow_1/statusText"));
+        }
+
+        [Fact]
+        public void ClaimAllFromTheTablePaysEveryWinningTicket()
+        {
+            Open(() => { Ticket(6, 10); Ticket(6, 5); EndRoundOn("6", 0); });
+            Console("click AllClaimHomeButton");
+            WaitFor(() => Text("m_Coins") == "10150.00", 5);
+            Assert.Equal("0", Text("m_TotalWinAmount"));
+        }
+
+        [Fact]
+        public void ThePrintButtonSwitchesItsLabel()
+        {
+            Open();
+            Assert.Equal("Print ON", Text("m_PrintButtonText"));
+            Console("click m_PrintButton");
+            Assert.Equal("Print OFF", Text("m_PrintButtonText"));
+        }
+
+        [Fact]
+        public void CloseReturnsToTheMainMenu()
+        {
+            Open();
+            Console("click m_CloseButton");
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+        }
+
+        [Fact]
+        public void LoggingInOnAnotherDeviceSendsTheTableBackToTheLogin()
+        {
+            Open();
+            Thread.Sleep(2500);
+            Assert.Equal("FenroNo", Console("scene"));
+            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            WaitFor(() => Console("scene") == "Login", 6);
+        }
+    }
+}
