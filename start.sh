@@ -3,6 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-# From the exe's folder: the printers write their barcode images under the working directory.
+# From beside the exe: the games save barcode images under a Windows path, a relative folder here.
 cd bin/Debug/net48
 exec mono Program.exe "$@"

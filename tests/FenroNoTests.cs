@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using FenroNo;
@@ -12,13 +10,15 @@ using static Tests.Harness;
 
 namespace Tests
 {
-    public class FenroNoTests
+    /// <summary>FenroNo, the twelve cards, from the main menu on the server and printer
+    /// stand-ins.</summary>
+    public class FenroNoTests : DrawGame
     {
-        const string GameId = "fenrono", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
+        public FenroNoTests() : base("FenroNo", "fenrono") { }
 
         /// <summary>Logs in and opens FenroNo from the menu; setUp runs first on the fresh server
         /// state. A terminal without a printer (a mobile device) is the scene with the printer off.</summary>
-        static void Open(Action setUp = null, bool printer = true)
+        void Open(Action setUp, bool printer = true)
         {
             Load("Login");
             setUp?.Invoke();
@@ -37,49 +37,9 @@ namespace Tests
             WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
         }
 
-        /// <summary>A ticket placed on the server for demo, as the game sends it (card, amount, ...): its id.</summary>
-        static string Ticket(params int[] cardsAndAmounts)
-        {
-            var draws = string.Join(",", Enumerable.Range(0, cardsAndAmounts.Length / 2).Select(i =>
-                $"{{\"drawno\":\"{cardsAndAmounts[2 * i]}\",\"drawqty\":1,\"drawtotal\":{cardsAndAmounts[2 * i + 1]},\"label\":\"{cardsAndAmounts[2 * i + 1]}\"}}"));
-            return (string)JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"0\",\"draws\":[{draws}]}}"))["ticketData"]["ticketid"];
-        }
+        double Coins() => (double)JObject.Parse(Balance())["balance"];
 
-        static void EndRoundOn(string drawno, int seconds) =>
-            Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":1,\"seconds\":{seconds}}}");
-
-        static double Balance() => (double)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
-
-        static JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
-
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-
-        static T Find<T>(string name) where T : Component => Player.Run(() => PlayerConsole.Find(name).GetComponent<T>());
-
-        /// <summary>The text of the newest PDF under ~/PDF that holds the texts given (a ticket id).</summary>
-        static string Printed(params string[] holding)
-        {
-            string found = null;
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
-            WaitFor(() =>
-            {
-                if (!Directory.Exists(folder)) return false;
-                foreach (var f in new DirectoryInfo(folder).GetFiles("*.pdf").OrderByDescending(f => f.LastWriteTimeUtc).Take(20))
-                    if (holding.All(Run("pdftotext", "-layout \"" + f.FullName + "\" -").Contains)) { found = f.FullName; return true; }
-                return false;
-            }, 30);
-            return Run("pdftotext", "-layout \"" + found + "\" -") + Run("pdfimages", "-list \"" + found + "\"");
-        }
-
-        static string Run(string exe, string args)
-        {
-            using (var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false }))
-            {
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
-            }
-        }
+        JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         [Fact]
         public void ABetOnACardTakesTheChipsValueAndStacksIt()
@@ -128,7 +88,7 @@ namespace Tests
             WaitFor(() => Tickets().Count == 1, 5);
             var draws = (JArray)JObject.Parse(Get($"/api/app/printticket?ticketid={Tickets()[0]["ticketId"]}&id={DemoId}"))["drawData"];
             Assert.Equal(Enumerable.Range(1, 12).Select(n => $"{n}:{10 * n}"), draws.Select(d => $"{d["drawno"]}:{d["drawtotal"]}"));
-            Assert.Equal(10000 - 780, Balance());
+            Assert.Equal(10000 - 780, Coins());
         }
 
         [Fact]
@@ -201,22 +161,23 @@ namespace Tests
             Console("click Card_3");
             Console("click Card_4");
             Console("click Card_4");
+            var since = DateTime.UtcNow;
             Console("click m_BetButton");
             WaitFor(() => Tickets().Count == 1, 5);
             var id = (string)Tickets()[0]["ticketId"];
-            var ticket = Printed("Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game Name: FenroNo", ticket);
             Assert.Contains("Game ID: fenrono", ticket);
             Assert.Contains("Total Point: 30", ticket);
             Assert.Matches(@"\n\s*10\s+20\s*\n", ticket);
             Assert.Matches(@"\n\s*1\s+0\s+image\s+512\s+128", ticket);
-            Assert.Equal(9970, Balance());
+            Assert.Equal(9970, Coins());
         }
 
         [Fact]
         public void AtElevenSecondsUnsentBetsComeOffAndBettingLocks()
         {
-            Open(() => EndRoundOn("6", 16));
+            Open(() => EndRoundWith("6", 1, 16));
             Console("click Chip_10");
             Console("click Card_5");
             WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "", 8);
@@ -229,7 +190,7 @@ namespace Tests
         {
             string thrown = null;
             Action<LogType, string> onLog = (t, m) => { if (t == LogType.Exception) thrown = m; };
-            Open(() => EndRoundOn("12", 18));
+            Open(() => EndRoundWith("12", 1, 18));
             UnityEngine.Debug.Logged += onLog;
             try
             {
@@ -248,25 +209,25 @@ namespace Tests
             Console("submit claimInputField");
             WaitFor(() => Active("WinClaimPopup"), 5);
             WaitFor(() => Text("m_Coins") == "10100.00", 5);
-            Assert.Equal(10100, Balance());
+            Assert.Equal(10100, Coins());
         }
 
         [Fact]
         public void WithoutAPrinterAWinLeftUntakenShowsAtTheStart_TakeAddsIt()
         {
-            Open(() => { Ticket(5, 10); EndRoundOn("5", 0); }, printer: false);
+            Open(() => { Ticket(("5", 10)); EndRoundWith("5", 1, 0); }, printer: false);
             WaitFor(() => Active("m_TakeButton") && Text("m_WinNumber") == "5", 5);
             Assert.Equal("110", Text("m_TotalWinAmount_Popup"));
             Console("click m_TakeButton");
             Assert.False(Active("TakeWinPopUp"));
             WaitFor(() => Text("m_Coins") == "10100.00" && Text("m_TotalWinAmount") == "0", 5);
-            Assert.Equal(10100, Balance());
+            Assert.Equal(10100, Coins());
         }
 
         [Fact]
         public void WithoutAPrinterThisRoundsBetsComeBackOnTheCards()
         {
-            Open(() => { Ticket(5, 10, 9, 10); Ticket(5, 20); }, printer: false);
+            Open(() => { Ticket(("5", 10), ("9", 10)); Ticket(("5", 20)); }, printer: false);
             WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "30", 5);
             Assert.Equal("10", Text("Card_9/chipsParrent/Chip(Clone)/chipsValueText"));
             Assert.Equal("40", Text("m_TotalBetPlaced"));
@@ -277,7 +238,7 @@ namespace Tests
         public void ClaimingAWinningTicketByItsIdPaysIt_ALosingOneIsRefused()
         {
             string win = null, lose = null;
-            Open(() => { win = Ticket(8, 10); lose = Ticket(9, 10); EndRoundOn("8", 0); });
+            Open(() => { win = Ticket(("8", 10)); lose = Ticket(("9", 10)); EndRoundWith("8", 1, 0); });
             Console("type claimInputField " + win);
             Console("submit claimInputField");
             WaitFor(() => Active("WinClaimPopup"), 5);
@@ -287,13 +248,13 @@ namespace Tests
             Console("click claimButton");
             WaitFor(() => Active("NoWinPopup"), 5);
             Assert.StartsWith("Better luck next time", Text("NoWinPopup/Text"));
-            Assert.Equal(10090, Balance());
+            Assert.Equal(10090, Coins());
         }
 
         [Fact]
         public void TheLastResultsShowTheirCardsAndADoubleBoostersBadge()
         {
-            Open(() => Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"3\",\"booster\":2,\"seconds\":0}}"));
+            Open(() => EndRoundWith("3", 2, 0));
             var last = (JArray)JObject.Parse(Get($"/api/app/lastresults?adminId={AdminId}&gameId={GameId}&limit=5"))["data"];
             WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<HistoryBase>().Length) == 5, 5);
             var shown = Player.Run(() => UnityEngine.Object.FindObjectsOfType<HistoryBase>()
@@ -307,7 +268,7 @@ namespace Tests
         public void TheInfoPanelListsTheTicketsOfTheDatesPickedAndCloses()
         {
             string id = null;
-            Open(() => id = Ticket(3, 20));
+            Open(() => id = Ticket(("3", 20)));
             Assert.False(Active("InfoPanel"));
             Console("click m_InfoButton");
             WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
@@ -325,7 +286,7 @@ namespace Tests
         [Fact]
         public void TheReportSumsTheDatesPicked_AndPrints()
         {
-            Open(() => { Ticket(3, 20); Ticket(4, 30); EndRoundOn("4", 0); });
+            Open(() => { Ticket(("3", 20)); Ticket(("4", 30)); EndRoundWith("4", 1, 0); });
             Console("click m_InfoButton");
             Console("click m_ResultDetails");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
@@ -338,17 +299,19 @@ namespace Tests
             Console("type ToReportDate " + DateTime.Today.ToString("yyyy-MM-dd"));
             Console("click FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
+            var since = DateTime.UtcNow;
             Console("click PrintReportButton");
-            var report = Printed("Sample Arcade", "From Date : " + from);
+            var report = Printed("From Date : " + from, since);
+            Assert.Contains("Sample Arcade", report);
             Assert.Contains("Sale Point : 50", report);
             Assert.Contains("Win Point : 330", report);
         }
 
         /// <summary>Opens the info panel on the newest ticket of this round and selects its row.</summary>
-        static string OpenOnATicket(Action more = null, params int[] cardsAndAmounts)
+        string OpenOnATicket(Action more = null, params (string, int)[] lines)
         {
             string id = null;
-            Open(() => { id = Ticket(cardsAndAmounts.Length > 0 ? cardsAndAmounts : new[] { 7, 10 }); more?.Invoke(); });
+            Open(() => { id = Ticket(lines.Length > 0 ? lines : new[] { ("7", 10) }); more?.Invoke(); });
             Console("click m_InfoButton");
             WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
             Console("click HistoryRow_1");
@@ -358,7 +321,7 @@ namespace Tests
         [Fact]
         public void TicketDetailsShowTheSelectedTicketUntilClosed()
         {
-            var id = OpenOnATicket(() => EndRoundOn("7", 0));
+            var id = OpenOnATicket(() => EndRoundWith("7", 1, 0));
             Console("click m_DetailsButton");
             WaitFor(() => Text("TicketDetailsPopup/Text") == id, 5);
             Assert.Equal("10", Text("m_PlayedAmount"));
@@ -376,15 +339,16 @@ namespace Tests
             Console("click CancelTicketButton");
             WaitFor(() => Text("HistoryRow_1/statusText") == "Cancelled", 5);
             WaitFor(() => Text("m_Coins") == "10000.00", 5);
-            Assert.Equal(10000, Balance());
+            Assert.Equal(10000, Coins());
         }
 
         [Fact]
         public void ReprintPrintsTheSelectedTicketAgainWithCards3And4InPlace()
         {
-            var id = OpenOnATicket(null, 3, 10, 4, 20);
+            var id = OpenOnATicket(null, ("3", 10), ("4", 20));
+            var since = DateTime.UtcNow;
             Console("click ReprintButton");
-            var ticket = Printed("Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Total Point: 30", ticket);
             Assert.Matches(@"\n\s*10\s+20\s*\n", ticket);
         }
@@ -392,7 +356,7 @@ namespace Tests
         [Fact]
         public void ClaimFromTheHistoryPaysTheSelectedTicket()
         {
-            OpenOnATicket(() => EndRoundOn("7", 0));
+            OpenOnATicket(() => EndRoundWith("7", 1, 0));
             Console("click CalimTicketButton");
             WaitFor(() => Active("WinClaimPopup"), 5);
             WaitFor(() => Text("m_Coins") == "10100.00", 5);
@@ -402,7 +366,7 @@ namespace Tests
         [Fact]
         public void ClaimAllFromTheInfoPanelPaysEveryWinningTicket()
         {
-            Open(() => { Ticket(2, 10); Ticket(2, 20); Ticket(3, 10); EndRoundOn("2", 0); });
+            Open(() => { Ticket(("2", 10)); Ticket(("2", 20)); Ticket(("3", 10)); EndRoundWith("2", 1, 0); });
             Console("click m_InfoButton");
             Console("click AllClaimButton");
             WaitFor(() => Text("m_Coins") == "10290.00", 5);
@@ -413,7 +377,7 @@ namespace Tests
         [Fact]
         public void ClaimAllFromTheTablePaysEveryWinningTicket()
         {
-            Open(() => { Ticket(6, 10); Ticket(6, 5); EndRoundOn("6", 0); });
+            Open(() => { Ticket(("6", 10)); Ticket(("6", 5)); EndRoundWith("6", 1, 0); });
             Console("click AllClaimHomeButton");
             WaitFor(() => Text("m_Coins") == "10150.00", 5);
             Assert.Equal("0", Text("m_TotalWinAmount"));

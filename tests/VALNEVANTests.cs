@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -12,13 +10,15 @@ using static Tests.Harness;
 
 namespace Tests
 {
-    public class VALNEVANTests
+    /// <summary>VALNEVAN, the twelve icons with grouped and special bets, from the main menu on the
+    /// server and printer stand-ins.</summary>
+    public class VALNEVANTests : DrawGame
     {
-        const string GameId = "valnevan", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
+        public VALNEVANTests() : base("VALNEVAN", "valnevan") { }
 
         /// <summary>Logs in and opens VALNEVAN from the menu; setUp runs first on the fresh server
         /// state. A terminal without a printer is the scene with the printer unticked.</summary>
-        static void Open(Action setUp = null, bool printer = true)
+        void Open(Action setUp, bool printer = true)
         {
             Load("Login");
             setUp?.Invoke();
@@ -37,45 +37,15 @@ namespace Tests
             WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
         }
 
-        /// <summary>A ticket placed on the server for demo, as the game sends it: its id.</summary>
-        static string Ticket(string drawno, double amount) =>
+        /// <summary>A ticket of one number, labelled with it as the game labels a spot: its id.</summary>
+        string Bet(string drawno, int amount) =>
             (string)JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"{amount}\",\"draws\":[{{\"drawno\":\"{drawno}\",\"drawqty\":{amount},\"drawtotal\":{amount},\"label\":\"{drawno}\"}}]}}"))["ticketData"]["ticketid"];
 
-        static double Balance() => (double)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
+        double Coins() => (double)JObject.Parse(Balance())["balance"];
 
-        static JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
-
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
+        JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         static T Find<T>(string name) where T : Component => Player.Run(() => PlayerConsole.Find(name).GetComponent<T>());
-
-        /// <summary>The text of the newest PDF under ~/PDF that holds the texts given (a ticket id).</summary>
-        static string Printed(params string[] holding)
-        {
-            string found = null;
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
-            WaitFor(() =>
-            {
-                if (!Directory.Exists(folder)) return false;
-                foreach (var f in new DirectoryInfo(folder).GetFiles("*.pdf").OrderByDescending(f => f.LastWriteTimeUtc).Take(20))
-                {
-                    var text = Run("pdftotext", "-layout \"" + f.FullName + "\" -");
-                    if (holding.All(text.Contains)) { found = f.FullName; return true; }
-                }
-                return false;
-            }, 30);
-            return Run("pdftotext", "-layout \"" + found + "\" -") + Run("pdfimages", "-list \"" + found + "\"");
-        }
-
-        static string Run(string exe, string args)
-        {
-            using (var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false }))
-            {
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
-            }
-        }
 
         [Fact]
         public void ChipsSetTheStake_PlusAndMinusStepItByOneButNotBelowOne()
@@ -129,7 +99,7 @@ namespace Tests
             var draws = (JArray)JObject.Parse(Get($"/api/app/printticket?ticketid={Tickets()[0]["ticketId"]}&id={DemoId}"))["drawData"];
             Assert.Equal(new[] { "1", "2", "3" }, draws.Select(d => (string)d["drawno"]));
             Assert.All(draws, d => { Assert.Equal(10.0, (double)d["drawtotal"], 3); Assert.Equal("1-2-3", (string)d["label"]); });
-            Assert.Equal(9970, Balance());
+            Assert.Equal(9970, Coins());
         }
 
         [Fact]
@@ -236,10 +206,11 @@ namespace Tests
             Console("click Chip_10");
             Console("click Spot_5");
             Console("click Spot_1-2-3");
+            var since = DateTime.UtcNow;
             Console("click m_BetButton");
             WaitFor(() => Tickets().Count == 1, 5);
             var id = (string)Tickets()[0]["ticketId"];
-            var ticket = Printed("Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game ID: valnevan", ticket);
             Assert.Contains("Terminal: demo", ticket);
             Assert.Contains("Total Point: 20", ticket);
@@ -247,7 +218,7 @@ namespace Tests
             Assert.Matches(@"3\s+3\.33\s+5\s+10", ticket);
             Assert.Matches(@"\n\s*1\s+0\s+image\s+512\s+128", ticket);
             Assert.Equal("0", Text("m_TotalBetPlaced"));
-            Assert.Equal(9980, Balance());
+            Assert.Equal(9980, Coins());
         }
 
         [Fact]
@@ -289,10 +260,10 @@ namespace Tests
             Assert.Equal("110", Text("m_TotalWinAmount_Popup"));
             Assert.Equal("5", Text("m_WinNumber"));
             Assert.Equal("m_Icon5", Player.Run(() => PlayerConsole.Find("Ticket_" + (next + 1) + "/Icon").GetComponent<Image>().sprite.name));
-            Assert.Equal(9990, Balance());
+            Assert.Equal(9990, Coins());
             Console("click m_TakeButton");
             WaitFor(() => Text("m_Coins") == "10100.00", 5);
-            Assert.Equal(10100, Balance());
+            Assert.Equal(10100, Coins());
             Assert.False(Active("TakeWinPopUp"));
         }
 
@@ -334,7 +305,7 @@ namespace Tests
         public void ClaimingAWinningTicketByItsIdPaysIt_ALosingOneIsRefused()
         {
             string win = null, lose = null;
-            Open(() => { win = Ticket("5", 10); lose = Ticket("6", 10); EndRound(GameId, "5", 0); });
+            Open(() => { win = Bet("5", 10); lose = Bet("6", 10); EndRound(GameId, "5", 0); });
             Console("type claimInputField " + win);
             Console("submit claimInputField");
             WaitFor(() => Active("WinClaimPopup"), 5);
@@ -344,14 +315,14 @@ namespace Tests
             Console("click claimButton");
             WaitFor(() => Active("NoWinPopup"), 5);
             Assert.StartsWith("Better luck next time", Text("NoWinPopup/Text"));
-            Assert.Equal(10090, Balance());
+            Assert.Equal(10090, Coins());
         }
 
         [Fact]
         public void TheHistoryListsTheTicketsOfTheDatesPicked()
         {
             string id = null;
-            Open(() => id = Ticket("3", 20));
+            Open(() => id = Bet("3", 20));
             Console("click m_InfoPanelButton");
             WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
             Assert.Equal("20", Text("HistoryRow_1/playedText"));
@@ -369,7 +340,7 @@ namespace Tests
         [Fact]
         public void TheReportSumsTheDatesPicked_AndPrints()
         {
-            Open(() => { Ticket("3", 20); Ticket("4", 30); EndRound(GameId, "4", 0); });
+            Open(() => { Bet("3", 20); Bet("4", 30); EndRound(GameId, "4", 0); });
             Console("click m_InfoPanelButton");
             Console("click m_ResultDetails");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
@@ -386,17 +357,19 @@ namespace Tests
             Console("type FromReportDate " + from);
             Console("click FetchWithSelectedDateReport");
             WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<ReportDetailsData>().Length) == 1, 5);
+            var since = DateTime.UtcNow;
             Console("click PrintReportButton");
-            var report = Printed("Dream Casino", "From Date : " + from, "To Date : " + DateTime.Today.ToString("yyyy-MM-dd"));
+            var report = Printed("From Date : " + from, since);
+            Assert.Contains("Dream Casino", report);
             Assert.Contains("Sale Point : 50", report);
             Assert.Contains("Win Point : 330", report);
         }
 
         /// <summary>Opens the info panel on a ticket of this round and selects its row.</summary>
-        static string OpenOnATicket(Action more = null)
+        string OpenOnATicket(Action more = null)
         {
             string id = null;
-            Open(() => { id = Ticket("7", 10); more?.Invoke(); });
+            Open(() => { id = Bet("7", 10); more?.Invoke(); });
             Console("click m_InfoPanelButton");
             WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
             Console("click HistoryRow_1");
@@ -423,11 +396,11 @@ namespace Tests
             Console("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketMessageBox/Text") == "Ticket cancelled successfully", 5);
             WaitFor(() => Text("HistoryRow_1/statusText") == "Cancelled", 5);
-            Assert.Equal(10000, Balance());
+            Assert.Equal(10000, Coins());
             WaitFor(() => Text("m_Coins") == "10000.00", 5);
             WaitFor(() => !Active("cancelTicketMessageBox"), 4);
 
-            Ticket("8", 10);
+            Bet("8", 10);
             EndRound(GameId, "8", 0);
             Console("click HistoryRefresh");
             WaitFor(() => Text("HistoryRow_1/statusText") == "Won", 5);
@@ -440,8 +413,9 @@ namespace Tests
         public void ReprintPrintsTheSelectedTicketAgain()
         {
             var id = OpenOnATicket();
+            var since = DateTime.UtcNow;
             Console("click ReprintButton");
-            var ticket = Printed("Ticket ID: " + id);
+            var ticket = Printed("Ticket ID: " + id, since);
             Assert.Contains("Total Point: 10", ticket);
             Assert.Matches(@"\n7\s+10\s*\n", ticket);
         }
@@ -450,7 +424,7 @@ namespace Tests
         public void ClaimFromTheHistoryPaysTheSelectedTicket()
         {
             string win = null;
-            Open(() => { win = Ticket("7", 10); Ticket("9", 10); EndRound(GameId, "7", 0); });
+            Open(() => { win = Bet("7", 10); Bet("9", 10); EndRound(GameId, "7", 0); });
             Console("click m_InfoPanelButton");
             WaitFor(() => Text("HistoryRow_2/ticketIdText") == win, 5);
             Console("click HistoryRow_2");
@@ -463,7 +437,7 @@ namespace Tests
         [Fact]
         public void ClaimAllPaysEveryWinningTicket()
         {
-            Open(() => { Ticket("2", 10); Ticket("2", 20); Ticket("3", 10); EndRound(GameId, "2", 0); });
+            Open(() => { Bet("2", 10); Bet("2", 20); Bet("3", 10); EndRound(GameId, "2", 0); });
             Console("click m_InfoPanelButton");
             Console("click AllClaimButton");
             WaitFor(() => Text("m_Coins") == "10290.00", 5);
@@ -532,7 +506,7 @@ namespace Tests
         [Fact]
         public void WithoutAPrinterThisRoundsBetsComeBackOnTheTableWhenItOpens()
         {
-            Open(() => { Ticket("5", 10); Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"30\",\"draws\":[{{\"drawno\":\"4\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}},{{\"drawno\":\"5\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}},{{\"drawno\":\"6\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}}]}}"); }, printer: false);
+            Open(() => { Bet("5", 10); Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"30\",\"draws\":[{{\"drawno\":\"4\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}},{{\"drawno\":\"5\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}},{{\"drawno\":\"6\",\"drawqty\":10,\"drawtotal\":10,\"label\":\"4-5-6\"}}]}}"); }, printer: false);
             WaitFor(() => Text("Spot_4-5-6/m_BetInfo/m_BetInfoValue") == "30", 5);
             Assert.Equal("10", Text("Spot_5/chipsParrent/Chip(Clone)/chipsValueText"));
             Assert.Equal("20", Text("Spot_5/m_BetInfo/m_BetInfoValue"));
