@@ -162,8 +162,8 @@ namespace Tests
             Console("click Bet_3");
             Console("click Bet_3");
             Console("click m_BetButton");
-            WaitFor(() => Chip("Bet_3") == "", 1);
-            var tickets = JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}"))["data"];
+            JToken tickets = null;
+            WaitFor(() => Chip("Bet_3") == "" && (tickets = JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}"))["data"]).Any(), 5);
             var id = (string)tickets.Single()["ticketId"];
             Assert.Equal(30, (int)tickets[0]["played"]);
             var ticket = Printed("Ticket ID: " + id, since);
