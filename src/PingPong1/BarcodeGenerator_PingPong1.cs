@@ -112,7 +112,7 @@ namespace PingPong1
         /// outside that range is logged and ignored; a repeated drawno keeps the last value. The
         /// cast truncates drawtotal, so 12.9 becomes 12.
         /// </summary>
-        public void SetBetValuesFromDraws(List<Lucky12Fruit.ApiHandler.SimpleDraw> draws)
+        public void SetBetValuesFromDraws(List<ApiHandler.SimpleDraw> draws)
         {
             // Reset all to 0
             m_BetValue1 = m_BetValue2 = m_BetValue3 = m_BetValue4 = m_BetValue5 = m_BetValue6 = 0;
