@@ -56,10 +56,11 @@ namespace Tests
         /// <summary>Bets 100 on a slot and sends the bet; answers the ticket's id.</summary>
         static string BetAndPrint(int slot)
         {
+            var before = Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText);
             Console("click Chip100");
             Console("click Slot_" + slot);
             Console("click m_BetButton");
-            WaitFor(() => UIManager.Instance.barcodeGenerator.barcodeText != "1234567890", 5);
+            WaitFor(() => UIManager.Instance.barcodeGenerator.barcodeText != before, 5);
             return Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText);
         }
 
@@ -245,7 +246,7 @@ namespace Tests
             WaitFor(() => PlayerConsole.Find("Crow").activeSelf, 10);
             Assert.False(Interactable("Slot_1"));
             WaitFor(() => !PlayerConsole.Find("Crow").activeSelf && Text("m_TotalWinAmount") == "1100", 12);
-            Assert.Equal("5", Player.Run(() => GameHistoryHandler.Instance.m_HistoryBaseParent.GetChild(0).GetComponent<HistoryBase>().m_BaseDrawNo.text));
+            WaitFor(() => GameHistoryHandler.Instance.m_HistoryBaseParent.GetChild(0).GetComponent<HistoryBase>().m_BaseDrawNo.text == "5", 3);
             Assert.True(Interactable("Slot_1"));
         }
 
