@@ -261,6 +261,20 @@ namespace Tests
             Assert.Equal("Slot_1 is not interactable", Console("click Slot_1"));
         }
 
+        [Fact]
+        public void PausingDropsTheUnsentBetsAndResumingReloadsTheBalance()
+        {
+            Open();
+            Console("click Slot_1");
+            Assert.Equal("9990.00", Text("m_Coins"));
+            // What the player sends the game when the app goes to the background and comes back.
+            Player.Run(() => ApiHandler.Instance.gameObject.SendMessage("OnApplicationPause", true));
+            WaitFor(() => Stake(1) == "", 1);
+            Assert.Equal("9990.00", Text("m_Coins"));
+            Player.Run(() => ApiHandler.Instance.gameObject.SendMessage("OnApplicationPause", false));
+            WaitFor(() => Text("m_Coins") == "10000.00", 5);
+        }
+
         // ---------------------------------------------------------------- claims
 
         [Fact]
