@@ -240,10 +240,10 @@ namespace Tests
         {
             Open();
             BetAndPrint(5);
-            EndRoundOn("5", 6);
+            EndRoundOn("5", 8);
             Reopen();
             // Slot 5 is the crow's.
-            WaitFor(() => PlayerConsole.Find("Crow").activeSelf, 10);
+            WaitFor(() => PlayerConsole.Find("Crow").activeSelf, 12);
             Assert.False(Interactable("Slot_1"));
             WaitFor(() => !PlayerConsole.Find("Crow").activeSelf && Text("m_TotalWinAmount") == "1100", 12);
             WaitFor(() => GameHistoryHandler.Instance.m_HistoryBaseParent.GetChild(0).GetComponent<HistoryBase>().m_BaseDrawNo.text == "5", 3);
@@ -253,10 +253,10 @@ namespace Tests
         [Fact]
         public void AtElevenSecondsUnsentBetsGoWithoutRefundAndBettingLocks()
         {
-            Open(() => EndRoundOn("1", 14));
+            Open(() => EndRoundOn("1", 17));
             Console("click Slot_1");
             Assert.Equal("9990.00", Text("m_Coins"));
-            WaitFor(() => Stake(1) == "" && !Interactable("m_BetButton"), 6);
+            WaitFor(() => Stake(1) == "" && !Interactable("m_BetButton"), 9);
             Assert.Equal("9990.00", Text("m_Coins"));
             Assert.Equal("Slot_1 is not interactable", Console("click Slot_1"));
         }

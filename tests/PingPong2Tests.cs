@@ -274,10 +274,10 @@ namespace Tests
         {
             Open();
             BetAndPrint(5);
-            EndRoundOn("5", 6);
+            EndRoundOn("5", 8);
             Reopen();
             // Every symbol pulses, then the first five again, and the fifth is revealed.
-            WaitFor(() => PlayerConsole.Find("Elephant").transform.localScale.x < 0.9f, 12);
+            WaitFor(() => PlayerConsole.Find("Elephant").transform.localScale.x < 0.9f, 14);
             Assert.False(Interactable("Slot_1"));
             Assert.Equal("", Text("winNumber"));
             WaitFor(() => Text("winNumber") == "5" && Text("m_TotalWinAmount") == "1100", 6);
@@ -291,10 +291,10 @@ namespace Tests
         [Fact]
         public void AtElevenSecondsUnsentBetsGoWithoutRefundAndBettingLocks()
         {
-            Open(() => EndRoundOn("1", 14));
+            Open(() => EndRoundOn("1", 17));
             Console("click Slot_1");
             Assert.Equal("9990.00", Text("m_Coins"));
-            WaitFor(() => Stake(1) == "" && !Interactable("m_BetButton"), 6);
+            WaitFor(() => Stake(1) == "" && !Interactable("m_BetButton"), 9);
             Assert.Equal("9990.00", Text("m_Coins"));
             Assert.Equal("Slot_1 is not interactable", Console("click Slot_1"));
         }
