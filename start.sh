@@ -3,5 +3,5 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+cd bin/Debug/net48  # the printers write their barcode files beside the program
+exec mono Program.exe "$@"

@@ -59,7 +59,7 @@ namespace UnityEngine
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter) Player.Run(SubmitSelected);
                         Thread.Sleep(50);
                         return "";
-                    case "click": return Player.Run(() => Click(Find(arg)));
+                    case "click": return Player.Run(() => Click(Find(arg), rest == "right"));
                     case "type": return Player.Run(() => Type(Find(arg), parts.Length > 2 ? rest : ""));
                     case "submit": return Player.Run(() => Submit(Find(arg)));
                     case "toggle": return Player.Run(() => Toggle(Find(arg), rest == "on"));
@@ -85,10 +85,11 @@ namespace UnityEngine
             return all[0];
         }
 
-        static string Click(GameObject go)
+        /// <summary>A left click, or with "right" a right click (which Unity's buttons ignore).</summary>
+        static string Click(GameObject go, bool right)
         {
             if (!go.activeInHierarchy) return go.name + " is not active";
-            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
+            var ev = new PointerEventData(EventSystem.current) { button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left, pointerPress = go };
             var target = go;
             while (target != null && !target.GetComponents<IEventSystemHandler>().Any()) target = target.transform.parent?.gameObject;
             if (target == null) return go.name + " has nothing to click";
