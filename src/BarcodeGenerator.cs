@@ -1000,6 +1000,7 @@ public class BarcodeGenerator : MonoBehaviour
             currentY += lineSpacing;
 
             g.DrawString("** Duplicate Ticket **", normalFont, Brushes.Black, new PointF(currentX + 30, currentY));
+            ResetCardPoints();
         };
 
         try

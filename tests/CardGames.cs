@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using static Tests.Harness;
 
 namespace Tests
@@ -43,6 +44,37 @@ namespace Tests
             Post("/api/app/transfer", $"{{\"receiverId\":\"demo\",\"id\":\"64a1f0c2e4b0a1b2c3d4e502\",\"amount\":\"{amount}\",\"password\":\"pass123\"}}");
             var pending = JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"].Select(r => (string)r["_id"]);
             Post("/api/app/receive", $"{{\"id\":\"{DemoId}\",\"receiveData\":[\"{string.Join("\",\"", pending)}\"]}}");
+        }
+
+        /// <summary>The stake shown on a card's spot ("" for none).</summary>
+        public static string Stake(string card) => Text("Table/Bet_" + card + "/Chips/Chip(Clone)/chipsValueText");
+        public static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
+        public static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
+
+        /// <summary>Picks the chip, clicks each spot and prints; answers the new ticket's id.</summary>
+        public static string PrintTicket(string gameId, string chip, params string[] spots)
+        {
+            int before = Tickets(gameId).Length;
+            Console("click Chip" + chip);
+            foreach (var spot in spots) Console("click " + spot);
+            Console("click m_BetButton");
+            WaitFor(() => Tickets(gameId).Length > before, 5);
+            return (string)Tickets(gameId).Last()["ticketid"];
+        }
+
+        /// <summary>Opens the info panel and waits for its list to show the newest ticket.</summary>
+        public static void OpenInfoPanel(string newest)
+        {
+            Console("click m_InfoButton");
+            WaitFor(() => Active("Row0") && Text("Row0/ticketIdText") == newest, 5);
+        }
+
+        /// <summary>Logs demo in on another device, with the menu's socket check gone so that only
+        /// the game's own check answers.</summary>
+        public static void LogInElsewhere()
+        {
+            Player.Run(() => UnityEngine.Object.Destroy(SocketIOManager.Instance.gameObject));
+            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
         }
 
         public static JObject Ticket(string ticketId) =>

@@ -15,27 +15,7 @@ namespace Tests
 
         static void Open(Action setUp = null) => OpenAfter(Game, setUp ?? (() => { }));
 
-        static string Stake(string card) => Text("Table/Bet_" + card + "/Chips/Chip(Clone)/chipsValueText");
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
-
-        /// <summary>Stakes the chip on each card and prints; answers the ticket id.</summary>
-        static string Print(string chip, params string[] spots)
-        {
-            int before = Tickets(GameId).Length;
-            Console("click Chip" + chip);
-            foreach (var spot in spots) Console("click " + spot);
-            Console("click m_BetButton");
-            WaitFor(() => Tickets(GameId).Length > before, 5);
-            return (string)Tickets(GameId).Last()["ticketid"];
-        }
-
-        /// <summary>Opens the info panel and waits for its list to show the newest ticket.</summary>
-        static void OpenInfoPanel(string newest)
-        {
-            Console("click m_InfoButton");
-            WaitFor(() => Active("Row0") && Text("Row0/ticketIdText") == newest, 5);
-        }
+        static string Print(string chip, params string[] spots) => PrintTicket(GameId, chip, spots);
 
         [Fact]
         public void AChipPicksTheStakeAndEachClickStakesItOnTheCard()
@@ -93,12 +73,11 @@ namespace Tests
             Console("click Bet_QS");
             Console("click AllClubsBet");
             Console("click Bet_JH right");
-            Assert.Equal("", Stake("JH"));
+            WaitFor(() => Stake("JH") == "", 1);
             Assert.Equal("9960.00", Text("m_Coins"));
             Assert.Equal("40", Text("m_TotalBetPlaced"));
             Console("click m_ClearButton");
-            Thread.Sleep(100);
-            Assert.Equal("", Stake("QS"));
+            WaitFor(() => Stake("QS") == "", 1);
             Assert.Equal("", Stake("KC"));
             Assert.Equal("10000.00", Text("m_Coins"));
         }
@@ -385,9 +364,7 @@ namespace Tests
         public void ALoginOnAnotherDeviceShowsThePopupAndGoesBackToTheLoginScreen()
         {
             Open();
-            // The menu's socket check would answer too: without it only the game's own check runs.
-            Player.Run(() => UnityEngine.Object.Destroy(SocketIOManager.Instance.gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
         }
