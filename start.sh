@@ -3,5 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-cd bin/Debug/net48  # the printers write their barcode files beside the program
+# From beside the exe: the games save barcode images under a Windows path, a relative folder here.
+cd bin/Debug/net48
 exec mono Program.exe "$@"

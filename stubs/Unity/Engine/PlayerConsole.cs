@@ -1,5 +1,6 @@
 // The console of the engine stand-in, its screen: commands, one a line, that act on the active
-// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit).
+// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit);
+// "click NAME right" clicks with the right mouse button.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -85,7 +86,6 @@ namespace UnityEngine
             return all[0];
         }
 
-        /// <summary>A left click, or with "right" a right click (which Unity's buttons ignore).</summary>
         static string Click(GameObject go, bool right)
         {
             if (!go.activeInHierarchy) return go.name + " is not active";
