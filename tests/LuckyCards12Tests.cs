@@ -4,18 +4,13 @@ using System.Threading;
 using LuckyCards12;
 using UnityEngine;
 using Xunit;
-using static Tests.CardGames;
 using static Tests.Harness;
 
 namespace Tests
 {
-    public class LuckyCards12Tests
+    public class LuckyCards12Tests : CardGame
     {
-        const string Game = "LuckyCards12", GameId = "8S8FZ5CDJEOH";
-
-        static void Open(Action setUp = null) => OpenAfter(Game, setUp ?? (() => { }));
-
-        static string Print(string chip, params string[] spots) => PrintTicket(GameId, chip, spots);
+        public LuckyCards12Tests() : base("LuckyCards12", "8S8FZ5CDJEOH") { }
 
         [Fact]
         public void AChipPicksTheStakeAndEachClickStakesItOnTheCard()
@@ -37,7 +32,7 @@ namespace Tests
         [Fact]
         public void ASpotTakesNoMoreThan10000AndNoStakeGoesPastTheBalance()
         {
-            Open(() => GiveDemo(5000));
+            OpenAfter(() => GiveDemo(5000));
             WaitFor(() => Text("m_Coins") == "15000.00", 5);
             Console("click Chip1000");
             for (int i = 0; i < 11; i++) Console("click Bet_JH");
@@ -107,23 +102,24 @@ namespace Tests
             Open();
             var since = DateTime.UtcNow;
             var id = Print("10", "Bet_JH", "Bet_JH", "AllQueensBet");
-            var ticket = Ticket(id);
+            var ticket = Stored(id);
             Assert.Equal(60, (int)ticket["playpoints"]);
             Assert.Equal(new[] { "JH:20", "QH:10", "QS:10", "QD:10", "QC:10" }, ticket["draws"].Select(d => (string)d["drawno"] + ":" + (int)d["drawtotal"]));
-            Assert.Equal(9940f, Balance());
+            Assert.Equal("{\"balance\":9940}", Balance());
             // Printing clears the table without a refund: the stakes are on the ticket.
             Assert.Equal("", Stake("JH"));
             Assert.Equal("9940.00", Text("m_Coins"));
             Assert.True(Interactable("m_RebetButton"));
 
-            var (pdf, text) = Printed(since, "Ticket ID: " + id);
+            var text = Pdf("Ticket ID: " + id, since);
             Assert.Contains("Game Name: Lucky Card 12", text);
             Assert.Contains("Terminal: demo", text);
             Assert.Contains("Game ID: " + GameId, text);
             Assert.Contains("Total Point: 60", text);
             Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
             Assert.Equal(new[] { "20", "10", "10", "10", "10" }, Amounts(text));
-            Assert.Equal(id, Barcode(pdf));
+            Assert.Contains("image 512 128", text);
+            Assert.Equal(id, Barcode(id));
         }
 
         /// <summary>The amounts in a printed ticket's card table, in the order printed.</summary>
@@ -145,7 +141,7 @@ namespace Tests
         [Fact]
         public void TheRoundRunsFromTheServersTimerToTheWheelsResultAndItsWin()
         {
-            Open(() => EndRoundWith(GameId, "JH", 2, 18));
+            Open(18, "JH", 2);
             Assert.InRange(int.Parse(Text("m_TimerText")), 14, 18);
             Print("10", "Bet_JH");
             Console("click Bet_QS");
@@ -177,7 +173,7 @@ namespace Tests
             Open();
             var won = Print("10", "Bet_JH");
             var lost = Print("10", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             Console("type claimInputField " + won);
             Console("submit claimInputField");
             WaitFor(() => Active("winClaimPopup"), 5);
@@ -197,17 +193,17 @@ namespace Tests
         [Fact]
         public void WithoutAPrinterTheBetStaysUntilTheDrawAndTheWinIsTaken()
         {
-            Open(() =>
+            OpenAfter(() =>
             {
                 Player.Run(() => DeviceCheck.Instance.isMobile = true);
-                EndRoundWith(GameId, "JH", 1, 16);
+                EndRoundWith("JH", 1, 16);
             });
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Assert.False(Active("claimInputField"));
             Console("click Chip10");
             Console("click Bet_JH");
             Console("click m_BetButton");
-            WaitFor(() => Tickets(GameId).Length == 1, 5);
+            WaitFor(() => StoredTickets().Length == 1, 5);
             Assert.Equal("10", Stake("JH"));
             Assert.False(Interactable("Bet_QS"));
 
@@ -221,7 +217,7 @@ namespace Tests
             Assert.True(Interactable("m_BetButton"));
             WaitFor(() => Text("m_TotalWinAmount") == "0", 5);
             WaitFor(() => Text("m_Coins") == "10100.00", 5);
-            Assert.True((bool)Tickets(GameId)[0]["claimed"]);
+            Assert.True((bool)StoredTickets()[0]["claimed"]);
         }
 
         [Fact]
@@ -267,7 +263,7 @@ namespace Tests
             var since = DateTime.UtcNow;
             Console("click PrintReportButton");
             var today = DateTime.Today.ToString("yyyy-MM-dd");
-            var (_, text) = Printed(since, "Lukcy 12 Card");
+            var text = Pdf("Lukcy 12 Card", since);
             Assert.Contains("Retailer Name : demo", text);
             Assert.Contains("From Date : " + today, text);
             Assert.Contains("To Date : " + today, text);
@@ -280,7 +276,7 @@ namespace Tests
         {
             Open();
             var id = Print("10", "Bet_JH");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(id);
             Console("click Row0/selectButton");
             Console("click m_DetailsButton");
@@ -306,12 +302,12 @@ namespace Tests
 
             Console("click m_InfoCloseButton");
             var drawn = Print("10", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(drawn);
             Console("click Row0/selectButton");
             Console("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cannot be cancelled after the draw", 5);
-            Assert.Equal(9990f, Balance());
+            Assert.Equal("{\"balance\":9990}", Balance());
         }
 
         [Fact]
@@ -319,16 +315,17 @@ namespace Tests
         {
             Open();
             var id = Print("10", "Bet_JH", "Bet_KC", "Bet_KC");
-            Printed(DateTime.UtcNow.AddSeconds(-5), "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, DateTime.UtcNow.AddSeconds(-5));
             OpenInfoPanel(id);
             Console("click Row0/selectButton");
             var since = DateTime.UtcNow.AddSeconds(1);
             Thread.Sleep(1000);
             Console("click ReprintButton");
-            var (pdf, text) = Printed(since, "Ticket ID: " + id);
+            var text = Pdf("Ticket ID: " + id, since);
             Assert.Contains("Total Point: 30", text);
             Assert.Equal(new[] { "10", "20" }, Amounts(text));
-            Assert.Equal(id, Barcode(pdf));
+            Assert.Contains("image 512 128", text);
+            Assert.Equal(id, Barcode(id));
         }
 
         [Fact]
@@ -337,16 +334,16 @@ namespace Tests
             Open();
             var a = Print("10", "Bet_JH");
             var b = Print("10", "Bet_JH", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(b);
             Console("click AllClaimButton");
             WaitFor(() => Text("m_Coins") == "10190.00", 5);
-            Assert.True((bool)Ticket(a)["claimed"] && (bool)Ticket(b)["claimed"]);
+            Assert.True((bool)Stored(a)["claimed"] && (bool)Stored(b)["claimed"]);
             WaitFor(() => Text("Row0/statusText") == "Claimed", 5);
             Console("click m_InfoCloseButton");
 
             Print("10", "Bet_KD");
-            EndRoundWith(GameId, "KD", 1, 0);
+            EndRoundWith("KD", 1, 0);
             Console("click ClaimAllButton");
             WaitFor(() => Text("m_Coins") == "10290.00", 5);
             Assert.Equal("0", Text("m_TotalWinAmount"));

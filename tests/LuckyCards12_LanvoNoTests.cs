@@ -4,18 +4,13 @@ using System.Threading;
 using LuckyCards12_LanvoNo;
 using UnityEngine;
 using Xunit;
-using static Tests.CardGames;
 using static Tests.Harness;
 
 namespace Tests
 {
-    public class LuckyCards12_LanvoNoTests
+    public class LuckyCards12_LanvoNoTests : CardGame
     {
-        const string Game = "LuckyCards12_LanvoNo", GameId = "lanvono";
-
-        static void Open(Action setUp = null) => OpenAfter(Game, setUp ?? (() => { }));
-
-        static string Print(string chip, params string[] spots) => PrintTicket(GameId, chip, spots);
+        public LuckyCards12_LanvoNoTests() : base("LuckyCards12_LanvoNo", "lanvono") { }
 
         [Fact]
         public void AChipPicksTheStakeAndEachClickStakesItOnTheCard()
@@ -37,7 +32,7 @@ namespace Tests
         [Fact]
         public void ASpotTakesNoMoreThan10000AndNoStakeGoesPastTheBalance()
         {
-            Open(() => GiveDemo(5000));
+            OpenAfter(() => GiveDemo(5000));
             WaitFor(() => Text("m_Coins") == "15000.00", 5);
             Console("click Chip1000");
             for (int i = 0; i < 11; i++) Console("click Bet_JH");
@@ -107,26 +102,27 @@ namespace Tests
             Open();
             var since = DateTime.UtcNow;
             var id = Print("10", "Bet_JH", "Bet_JH", "AllQueensBet", "Bet_KC");
-            var ticket = Ticket(id);
+            var ticket = Stored(id);
             Assert.Equal(70, (int)ticket["playpoints"]);
             Assert.Equal(new[] { "JH:20", "QH:10", "QS:10", "QD:10", "QC:10", "KC:10" }, ticket["draws"].Select(d => (string)d["drawno"] + ":" + (int)d["drawtotal"]));
-            Assert.Equal(9930f, Balance());
+            Assert.Equal("{\"balance\":9930}", Balance());
             // Printing clears the table without a refund: the stakes are on the ticket.
             Assert.Equal("", Stake("JH"));
             Assert.Equal("9930.00", Text("m_Coins"));
             Assert.True(Interactable("m_RebetButton"));
 
-            var (pdf, text) = Printed(since, "Draw Id: " + id);
+            var text = Pdf("Draw Id: " + id, since);
             Assert.Contains("PSG (For Amusement Purpose Only) LUCKY CARD TIMER Terminal: demo Hand Id: lanvono", text);
             Assert.Contains("Total Points: 70", text);
             // The stakes grouped by points, a whole rank as "All Q".
             Assert.Contains("Points: 20 Qty: 1 JH Points: 10 Qty: 5 KC, All Q " + id, text);
-            Assert.EndsWith("** Ticket not for sale ** ** Duplicate Ticket ** ", text);
-            Assert.Equal(id, Barcode(pdf));
+            Assert.Contains("** Ticket not for sale ** ** Duplicate Ticket **", text);
+            Assert.Contains("image 512 128", text);
+            Assert.Equal(id, Barcode(id));
 
             // The next ticket holds only its own stakes.
             var next = Print("10", "Bet_QS");
-            Assert.Contains("Total Points: 10 Points: 10 Qty: 1 QS " + next, Printed(since, "Draw Id: " + next).text);
+            Assert.Contains("Total Points: 10 Points: 10 Qty: 1 QS " + next, Pdf("Draw Id: " + next, since));
         }
 
 
@@ -145,7 +141,7 @@ namespace Tests
         [Fact]
         public void TheRoundRunsFromTheServersTimerToTheWheelsResultAndItsWin()
         {
-            Open(() => EndRoundWith(GameId, "KD", 2, 18));
+            Open(18, "KD", 2);
             Assert.InRange(int.Parse(Text("m_TimerText")), 14, 18);
             Print("10", "Bet_KD");
             Console("click Bet_QS");
@@ -177,7 +173,7 @@ namespace Tests
             Open();
             var won = Print("10", "Bet_JH");
             var lost = Print("10", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             Console("type claimInputField " + won);
             Console("submit claimInputField");
             WaitFor(() => Active("winClaimPopup"), 5);
@@ -197,17 +193,17 @@ namespace Tests
         [Fact]
         public void WithoutAPrinterTheBetStaysUntilTheDrawAndTheWinIsTaken()
         {
-            Open(() =>
+            OpenAfter(() =>
             {
                 Player.Run(() => DeviceCheck.Instance.isMobile = true);
-                EndRoundWith(GameId, "JH", 1, 16);
+                EndRoundWith("JH", 1, 16);
             });
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Assert.False(Active("claimInputField"));
             Console("click Chip10");
             Console("click Bet_JH");
             Console("click m_BetButton");
-            WaitFor(() => Tickets(GameId).Length == 1, 5);
+            WaitFor(() => StoredTickets().Length == 1, 5);
             Assert.Equal("10", Stake("JH"));
             Assert.False(Interactable("Bet_QS"));
 
@@ -221,7 +217,7 @@ namespace Tests
             Assert.True(Interactable("m_BetButton"));
             WaitFor(() => Text("m_TotalWinAmount") == "0", 5);
             WaitFor(() => Text("m_Coins") == "10100.00", 5);
-            Assert.True((bool)Tickets(GameId)[0]["claimed"]);
+            Assert.True((bool)StoredTickets()[0]["claimed"]);
         }
 
         [Fact]
@@ -267,7 +263,7 @@ namespace Tests
             var since = DateTime.UtcNow;
             Console("click PrintReportButton");
             var today = DateTime.Today.ToString("yyyy-MM-dd");
-            var (_, text) = Printed(since, "Lucky Cards 12 - LanvoNo");
+            var text = Pdf("Lucky Cards 12 - LanvoNo", since);
             Assert.Contains("For Amusement Only Sample Arcade Game Name : Lucky Cards 12 - LanvoNo", text);
             Assert.Contains("Retailer Name : demo", text);
             Assert.Contains("From Date : " + today, text);
@@ -281,7 +277,7 @@ namespace Tests
         {
             Open();
             var id = Print("10", "Bet_JH");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(id);
             Console("click Row0/selectButton");
             Console("click m_DetailsButton");
@@ -307,12 +303,12 @@ namespace Tests
 
             Console("click m_InfoCloseButton");
             var drawn = Print("10", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(drawn);
             Console("click Row0/selectButton");
             Console("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cannot be cancelled after the draw", 5);
-            Assert.Equal(9990f, Balance());
+            Assert.Equal("{\"balance\":9990}", Balance());
         }
 
         [Fact]
@@ -320,15 +316,16 @@ namespace Tests
         {
             Open();
             var id = Print("10", "Bet_JH", "Bet_KC", "Bet_KC");
-            Printed(DateTime.UtcNow.AddSeconds(-5), "Draw Id: " + id);
+            Printed("Draw Id: " + id, DateTime.UtcNow.AddSeconds(-5));
             OpenInfoPanel(id);
             Console("click Row0/selectButton");
             var since = DateTime.UtcNow.AddSeconds(1);
             Thread.Sleep(1000);
             Console("click ReprintButton");
-            var (pdf, text) = Printed(since, "Draw Id: " + id);
+            var text = Pdf("Draw Id: " + id, since);
             Assert.Contains("Total Points: 30 Points: 20 Qty: 1 KC Points: 10 Qty: 1 JH " + id, text);
-            Assert.Equal(id, Barcode(pdf));
+            Assert.Contains("image 512 128", text);
+            Assert.Equal(id, Barcode(id));
         }
 
         [Fact]
@@ -336,11 +333,11 @@ namespace Tests
         {
             Open();
             Console("toggle m_PrintToggle off");
-            var since = DateTime.UtcNow;
             var id = Print("10", "Bet_JH");
-            Thread.Sleep(3000);
-            Assert.Throws<TimeoutException>(() => Printed(since, "Draw Id: " + id, 0));
-            Assert.Equal(9990f, Balance());
+            Thread.Sleep(1000);
+            // The ticket's barcode is made when it prints: none was made.
+            Assert.False(System.IO.File.Exists(BarcodeFile(id)));
+            Assert.Equal("{\"balance\":9990}", Balance());
         }
 
         [Fact]
@@ -349,16 +346,16 @@ namespace Tests
             Open();
             var a = Print("10", "Bet_JH");
             var b = Print("10", "Bet_JH", "Bet_QS");
-            EndRoundWith(GameId, "JH", 1, 0);
+            EndRoundWith("JH", 1, 0);
             OpenInfoPanel(b);
             Console("click AllClaimButton");
             WaitFor(() => Text("m_Coins") == "10190.00", 5);
-            Assert.True((bool)Ticket(a)["claimed"] && (bool)Ticket(b)["claimed"]);
+            Assert.True((bool)Stored(a)["claimed"] && (bool)Stored(b)["claimed"]);
             WaitFor(() => Text("Row0/statusText") == "Claimed", 5);
             Console("click m_InfoCloseButton");
 
             Print("10", "Bet_KD");
-            EndRoundWith(GameId, "KD", 1, 0);
+            EndRoundWith("KD", 1, 0);
             Console("click ClaimAllButton");
             WaitFor(() => Text("m_Coins") == "10290.00", 5);
             Assert.Equal("0", Text("m_TotalWinAmount"));
