@@ -846,13 +846,12 @@ namespace FunRoulette
                 {
                     string resultDrawNo = dataArray[0]["drawno"]?.ToString();
 
-                    // A drawno of "00" does not parse as an int, so that result never sets the
-                    // target animation.
                     if (int.TryParse(resultDrawNo, out int resultNumber))
                     {
                         // Sets the number the wheel lands on when RotateWheel runs at zero, so
-                        // this has to arrive before the countdown ends.
-                        UIManager.Instance.spineRoulleteController.targetAnimation = resultNumber.ToString();
+                        // this has to arrive before the countdown ends. "00" parses as 0 but is
+                        // its own number.
+                        UIManager.Instance.spineRoulleteController.targetAnimation = resultDrawNo == "00" ? resultDrawNo : resultNumber.ToString();
 
                         Debug.LogError("WIN NUMBER: " + resultNumber);
                     }

@@ -429,13 +429,13 @@ public class UIManager : MonoBehaviour
 
         ApiHandler.Instance.ClaimTempWinAmount();
 
+        ResetAllWinGlows();
         // Rebet is shown only if the last spin actually ran.
         if (!isNoRotation)
         {
             ActiveReBet();
         }
         SetButtonInteractable(true);
-        ResetAllWinGlows();
         m_TakeButton.interactable = false;
         isWinValueClaimed = true;
 

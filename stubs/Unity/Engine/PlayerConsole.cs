@@ -1,5 +1,6 @@
 // The console of the engine stand-in, its screen: commands, one a line, that act on the active
-// scene as a person would (click, type, submit, toggle, key, network, wait, show, scene, quit).
+// scene as a person would (click, hold, hover, type, submit, toggle, key, network, wait, show,
+// scene, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,7 +60,18 @@ namespace UnityEngine
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter) Player.Run(SubmitSelected);
                         Thread.Sleep(50);
                         return "";
-                    case "click": return Player.Run(() => Click(Find(arg)));
+                    case "click": return Player.Run(() => Click(Find(arg), rest == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left));
+                    case "hold":
+                    {
+                        var go = Player.Run(() => Find(arg));
+                        PointerEventData ev = null;
+                        var refused = Player.Run(() => Press(go, PointerEventData.InputButton.Left, out ev));
+                        if (refused != null) return refused;
+                        Thread.Sleep((int)(float.Parse(rest, CultureInfo.InvariantCulture) * 1000));
+                        Player.Run(() => Release(ev));
+                        return "";
+                    }
+                    case "hover": return Player.Run(() => Hover(Find(arg)));
                     case "type": return Player.Run(() => Type(Find(arg), parts.Length > 2 ? rest : ""));
                     case "submit": return Player.Run(() => Submit(Find(arg)));
                     case "toggle": return Player.Run(() => Toggle(Find(arg), rest == "on"));
@@ -85,19 +97,57 @@ namespace UnityEngine
             return all[0];
         }
 
-        static string Click(GameObject go)
+        static string Click(GameObject go, PointerEventData.InputButton button)
         {
+            var refused = Press(go, button, out var ev);
+            if (refused == null) Release(ev);
+            return refused ?? "";
+        }
+
+        /// <summary>The pointer goes down on the object (or the nearest parent with handlers);
+        /// null when it did, else why not.</summary>
+        static string Press(GameObject go, PointerEventData.InputButton button, out PointerEventData ev)
+        {
+            ev = null;
             if (!go.activeInHierarchy) return go.name + " is not active";
-            var ev = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
-            var target = go;
-            while (target != null && !target.GetComponents<IEventSystemHandler>().Any()) target = target.transform.parent?.gameObject;
+            var target = Handler(go);
             if (target == null) return go.name + " has nothing to click";
             var sel = target.GetComponent<Selectable>();
             if (sel != null && !sel.IsInteractable()) return go.name + " is not interactable";
+            ev = new PointerEventData(EventSystem.current) { button = button, pointerPress = target };
             foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(ev);
+            return null;
+        }
+
+        /// <summary>The pointer comes up over the object it went down on: a click.</summary>
+        static void Release(PointerEventData ev)
+        {
+            var target = ev.pointerPress;
+            if (!target) return;
             foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(ev);
+            var sel = target.GetComponent<Selectable>();
             if (sel != null) sel.Select();
             foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(ev);
+        }
+
+        static GameObject Handler(GameObject go)
+        {
+            while (go != null && !go.GetComponents<IEventSystemHandler>().Any()) go = go.transform.parent?.gameObject;
+            return go;
+        }
+
+        static GameObject s_Hovered;
+
+        /// <summary>The pointer leaves the object it was over and enters this one.</summary>
+        static string Hover(GameObject go)
+        {
+            if (!go.activeInHierarchy) return go.name + " is not active";
+            var ev = new PointerEventData(EventSystem.current);
+            if (s_Hovered) foreach (var h in s_Hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(ev);
+            s_Hovered = Handler(go);
+            if (s_Hovered == null) return go.name + " has nothing to point at";
+            ev.pointerEnter = s_Hovered;
+            foreach (var h in s_Hovered.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(ev);
             return "";
         }
 
