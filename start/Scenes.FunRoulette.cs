@@ -203,7 +203,9 @@ namespace Start
             var spot = button.gameObject.AddComponent<BetAmount>();
             spot.BetButton = button;
             spot.BetValues = numbers.Select(n => (float)n).ToList();
-            spot.BetHighligts.Add(Child(button, "Highlight").AddComponent<Image>());
+            var highlight = Child(button, "Highlight").AddComponent<Image>();
+            highlight.color = new Color(1, 1, 1, 0); // lit while pointed at, and when the spot wins
+            spot.BetHighligts.Add(highlight);
             spot.chipsParrent = Child(button, "Chips").transform;
             return button;
         }

@@ -299,9 +299,9 @@ namespace Tests
         }
 
         [Fact]
-        public void BetsCloseTenSecondsBeforeTheDraw_AndUnsentBetsAreDropped()
+        public void BetsCloseTenSecondsBeforeTheDraw_UnsentBetsAreDropped_AndA00DrawLandsOn00()
         {
-            Open(() => EndRound(GameId, null, 13));
+            Open(() => EndRound(GameId, "00", 13));
             Console("click Chip_10");
             Console("click MBet_20");
             WaitFor(() => Text("m_BottomMessageBox") == "Bet Time Over.", 8);
@@ -309,6 +309,10 @@ namespace Tests
             Assert.False(Interactable("MBet_20"));
             Assert.False(Interactable("m_BetButton"));
             Assert.Equal(10000, Balance());
+
+            WaitFor(() => Player.Run(() => UIManager.Instance.spineRoulleteController.targetAnimation) == "00", 10);
+            WaitFor(() => Player.Run(() => PlayerConsole.Find("MBet_00/Highlight").GetComponent<Image>().color.a) > 0.9f, 10);
+            Assert.Equal(0f, Player.Run(() => PlayerConsole.Find("MBet_0/Highlight").GetComponent<Image>().color.a));
         }
 
         [Fact]
