@@ -44,9 +44,9 @@ public class FunTripleChanceAnim : MonoBehaviour
         rightScale = rightPanel.localScale;
         rightPosition = rightPanel.localPosition;
 
-        // The scale images show only while zoom is on, and zoom starts off.
-        leftScaleImage.enabled = false;
-        rightScaleImage.enabled = false;
+        // The scale images show only while zoom is on, and zoom starts on (isZoomedOn).
+        leftScaleImage.enabled = true;
+        rightScaleImage.enabled = true;
 
         if (rouletteBackImage != null)
         {

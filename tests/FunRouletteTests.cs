@@ -54,7 +54,7 @@ namespace Tests
 
         /// <summary>The text of the newest PDF under ~/PDF that holds the given text (other runs
         /// print there too).</summary>
-        static string Pdf(string holding, double seconds = 20)
+        internal static string Pdf(string holding, double seconds = 20)
         {
             string dir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"), found = null;
             var since = DateTime.Now.AddMinutes(-2);
@@ -292,7 +292,7 @@ namespace Tests
             Assert.False(Active("m_TakeWinPopUp"));
 
             Console("key Return"); // Enter rebets where there is no bet to send
-            Assert.Equal(10, Stake("MBet_7"));
+            WaitFor(() => Stake("MBet_7") == 10, 2);
             Assert.Equal("10340.00", Text("m_Coins"));
             Console("key Return");
             WaitFor(() => Balance() == 10340, 5);

@@ -815,12 +815,9 @@ namespace FunTripleChance
         }
 
 
-        /// <summary>
-        /// Reads the "UserId" preference, while the other requests read "user_id".
-        /// </summary>
         public void SetTake()
         {
-            string id = PlayerPrefs.GetString("UserId");
+            string id = PlayerPrefs.GetString("user_id");
             string gameId = this.gameId;
             string url = m_BaseUrl + m_Take;
             string jsonBody = JsonUtility.ToJson(new TakeRequestBody { id = id, gameId = gameId });
