@@ -229,6 +229,7 @@ namespace Tests
             WaitFor(() => Player.Run(() => PlayerConsole.Find("Wheel").transform.localScale.x) > 1.5f, 20);
             WaitFor(() => Text("m_BottomMessageBox") == "Congratulations!!! You Win.", 5);
             Assert.Equal("792", Text("m_ResultNumber"));
+            Assert.True(Active("m_MiddleAnimParent")); // the centre animation
             Assert.Equal("2", Text("m_ResultOnWheelNumber1"));
             Assert.Equal("9990", Text("UIManager/m_TotalWinAmount")); // 10 x 900 + 10 x 90 + 10 x 9
             foreach (var cell in new[] { "Bet_792", "Bet_92", "Bet_2" })
