@@ -3,5 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-export MONO_IOMAP=all
-exec mono bin/Debug/net48/Program.exe "$@"
+# The player runs in its own folder, as on its Windows terminal (the games write their barcode
+# images to a folder of a Windows name, which lands there).
+cd bin/Debug/net48
+exec mono Program.exe "$@"

@@ -3,5 +3,4 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh
-export MONO_IOMAP=all
 dotnet test tests/Tests.csproj -nologo "$@"

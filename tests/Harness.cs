@@ -23,7 +23,11 @@ namespace Tests
         {
             if (!s_Booted)
             {
-                Environment.SetEnvironmentVariable("PROGRAM_DATA", Path.Combine(Path.GetTempPath(), "program-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id));
+                var data = Path.Combine(Path.GetTempPath(), "program-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+                Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+                // The player's working folder, where the games' barcode images land (outside the
+                // sources, whose build globs a folder named C:\TeltaTec_Barcodes would upset).
+                Environment.CurrentDirectory = Directory.CreateDirectory(data).FullName;
                 Player.ExitOnQuit = false;
                 Start.Scenes.Register();
             }
