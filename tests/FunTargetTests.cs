@@ -1,41 +1,25 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using FunTarget;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.Harness;
+using static Tests.GameSteps;
 
 namespace Tests
 {
     /// <summary>FunTarget's jobs, from the main menu, on the server and printer stand-ins.</summary>
     public class FunTargetTests
     {
-        const string GameId = "wbzegyzA", DemoId = "64a1f0c2e4b0a1b2c3d4e501";
+        const string GameId = "wbzegyzA";
 
-        /// <summary>Logs in and opens the game from the menu; beforeOpen runs on the menu.</summary>
-        static void Open(Action beforeOpen = null)
-        {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            beforeOpen?.Invoke();
-            Console("click FunTarget");
-            WaitFor(() => Console("scene") == "FunTarget", 5);
-            WaitFor(() => Text("m_Coins") != "" && Text("m_TimerText") != "", 5);
-        }
-
-        static float ServerBalance() => JObject.Parse(Get("/api/app/getBalance?id=" + DemoId)).Value<float>("balance");
+        static void Open(Action beforeOpen = null) => OpenFromMenu("FunTarget", beforeOpen);
+        static float ServerBalance() => Balance(DemoId);
         /// <summary>A slot's chip stack, read a frame later (a removed stack goes at the frame's end).</summary>
         static string Chips(string slot) { Thread.Sleep(50); return Text(slot + "/Chips(Clone)/chipsValueText"); }
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
         static string LastTicket() => Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText);
 
         /// <summary>Bets chip on each slot in turn and submits, as a person would; answers the
@@ -53,31 +37,6 @@ namespace Tests
         /// <summary>Ends the current round in a few seconds with the given result (booster 1).</summary>
         static void EndRound(string drawno, int seconds) =>
             Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":1,\"seconds\":{seconds}}}");
-
-        /// <summary>The text of the newest printed PDF that holds the given text.</summary>
-        static string Printed(string holding)
-        {
-            var dir = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
-            var since = DateTime.UtcNow.AddMinutes(-2);
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (DateTime.UtcNow < end)
-            {
-                var text = (Directory.Exists(dir) ? Directory.GetFiles(dir, "*.pdf") : new string[0])
-                    .Where(f => File.GetLastWriteTimeUtc(f) > since).OrderByDescending(File.GetLastWriteTimeUtc)
-                    .Select(PdfText).FirstOrDefault(t => t.Contains(holding));
-                if (text != null) return text;
-                Thread.Sleep(300);
-            }
-            throw new TimeoutException("no PDF holds " + holding);
-        }
-
-        static string PdfText(string file)
-        {
-            var p = Process.Start(new ProcessStartInfo("pdftotext", $"-layout \"{file}\" -") { RedirectStandardOutput = true, UseShellExecute = false });
-            var text = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return text;
-        }
 
         [Fact]
         public void AChipBetsOnANumberByClickAndByItsKey()
@@ -100,13 +59,8 @@ namespace Tests
         [Fact]
         public void ANumberTakesAtMost10000_AndAChipBeyondTheCoinsShowsNotEnoughCoins()
         {
-            Open(() =>
-            {
-                // player2 sends demo 5000, so demo holds more than one number's limit.
-                Post("/api/app/transfer", "{\"receiverId\":\"demo\",\"id\":\"64a1f0c2e4b0a1b2c3d4e502\",\"amount\":\"5000\",\"password\":\"pass123\"}");
-                var id = JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"][0]["_id"];
-                Post("/api/app/receive", $"{{\"id\":\"{DemoId}\",\"receiveData\":[\"{id}\"]}}");
-            });
+            // demo holds more than one number's limit.
+            Open(() => GiveDemo(5000));
             WaitFor(() => Text("m_Coins") == "15000.00", 5);
             Console("click Bet5000");
             for (int i = 0; i < 3; i++) Console("click Number_1");
@@ -298,7 +252,7 @@ namespace Tests
             Printed("Ticket ID: " + ticket);
             var printed = DateTime.UtcNow;
             Console("click ReprintButton");
-            WaitFor(() => Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF")).Any(f => File.GetLastWriteTimeUtc(f) > printed && PdfText(f).Contains(ticket)), 20);
+            Printed("Ticket ID: " + ticket, printed);
 
             Console("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cancelled successfully", 5);

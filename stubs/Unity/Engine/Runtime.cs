@@ -198,7 +198,8 @@ namespace UnityEngine
                 so.name = Path.GetFileName(path);
                 return so;
             }
-            if (Assets.IsPlaceholder(type)) return Assets.Placeholder(type, Path.GetFileName(path));
+            // No image or sound asset ships with the program: such a path is missing, as in a
+            // build without it (the ticket printers then print the card's name).
             return null;
         }
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
