@@ -3,7 +3,6 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/setup.sh >&2
-# The player runs in its own folder, as on its Windows terminal (the games write their barcode
-# images to a folder of a Windows name, which lands there).
+# From beside the exe: the games save barcode images under a Windows path, a relative folder here.
 cd bin/Debug/net48
 exec mono Program.exe "$@"

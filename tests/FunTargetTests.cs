@@ -3,21 +3,20 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using FunTarget;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.Harness;
-using static Tests.GameSteps;
 
 namespace Tests
 {
     /// <summary>FunTarget's jobs, from the main menu, on the server and printer stand-ins.</summary>
-    public class FunTargetTests
+    public class FunTargetTests : DrawGame
     {
-        const string GameId = "wbzegyzA";
+        public FunTargetTests() : base("FunTarget", "wbzegyzA") { }
 
-        static void Open(Action beforeOpen = null) => OpenFromMenu("FunTarget", beforeOpen);
-        static float ServerBalance() => Balance(DemoId);
+        static float ServerBalance() => JObject.Parse(Balance()).Value<float>("balance");
         /// <summary>A slot's chip stack, read a frame later (a removed stack goes at the frame's end).</summary>
         static string Chips(string slot) { Thread.Sleep(50); return Text(slot + "/Chips(Clone)/chipsValueText"); }
         static string LastTicket() => Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText);
@@ -33,10 +32,6 @@ namespace Tests
             WaitFor(() => LastTicket() != before, 5);
             return LastTicket();
         }
-
-        /// <summary>Ends the current round in a few seconds with the given result (booster 1).</summary>
-        static void EndRound(string drawno, int seconds) =>
-            Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":1,\"seconds\":{seconds}}}");
 
         [Fact]
         public void AChipBetsOnANumberByClickAndByItsKey()
@@ -60,7 +55,7 @@ namespace Tests
         public void ANumberTakesAtMost10000_AndAChipBeyondTheCoinsShowsNotEnoughCoins()
         {
             // demo holds more than one number's limit.
-            Open(() => GiveDemo(5000));
+            Open(onMenu: () => GiveDemo(5000));
             WaitFor(() => Text("m_Coins") == "15000.00", 5);
             Console("click Bet5000");
             for (int i = 0; i < 3; i++) Console("click Number_1");
@@ -109,6 +104,7 @@ namespace Tests
         public void EnterSubmitsTheBet_TheBalanceFallsAndTheTicketPrintsWithItsNumbersAndBarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Console("click Bet10");
             Console("click Number_3");
             Console("click Bet50");
@@ -119,7 +115,7 @@ namespace Tests
             Assert.Equal(9940f, ServerBalance());
             WaitFor(() => Text("m_Coins") == "9940.00", 5);
 
-            var text = Printed("Ticket ID: " + ticket);
+            var text = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Game Name: Fun Target", text);
             Assert.Contains("Terminal: demo", text);
             Assert.Contains("Game ID: " + GameId, text);
@@ -127,12 +123,13 @@ namespace Tests
             Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
             Assert.Matches(@"3\s+10\s+0\s+50", text);
             Assert.True(File.Exists(Path.Combine(@"C:\TeltaTec_Barcodes", "Barcode_" + ticket + ".png")));
+            Assert.Matches(@"\bimage\b", text);
         }
 
         [Fact]
         public void TheRoundClosesBetsNearItsEnd_StopsTheWheelOnTheServersResultAndShowsTheWin()
         {
-            Open(() => EndRound("3", 17));
+            Open(17, "3");
             var drawBefore = Text("m_NextDrawTimeText");
             Assert.InRange(int.Parse(Text("m_TimerText")), 12, 17);
             Submit("Bet10", "Number_3");
@@ -160,7 +157,7 @@ namespace Tests
             Open();
             var win = Submit("Bet10", "Number_4");
             var lose = Submit("Bet10", "Number_5");
-            EndRound("4", 7);
+            EndRoundWith("4", 1, 7);
 
             Console("type claimInputField " + win);
             Console("submit claimInputField");
@@ -183,7 +180,7 @@ namespace Tests
         [Fact]
         public void OnATerminalWithoutPrinterAnUntakenWinIsOfferedOnOpening_TakeAddsItToTheBalance()
         {
-            Open(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Open(onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));
             Console("click Bet10");
             Console("click Number_6");
             Console("click m_BetButton");
@@ -191,7 +188,7 @@ namespace Tests
             // Without a printer the bet stays on the board and betting waits for the round.
             Assert.Equal("10", Chips("Number_6"));
             Assert.False(Interactable("Number_1"));
-            EndRound("6", 7);
+            EndRoundWith("6", 1, 7);
 
             Console("click m_CloseButton");
             WaitFor(() => Console("scene") == "MainMenu", 5);
@@ -211,6 +208,7 @@ namespace Tests
         public void InfoPanelListsTheTicketsOfADateRange_AndPrintsTheReportOfOne()
         {
             Open();
+            var since = DateTime.UtcNow;
             var ticket = Submit("Bet10", "Number_2");
             Console("click m_InfoButton");
             WaitFor(() => Text("Row1/ticketIdText") == ticket, 5);
@@ -230,7 +228,7 @@ namespace Tests
             WaitFor(() => Text("ReportRow(Clone)/playPointsText") == "10", 5);
             Assert.Equal("demo", Text("ReportRow(Clone)/nameText"));
             Console("click PrintReportButton");
-            var report = Printed("From Date : 2021-03-04");
+            var report = Printed("From Date : 2021-03-04", since);
             Assert.Contains("To Date : " + today, report);
             Assert.Contains("Retailer Name : demo", report);
             Assert.Contains("Sale Point : 10", report);
@@ -240,6 +238,7 @@ namespace Tests
         public void ASelectedTicketShowsItsDetails_PrintsAgain_AndCancelsOnceForARefund()
         {
             Open();
+            var since = DateTime.UtcNow;
             var ticket = Submit("Bet100", "Number_8");
             Console("click m_InfoButton");
             WaitFor(() => Text("Row1/ticketIdText") == ticket, 5);
@@ -249,7 +248,8 @@ namespace Tests
             WaitFor(() => Active("m_PopUp") && Text("m_ticketIdText") == ticket, 5);
             Assert.Equal("100", Text("m_PlayedAmount"));
 
-            Printed("Ticket ID: " + ticket);
+            Printed("Ticket ID: " + ticket, since);
+            Pause(1.1);
             var printed = DateTime.UtcNow;
             Console("click ReprintButton");
             Printed("Ticket ID: " + ticket, printed);
@@ -269,7 +269,7 @@ namespace Tests
             Open();
             Submit("Bet10", "Number_1");
             Submit("Bet50", "Number_1");
-            EndRound("1", 7);
+            EndRoundWith("1", 1, 7);
             Console("click m_InfoButton");
             WaitFor(() => Text("Row2/statusText") == "Won", 5);
             Console("click AllClaimButton");

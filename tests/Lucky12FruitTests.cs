@@ -3,21 +3,20 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Lucky12Fruit;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.Harness;
-using static Tests.GameSteps;
 
 namespace Tests
 {
     /// <summary>Lucky12Fruit's jobs, from the main menu, on the server and printer stand-ins.</summary>
-    public class Lucky12FruitTests
+    public class Lucky12FruitTests : DrawGame
     {
-        const string GameId = "lucky12fruit";
+        public Lucky12FruitTests() : base("Lucky12Fruit", "lucky12fruit") { }
 
-        static void Open(Action beforeOpen = null) => OpenFromMenu("Lucky12Fruit", beforeOpen);
-        static float ServerBalance() => Balance(DemoId);
+        static float ServerBalance() => JObject.Parse(Balance()).Value<float>("balance");
         /// <summary>A fruit's chip stack, read a frame later (a removed stack goes at the frame's end).</summary>
         static string Chips(string fruit) { Thread.Sleep(50); return Text(fruit + "/Chips(Clone)/chipsValueText"); }
         static string LastTicket() => Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText);
@@ -33,9 +32,6 @@ namespace Tests
             WaitFor(() => LastTicket() != before, 5);
             return LastTicket();
         }
-
-        static void EndRound(string drawno, int seconds) =>
-            Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":1,\"seconds\":{seconds}}}");
 
         [Fact]
         public void AChipBetsOnAFruit_AGroupSlotBetsItOnEachFruitOfItsGroup()
@@ -62,7 +58,7 @@ namespace Tests
         [Fact]
         public void AFruitTakesAtMost10000_AndAChipOrGroupBeyondTheCoinsShowsNotEnoughCoins()
         {
-            Open(() => GiveDemo(5000));
+            Open(onMenu: () => GiveDemo(5000));
             WaitFor(() => Text("m_Coins") == "15000.00", 5);
             Console("click Bet5000");
             for (int i = 0; i < 3; i++) Console("click Fruit_1");
@@ -108,12 +104,13 @@ namespace Tests
         public void PrintSendsTheBet_TheBalanceFallsAndTheTicketPrintsEachFruitsAmountAndTheBarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Assert.Equal("Print", Text("m_BetButton/Text (TMP)"));
             var ticket = Submit("Bet50", "Fruit_2", "Fruit_2", "Fruit_12");
             Assert.Equal(9850f, ServerBalance());
             WaitFor(() => Text("m_Coins") == "9850.00", 5);
 
-            var text = Printed("Ticket ID: " + ticket);
+            var text = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Game Name: Lucky 12 Fruit", text);
             Assert.Contains("Terminal: demo", text);
             Assert.Contains("Game ID: " + GameId, text);
@@ -122,12 +119,13 @@ namespace Tests
             // above its amount.
             Assert.Matches(@"2\s+12\s+100\s+50", text);
             Assert.True(File.Exists(Path.Combine(@"C:\TeltaTec_Barcodes", "Barcode_" + ticket + ".png")));
+            Assert.Matches(@"\bimage\b", text);
         }
 
         [Fact]
         public void TheRoundClosesBetsNearItsEnd_TheRingStopsOnTheServersFruitAndShowsTheWin()
         {
-            Open(() => EndRound("5", 17));
+            Open(17, "5");
             var drawBefore = Text("m_NextDrawTimeText");
             Assert.InRange(int.Parse(Text("m_TimerText")), 12, 17);
             Submit("Bet10", "Fruit_5");
@@ -155,7 +153,7 @@ namespace Tests
             var win = Submit("Bet10", "Fruit_4");
             var lose = Submit("Bet10", "Fruit_6");
             var listed = Submit("Bet100", "Fruit_4");
-            EndRound("4", 7);
+            EndRoundWith("4", 1, 7);
 
             Console("type claimInputField " + win);
             Console("submit claimInputField");
@@ -185,7 +183,7 @@ namespace Tests
         [Fact]
         public void OnATerminalWithoutPrinterAnUntakenWinIsOfferedOnOpening_TakeAddsItToTheBalance()
         {
-            Open(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Open(onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Console("click Fruit_6");
             Console("click m_BetButton");
@@ -193,7 +191,7 @@ namespace Tests
             // Without a printer the bet stays on the board and betting waits for the round.
             Assert.Equal("10", Chips("Fruit_6"));
             Assert.False(Interactable("Fruit_1"));
-            EndRound("6", 7);
+            EndRoundWith("6", 1, 7);
 
             Console("click m_CloseButton2");
             WaitFor(() => Console("scene") == "MainMenu", 5);
@@ -213,6 +211,7 @@ namespace Tests
         public void InfoPanelListsTheTicketsOfADateRange_AndPrintsTheReportOfOne()
         {
             Open();
+            var since = DateTime.UtcNow;
             var ticket = Submit("Bet10", "Fruit_2");
             Console("click m_InfoButton");
             WaitFor(() => Text("Row1/ticketIdText") == ticket, 5);
@@ -231,7 +230,7 @@ namespace Tests
             Console("click FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportRow(Clone)/playPointsText") == "10", 5);
             Console("click PrintReportButton");
-            var report = Printed(": 2021-05-06");
+            var report = Printed(": 2021-05-06", since);
             Assert.Matches(@"Game Name\s+: Lucky 12 Fruit", report);
             Assert.Matches(@"To Date\s+: " + today, report);
             Assert.Matches(@"Retailer Name\s+: demo", report);
@@ -242,6 +241,7 @@ namespace Tests
         public void ASelectedTicketShowsItsDetails_PrintsAgain_AndCancelsOnceForARefund()
         {
             Open();
+            var since = DateTime.UtcNow;
             var ticket = Submit("Bet100", "Fruit_8");
             Console("click m_InfoButton");
             WaitFor(() => Text("Row1/ticketIdText") == ticket, 5);
@@ -251,7 +251,8 @@ namespace Tests
             WaitFor(() => Active("m_PopUp") && Text("m_ticketIdText") == ticket, 5);
             Assert.Equal("100", Text("m_PlayedAmount"));
 
-            Printed("Ticket ID: " + ticket);
+            Printed("Ticket ID: " + ticket, since);
+            Pause(1.1);
             var printed = DateTime.UtcNow;
             Console("click ReprintButton");
             Assert.Matches(@"8\s+100", Printed("Ticket ID: " + ticket, printed));
@@ -271,7 +272,7 @@ namespace Tests
             Open();
             Submit("Bet10", "Fruit_1");
             Submit("Bet50", "Fruit_1");
-            EndRound("1", 7);
+            EndRoundWith("1", 1, 7);
             Console("click m_InfoButton");
             WaitFor(() => Text("Row2/statusText") == "Won", 5);
             Console("click AllClaimButton");
