@@ -1,5 +1,6 @@
 using System.Linq;
 using FunTarget;
+using TMPro;
 using UI.Dates;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +19,8 @@ namespace Start
             Root<ApiHandler>("ApiHandler").m_gameId = gameId;
             var ui = Root<UIManager>("UIManager");
             var bets = Root<BetManager>("BetManager");
-            Root<PlayerData>("PlayerData");
+            // The player data is kept across scenes; the balance label is this scene's.
+            Root<PlayerData>("PlayerData").m_Coins = Child(ui, "m_Coins").AddComponent<TextMeshProUGUI>();
             Root<SoundManager>("SoundManager");
             Root<ClaimInputManager>("ClaimInputManager");
             var barcode = Root<BarcodeGenerator_FunTarget>("BarcodeGenerator");

@@ -5,7 +5,6 @@ using System.Threading;
 using Lucky12Fruit;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.Harness;
 
@@ -80,7 +79,7 @@ namespace Tests
             Console("click Fruit_3");
             Console("click Fruit_3");
             Console("click Fruit_4");
-            Player.Run(() => PlayerConsole.Find("Fruit_4").GetComponent<BetAmount>().OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }));
+            Console("click Fruit_4 right");
             Assert.Equal("", Chips("Fruit_4"));
             Assert.Equal("20", Chips("Fruit_3"));
             Assert.Equal("9980.00", Text("m_Coins"));
