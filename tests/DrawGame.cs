@@ -20,10 +20,11 @@ namespace Tests
         protected DrawGame(string scene, string gameId) { Game = scene; GameId = gameId; }
 
         /// <summary>Logs in and opens the game; with seconds, the current round is first cut to end
-        /// that soon with the given result, so that the game reads the short round on opening.</summary>
-        protected void Open(int? seconds = null, string drawno = null, int booster = 1)
+        /// that soon with the given result, so that the game reads the short round on opening;
+        /// onMenu runs on the main menu, before the game opens.</summary>
+        protected void Open(int? seconds = null, string drawno = null, int booster = 1, Action onMenu = null)
         {
-            if (seconds == null) { OpenGame(Game); }
+            if (seconds == null && onMenu == null) { OpenGame(Game); }
             else
             {
                 Load("Login");
@@ -31,7 +32,8 @@ namespace Tests
                 Console("type m_password demo123");
                 Console("click m_LoginButton");
                 WaitFor(() => Console("scene") == "MainMenu", 5);
-                EndRoundWith(drawno, booster, seconds.Value);
+                onMenu?.Invoke();
+                if (seconds != null) EndRoundWith(drawno, booster, seconds.Value);
                 Console("click " + Game);
                 WaitFor(() => Console("scene") == Game, 5);
             }
@@ -55,6 +57,14 @@ namespace Tests
             var id = Ticket(("7", 20));
             EndRoundWith("7", 1, 0);
             return id;
+        }
+
+        /// <summary>player2 sends demo the points, and demo receives them.</summary>
+        protected static void GiveDemo(int points)
+        {
+            Post("/api/app/transfer", "{\"receiverId\":\"demo\",\"id\":\"64a1f0c2e4b0a1b2c3d4e502\",\"amount\":\"" + points + "\",\"password\":\"pass123\"}");
+            var pending = (string)JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"][0]["_id"];
+            Post("/api/app/receive", $"{{\"id\":\"{DemoId}\",\"receiveData\":[\"{pending}\"]}}");
         }
 
         protected static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
