@@ -9,19 +9,9 @@ using R = AlreRo;
 
 namespace Tests
 {
-    public class AlreRoTests : DrawGame, IDisposable
+    public class AlreRoTests : DrawGame
     {
         public AlreRoTests() : base("AlreRo", "alrero") { }
-
-        /// <summary>Whether DeviceCheck reports a mobile (no printer there) from the main menu on.</summary>
-        static bool s_Mobile;
-
-        static AlreRoTests()
-        {
-            Player.SceneLoaded += scene => { if (scene == "MainMenu" && s_Mobile) DeviceCheck.Instance.isMobile = true; };
-        }
-
-        public void Dispose() => s_Mobile = false;
 
         static void EnterFromMenu()
         {
@@ -167,8 +157,8 @@ namespace Tests
         [Fact]
         public void OnAMobileTheBetsComeBackOnReturnAndAWinIsTaken()
         {
-            s_Mobile = true;
-            Open(24, "7");
+            // DeviceCheck reports a mobile (kept across scenes): no printer there.
+            Open(24, "7", onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));
             Assert.Equal("Bet", Text("m_BetButton/Text (TMP)"));
             Assert.False(Active("claimInputField"));
             Click("Chip_10", "Number_7", "Number_7");
