@@ -120,13 +120,15 @@ namespace Tests
             Assert.Contains("Total Point: 70", text);
             Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
             Assert.Equal(new[] { "20", "10", "10", "10", "10", "10" }, Amounts(text));
+            foreach (var card in new[] { "JH", "QH", "QS", "QD", "QC", "AC" }) Assert.Contains(card, text);
             Assert.Contains("image 512 128", text);
             Assert.Equal(id, Barcode(id));
         }
 
-        /// <summary>The amounts in a printed ticket's card table, in the order printed.</summary>
+        /// <summary>The amounts in a printed ticket's card table, in the order printed (the cards'
+        /// names, printed where their icons would stand, left out).</summary>
         static string[] Amounts(string ticket) =>
-            ticket.Split(new[] { "Card Amt Card Amt" }, StringSplitOptions.None)[1].Split('-')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            ticket.Split(new[] { "Card Amt Card Amt" }, StringSplitOptions.None)[1].Split('-')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(t => t.All(char.IsDigit)).ToArray();
 
         [Fact]
         public void RebetPutsTheLastPrintedStakesBack()

@@ -88,7 +88,9 @@ namespace UnityEngine
             Player.SceneObjects().Where(g => g.m_Scene.handle == Player.s_ActiveScene.handle || g.m_Scene.handle == SceneManagement.Scene.DontDestroy.handle);
 
         /// <summary>By name, or by a path "Parent/child" where a name is not unique.</summary>
-        public static GameObject Find(string name)
+        public static GameObject Find(string name) => Player.Run(() => FindNow(name));
+
+        static GameObject FindNow(string name)
         {
             var all = Visible().Where(g => g.name == name || g.transform.PathEndsWith(name)).ToList();
             if (all.Count == 0) throw new ConsoleError("no object named " + name);
@@ -217,7 +219,9 @@ namespace UnityEngine
         }
 
         /// <summary>The active texts of the active scene, "path: text", one a line.</summary>
-        public static List<string> Show()
+        public static List<string> Show() => Player.Run(ShowNow);
+
+        static List<string> ShowNow()
         {
             var lines = new List<string>();
             foreach (var g in Visible().Where(g => g.activeInHierarchy))
