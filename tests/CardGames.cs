@@ -18,27 +18,7 @@ namespace Tests
 
         /// <summary>Logs in as demo, runs the set-up (the server is fresh), then opens the game from
         /// the main menu.</summary>
-        protected void OpenAfter(Action setUp)
-        {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            setUp();
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
-            WaitFor(() => Text("m_Coins") != "" && Text("m_TimerText") != "", 5);
-        }
-
-        /// <summary>Points sent to demo from player2 and received, so that demo has more than its
-        /// first balance.</summary>
-        protected static void GiveDemo(int amount)
-        {
-            Post("/api/app/transfer", $"{{\"receiverId\":\"demo\",\"id\":\"64a1f0c2e4b0a1b2c3d4e502\",\"amount\":\"{amount}\",\"password\":\"pass123\"}}");
-            var pending = JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"].Select(r => (string)r["_id"]);
-            Post("/api/app/receive", $"{{\"id\":\"{DemoId}\",\"receiveData\":[\"{string.Join("\",\"", pending)}\"]}}");
-        }
+        protected void OpenAfter(Action setUp) => Open(onMenu: setUp);
 
         /// <summary>Logs demo in on another device, with the menu's socket check gone so that only
         /// the game's own check answers.</summary>
