@@ -51,6 +51,8 @@ namespace Start
             ui.m_WinNumber = Label(ui.m_TakeWinPopUp, "m_WinNumber");
             ui.m_WinDrawTime = Label(ui.m_TakeWinPopUp, "m_WinDrawTime");
             ui.m_TotalWinAmount_Popup = Label(ui.m_TakeWinPopUp, "m_TotalWinAmount_Popup");
+            // The home screen's claim-all button (inspector OnClick).
+            Child(ui, "AllClaimHomeButton").AddComponent<Button>().onClick.AddListener(ui.OnAllClaimHomeButtonClciked);
 
             // The info panel: the history tab with its pooled rows (not made from a prefab) and
             // its date pickers, the report tab with its pickers; its buttons come from the wiring.
@@ -83,7 +85,8 @@ namespace Start
             dates.m_FromReportDatePicker = ui.m_FromReportDatePicker;
             dates.m_ToReportDatePicker = ui.m_ToReportDatePicker;
 
-            // The wheel turns on a 2D body; booster n shows sprite n - 1.
+            // The wheel turns on a 2D body; booster n shows sprite n - 1 (the server draws 1x and
+            // 2x).
             var wheel = ui.roulette = Root<Roulette>("Roulette");
             wheel.In = Child(wheel, "In");
             wheel.In.AddComponent<Rigidbody2D>();

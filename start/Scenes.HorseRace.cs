@@ -57,6 +57,8 @@ namespace Start
             ui.m_WinNumber = Label(ui.m_TakeWinPopUp, "m_WinNumber");
             ui.m_WinDrawTime = Label(ui.m_TakeWinPopUp, "m_WinDrawTime");
             ui.m_TotalWinAmount_Popup = Label(ui.m_TakeWinPopUp, "m_TotalWinAmount_Popup");
+            // The home screen's claim-all button (inspector OnClick).
+            Child(ui, "AllClaimHomeButton").AddComponent<Button>().onClick.AddListener(ui.OnAllClaimHomeButtonClciked);
             ui.m_BoosterPopUp = Child(ui, "m_BoosterPopUp");
             ui.m_BoosterPopUpText = Label(ui.m_BoosterPopUp, "m_BoosterPopUpText");
             ui.m_BoosterPopUp.SetActive(false);

@@ -33,6 +33,24 @@ namespace GrandChance
 
         private void OnRightClickClearBet()
         {
+            if (betAmount > 0)
+            {
+                SoundManager.Instance.PlayButtonClickSound();
+
+                PlayerData.Instance.AddCoins(betAmount);
+
+                BetData matchedBet = BetManager.Instance.playerBets.Find(b => b.bet == this);
+
+                if (matchedBet != null)
+                {
+                    BetManager.Instance.playerBets.Remove(matchedBet);
+                }
+
+                betAmount = 0;
+                SetCurrentBetAmountOnChips();
+                UIManager.Instance.SetTotalBetPlacedValue();
+                Debug.Log("Bet cleared via right-click");
+            }
         }
 
         private void OnBetButtonClicked()

@@ -105,6 +105,7 @@ namespace GrandChance
 
             // Clear the list of bets after processing
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         /// <summary>

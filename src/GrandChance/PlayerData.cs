@@ -69,21 +69,6 @@ namespace GrandChance
             });
         }
 
-
-        /// <summary>
-        /// When the key is missing, the current in-memory total is written as the initial stored
-        /// value.
-        /// </summary>
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins(); // Initialize if not present
-            }
-
-            UpdateCoinUI();
-        }
-
         public void AddCoins(float amount)
         {
             totalCoins += amount;

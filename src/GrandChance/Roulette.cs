@@ -156,8 +156,9 @@ namespace GrandChance
                 BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
             }
 
-            // A multiplier of n shows sprite n - 1; 1 or less, or no number, shows none.
-            if (int.TryParse(m_BoosterValue, out int multiplier) && multiplier > 1 && multiplier - 1 < m_BossterSprites.Length)
+            // A multiplier of n shows sprite n - 1, so the array needs at least n entries; 1 or
+            // less, or no number, shows none.
+            if (int.TryParse(m_BoosterValue, out int multiplier) && multiplier > 1)
             {
                 m_BoosterImage.sprite = m_BossterSprites[multiplier - 1];
                 m_BoosterImage.gameObject.SetActive(true);

@@ -3,26 +3,17 @@ using UnityEngine;
 namespace GrandChance
 {
     /// <summary>
-    /// A sound singleton that survives scene loads. Music and effects use separate AudioSources.
+    /// A sound singleton that survives scene loads; effects play on one AudioSource.
     /// </summary>
     public class SoundManager : MonoBehaviour
     {
-        public AudioSource musicSource;
         public AudioSource soundSource;
-
-        [Header("Background Music")]
-        public AudioClip backgroundMusic;
 
         [Header("Sound Effects")]
         public AudioClip m_WheelRotateSound;
         public AudioClip m_ButtonClickSound;
-        public AudioClip m_TimerSound;
-        public AudioClip m_NoMoreSound;
         public AudioClip m_WinSound;
         public AudioClip m_LoseSound;
-        
-        private const string MusicPrefKey = "Music";
-        private const string SoundPrefKey = "Sound";
 
         public static SoundManager Instance { get; private set; }
         private void Awake()
@@ -38,42 +29,6 @@ namespace GrandChance
             {
                 Destroy(gameObject);
             }
-        }
-
-        private void Start()
-        {
-        }   
-
-        public void PlayMusic(AudioClip clip)
-        {
-            // Asking for the clip that is already assigned does not restart it.
-            if (musicSource.clip == clip)
-            {
-                return;
-            }
-
-            musicSource.clip = clip;
-            musicSource.loop = true; 
-            musicSource.Play();
-            
-        }
-
-        public void PauseMusic()
-        {
-            musicSource.Pause();
-        }
-
-        public void UnPauseMusic()
-        {
-            musicSource.UnPause();
-        }
-
-        /// <summary>
-        /// Only the effects source is affected. Music keeps playing.
-        /// </summary>
-        public void MuteSound(bool mute)
-        {
-            soundSource.mute = mute;
         }
 
         /// <summary>
@@ -98,11 +53,6 @@ namespace GrandChance
             }
         }
 
-        public void PlayNoMoreSound()
-        {
-         PlaySound(m_NoMoreSound);
-        }
-
         public void BraleTraSound()
         {
             PlaySound(m_WinSound);
@@ -116,10 +66,6 @@ namespace GrandChance
         {
            
             PlaySound(m_ButtonClickSound);
-        }
-        public void PlayTimerSound()
-        {
-            PlaySound(m_TimerSound);
         }
 
     }

@@ -147,7 +147,7 @@ namespace HorseRace
 
         public void StartGame()
         {
-            PlayerData.Instance.SetPlayerBalance(animate: false);
+            PlayerData.Instance.SetPlayerBalance(isFinal: false);
             Loader.SetActive(true);
             FetchNextDrawTime();
             FetchLastDrawResults();
@@ -822,7 +822,7 @@ namespace HorseRace
                     {
                         ShowNoWinPopup(message);
                     }
-                    PlayerData.Instance.SetPlayerBalance(animate: false);
+                    PlayerData.Instance.SetPlayerBalance(isFinal: false);
                     UIManager.Instance.m_TotalBetPlaced.text = "0";
                     UIManager.Instance.m_TotalWinAmount.text = "0";
                 }
@@ -981,7 +981,7 @@ namespace HorseRace
                 if (success)
                 {
                     Debug.Log("Claim Message: " + message);
-                    PlayerData.Instance.SetPlayerBalance(animate: false);
+                    PlayerData.Instance.SetPlayerBalance(isFinal: false);
                 }
                 else
                 {
@@ -995,7 +995,7 @@ namespace HorseRace
         }
         public void RefreshInfo()
         {
-            PlayerData.Instance.SetPlayerBalance(animate: false);
+            PlayerData.Instance.SetPlayerBalance(isFinal: false);
             UIManager.Instance.infoPanel.GameHistoryRefresh();
         }
 

@@ -138,6 +138,7 @@ namespace HorseRace
 
             // The list is cleared only after the loop, because the loop indexes into it.
             playerBets.Clear(); // Clear all bets after returning coins
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
         /// <summary>
         /// Same walk as ClearAllBetAndReturnCoins, but no coins are refunded. Use it after a bet

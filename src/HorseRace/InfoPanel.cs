@@ -21,7 +21,6 @@ namespace HorseRace
         [Header("History Panel")]
         [SerializeField] private Button m_GameHistory;
         [SerializeField] private GameObject GameHistory;
-        [SerializeField] private GameObject gameHistoryItemPrefab;
         [SerializeField] private Transform gameHistoryContentParent;
         public Button HistoryRefresh;
 
@@ -548,12 +547,6 @@ namespace HorseRace
             public bool success;
             public string message;
             public List<GameHistoryItem> data;
-        }
-
-        [Serializable]
-        public class ReportDetailsResponseWrapper
-        {
-            public ReportDetailsResponse data;
         }
 
         [Serializable]

@@ -38,12 +38,12 @@ namespace HorseRace
         /// The server balance is the source of truth. A local add or subtract is only kept until
         /// the next call replaces it.
         /// </summary>
-        public void SetPlayerBalance(bool animate = false)
+        public void SetPlayerBalance(bool isFinal = false)
         {
             ApiHandler.Instance.GetUserBalance(balance =>
             {
                 // Only an increase is animated; a drop or an equal value is shown at once.
-                if (animate && balance > totalCoins)
+                if (isFinal && balance > totalCoins)
                 {
                     float previousCoins = totalCoins;
                     totalCoins = balance;
@@ -67,21 +67,6 @@ namespace HorseRace
 
                 print("Player Balance: " + totalCoins.ToString());
             });
-        }
-
-
-        /// <summary>
-        /// When the key is missing, the current in-memory total is written as the initial stored
-        /// value.
-        /// </summary>
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins(); // Initialize if not present
-            }
-
-            UpdateCoinUI();
         }
 
         public void AddCoins(float amount)
