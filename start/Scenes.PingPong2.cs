@@ -100,6 +100,8 @@ namespace Start
             Set(ui, "m_InfoPanel", info.gameObject);
             Set(ui, "m_InfoCloseButton", Child(info, "m_InfoCloseButton").AddComponent<Button>());
             ui.datePicker = new[] { dates.m_FromHistoryDatePicker, dates.m_ToHistoryDatePicker, dates.m_FromReportDatePicker, dates.m_ToReportDatePicker };
+            // The home screen's claim-all button (inspector OnClick).
+            Child(ui, "AllClaimHomeButton").AddComponent<Button>().onClick.AddListener(ui.OnAllClaimHomeButtonClciked);
 
             var chips = Player.Prefab("Chip");
             chips.AddComponent<ChipsGrand>();

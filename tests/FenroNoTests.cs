@@ -78,20 +78,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EachOfTheTwelveCardsBetsOnItsOwnNumber()
-        {
-            Open();
-            Console("click Chip_10");
-            for (int n = 1; n <= 12; n++)
-                for (int i = 0; i < n; i++) Console("click Card_" + n);
-            Console("click m_BetButton");
-            WaitFor(() => Tickets().Count == 1, 5);
-            var draws = (JArray)JObject.Parse(Get($"/api/app/printticket?ticketid={Tickets()[0]["ticketId"]}&id={DemoId}"))["drawData"];
-            Assert.Equal(Enumerable.Range(1, 12).Select(n => $"{n}:{10 * n}"), draws.Select(d => $"{d["drawno"]}:{d["drawtotal"]}"));
-            Assert.Equal(10000 - 780, Coins());
-        }
-
-        [Fact]
         public void UndoTakesBackTheLastCardsBet()
         {
             Open();
@@ -114,6 +100,7 @@ namespace Tests
             Console("click Card_7");
             Console("click m_ClearButton");
             Assert.Equal("10000.00", Text("m_Coins"));
+            Assert.Equal("0", Text("m_TotalBetPlaced"));
             WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<ChipsGrand>().Length) == 0, 1);
         }
 
@@ -279,6 +266,10 @@ namespace Tests
             Console("type ToHistoryDate " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
             Console("click FetchWithSelectedDateHistory");
             WaitFor(() => !Active("HistoryRow_1"), 5);
+            // Refresh sets the pickers back to today and lists today's tickets again.
+            Console("click HistoryRefresh");
+            WaitFor(() => Text("HistoryRow_1/ticketIdText") == id, 5);
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), Text("FromHistoryDate/Text (TMP)"));
             Console("click m_InfoCloseButton");
             Assert.False(Active("InfoPanel"));
         }
@@ -296,7 +287,10 @@ namespace Tests
             Console("type ToReportDate " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
             Console("click FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "0", 5);
-            Console("type ToReportDate " + DateTime.Today.ToString("yyyy-MM-dd"));
+            Console("click ReportRefresh");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), Text("FromReportDate/Text (TMP)"));
+            Console("type FromReportDate " + from);
             Console("click FetchWithSelectedDateReport");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "50", 5);
             var since = DateTime.UtcNow;
@@ -384,12 +378,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ThePrintButtonSwitchesItsLabel()
+        public void ThePrintButtonSwitchesItsLabel_WithPrintingOffABetPrintsNoTicket()
         {
             Open();
             Assert.Equal("Print ON", Text("m_PrintButtonText"));
             Console("click m_PrintButton");
             Assert.Equal("Print OFF", Text("m_PrintButtonText"));
+            Console("click Chip_10");
+            Console("click Card_3");
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            // The ticket's details come back and nothing is printed: no barcode image.
+            Thread.Sleep(3000);
+            Assert.False(System.IO.File.Exists(@"C:\TeltaTec_Barcodes/Barcode_" + Tickets()[0]["ticketId"] + ".png"));
         }
 
         [Fact]

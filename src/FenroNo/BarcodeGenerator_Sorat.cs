@@ -113,6 +113,7 @@ namespace FenroNo
         /// </summary>
         public void PrintTicket()
         {
+            if (UIManager.Instance.isPrintON == false) return;
             terminal = PlayerPrefs.GetString("username");
             ticketId = barcodeText;
             GenerateAndPrintBarcode(barcodeText);

@@ -184,6 +184,7 @@ namespace FenroNo
             }
 
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         public void ClearPlayerBetsAndNoReturnCoins()

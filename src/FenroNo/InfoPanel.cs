@@ -47,7 +47,6 @@ namespace FenroNo
         [Header("History Panel")]
         [SerializeField] private Button m_GameHistory;
         [SerializeField] private GameObject GameHistory;
-        [SerializeField] private GameObject gameHistoryItemPrefab;
         /// <summary>
         /// History rows are never instantiated. The GameHistoryData children already under this
         /// parent form a fixed pool, so the pool size caps how many tickets can show.
@@ -392,11 +391,21 @@ namespace FenroNo
         public void OnGameHistoryRefreshButtonClicked()
         {
             Debug.Log("Game History Refresh Button Clicked");
+            DateSelected.Instance.m_FromHistoryDatePicker.ResetDatesToCurret();
+            DateSelected.Instance.m_ToHistoryDatePicker.ResetDatesToCurret();
+            historyStartDate = DateTime.Now.ToString("yyyy-MM-dd");
+            historyEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            RefreshInfo();
         }
 
         public void OnGameReportRefreshButtonClicked()
         {
             Debug.Log("Game Report Refresh Button Clicked");
+            DateSelected.Instance.m_FromReportDatePicker.ResetDatesToCurret();
+            DateSelected.Instance.m_ToReportDatePicker.ResetDatesToCurret();
+            reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
+            reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            GameReportRefresh();
         }
         #endregion
         /// <summary>
@@ -560,12 +569,6 @@ namespace FenroNo
             public bool success;
             public string message;
             public List<GameHistoryItem> data;
-        }
-
-        [Serializable]
-        public class ReportDetailsResponseWrapper
-        {
-            public ReportDetailsResponse data;
         }
 
         [Serializable]

@@ -68,16 +68,6 @@ namespace FenroNo
             
         }
 
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins();
-            }
-
-            UpdateCoinUI();
-        }
-
         public void AddCoins(float amount)
         {
             totalCoins += amount;

@@ -97,6 +97,7 @@ namespace PingPong1
         }
         public void PrintTicket()
         {
+            if (UIManager.Instance.isPrintON == false) return;
             // Terminal and ticket ID are refreshed from the current state on each call; the other
             // header fields keep whatever was last assigned.
             terminal = PlayerPrefs.GetString("username");

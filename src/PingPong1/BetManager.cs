@@ -112,6 +112,7 @@ namespace PingPong1
                 bet.bet.BackBetAmount(bet.amount, addCoin);
             }
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
 

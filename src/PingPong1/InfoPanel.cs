@@ -392,11 +392,21 @@ namespace PingPong1
         public void OnGameHistoryRefreshButtonClicked()
         {
             Debug.Log("Game History Refresh Button Clicked");
+            DateSelected.Instance.m_FromHistoryDatePicker.ResetDatesToCurret();
+            DateSelected.Instance.m_ToHistoryDatePicker.ResetDatesToCurret();
+            historyStartDate = DateTime.Now.ToString("yyyy-MM-dd");
+            historyEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            RefreshInfo();
         }
 
         public void OnGameReportRefreshButtonClicked()
         {
             Debug.Log("Game Report Refresh Button Clicked");
+            DateSelected.Instance.m_FromReportDatePicker.ResetDatesToCurret();
+            DateSelected.Instance.m_ToReportDatePicker.ResetDatesToCurret();
+            reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
+            reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            GameReportRefresh();
         }
         #endregion
         /// <summary>

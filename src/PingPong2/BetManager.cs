@@ -110,6 +110,7 @@ namespace PingPong2
                 betData.bet.BackBetAmount(betData.amount, shouldReturnCoins);
             }
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         public void ClearPlayerBetsAndNoReturnCoins()

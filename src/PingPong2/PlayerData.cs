@@ -68,16 +68,6 @@ namespace PingPong2
             
         }
 
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins();
-            }
-
-            UpdateCoinUI();
-        }
-
         public void AddCoins(float amount)
         {
             totalCoins += amount;

@@ -3,22 +3,14 @@ using UnityEngine;
 namespace PingPong2
 {
     /// <summary>
-    /// Scene-persistent singleton with two sources: one looping music source and one source for
-    /// overlapping one-shot effects.
+    /// Scene-persistent singleton with one source for overlapping one-shot effects.
     /// </summary>
     public class SoundManager : MonoBehaviour
     {
-        public AudioSource musicSource;
         public AudioSource soundSource;
 
-        [Header("Background Music")]
-        public AudioClip backgroundMusic;
-
         [Header("Sound Effects")]
-        public AudioClip m_WheelRotateSound;
         public AudioClip m_ButtonClickSound;
-        public AudioClip m_TimerSound;
-        public AudioClip m_NoMoreSound;
         public AudioClip m_WinSound;
         public AudioClip m_LoseSound;
         public AudioClip m_TicSound;
@@ -37,9 +29,6 @@ namespace PingPong2
         public AudioClip m_Monkey;
         public AudioClip m_Elephant;
 
-        const string MusicPrefKey = "Music";
-        const string SoundPrefKey = "Sound";
-
         public static SoundManager Instance { get; private set; }
 
         private void Awake()
@@ -56,48 +45,9 @@ namespace PingPong2
             }
         }
 
-        private void Start()
-        {
-        }
-
-        /// <summary>
-        /// Assigning the clip already set is ignored, so the track does not restart. A paused track
-        /// with that clip stays paused.
-        /// </summary>
-        public void PlayMusic(AudioClip clip)
-        {
-            if (musicSource.clip == clip)
-                return;
-
-            musicSource.clip = clip;
-            musicSource.loop = true;
-            musicSource.Play();
-        }
-        public void PauseMusic()
-        {
-            musicSource.Pause();
-        }
-        public void UnPauseMusic()
-        {
-            musicSource.UnPause();
-        }
-
-        /// <summary>
-        /// Affects only the effects source. Music keeps playing.
-        /// </summary>
-        public void MuteSound(bool mute)
-        {
-            soundSource.mute = mute;
-        }
-
         public void PlaySound(AudioClip clip)
         {
             soundSource.PlayOneShot(clip);
-        }
-
-        public void PlayWheelRotateSound()
-        {
-            PlaySound(m_WheelRotateSound);
         }
 
         /// <summary>
@@ -110,11 +60,6 @@ namespace PingPong2
                 soundSource.Stop();
             }
         }
-        public void PlayNoMoreSound()
-        {
-            PlaySound(m_NoMoreSound);
-        }
-
         public void BraleTraSound()
         {
             PlaySound(m_WinSound);
@@ -128,11 +73,6 @@ namespace PingPong2
         public void PlayButtonClickSound()
         {
             PlaySound(m_ButtonClickSound);
-        }
-
-        public void PlayTimerSound()
-        {
-            PlaySound(m_TimerSound);
         }
 
         public void PlayTicSound()

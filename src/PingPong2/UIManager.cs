@@ -786,6 +786,7 @@ namespace PingPong2
                     m_CancelPopup.SetActive(true);
                     m_CancelPopupText.text = "Ticket Cancelled Successfully!";
                     Invoke(nameof(CloseCancelPopup), 2f);
+                    PlayerData.Instance.SetPlayerBalance();
                 }
             }
         }
