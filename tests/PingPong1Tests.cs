@@ -43,7 +43,7 @@ namespace Tests
         {
             Open();
             BetAndPrint(5);
-            EndRoundOn("5", 8);
+            EndRoundWith("5", 1, 8);
             Reopen();
             // Slot 5 is the crow's.
             WaitFor(() => PlayerConsole.Find("Crow").activeSelf, 12);

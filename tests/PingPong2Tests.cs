@@ -67,7 +67,7 @@ namespace Tests
         {
             Open();
             BetAndPrint(5);
-            EndRoundOn("5", 8);
+            EndRoundWith("5", 1, 8);
             Reopen();
             // Every symbol pulses, then the first five again, and the fifth is revealed.
             WaitFor(() => PlayerConsole.Find("Elephant").transform.localScale.x < 0.9f, 14);

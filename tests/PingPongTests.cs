@@ -39,9 +39,6 @@ namespace Tests
             WaitFor(() => Console("scene") == Game, 5);
         }
 
-        /// <summary>Ends the current round in so many seconds with the given number and no booster.</summary>
-        protected void EndRoundOn(string drawno, int seconds) => EndRoundWith(drawno, 1, seconds);
-
         protected static string Stake(int slot) => Text($"Slot_{slot}/Chip(Clone)/chipsValueText");
 
         static string BarcodeFile(string id) => @"C:\TeltaTec_Barcodes/Barcode_" + id + ".png";
@@ -214,7 +211,7 @@ namespace Tests
         {
             Open();
             var id = BetAndPrint(7);
-            EndRoundOn("7", 0);
+            EndRoundWith("7", 1, 0);
             Console("type claimInputField " + id);
             Console("submit claimInputField");
             WaitFor(() => Text("winClaimMessageText") == "Congratulations! You won 1100 points", 5);
@@ -228,7 +225,7 @@ namespace Tests
         {
             Open();
             var id = BetAndPrint(7);
-            EndRoundOn("8", 0);
+            EndRoundWith("8", 1, 0);
             Console("type claimInputField " + id);
             Console("click claimButton");
             WaitFor(() => Text("noWinMessageText") == "Better luck next time! This ticket did not win", 5);
@@ -252,7 +249,7 @@ namespace Tests
             Console("click Slot_5");
             Console("click m_BetButton");
             WaitFor(() => Balance().Contains("9900"), 5);
-            EndRoundOn("5", 6);
+            EndRoundWith("5", 1, 6);
             Reopen();
             WaitFor(() => Active("m_TakeWinPopUp") && Text("m_TotalWinAmount_Popup") == "1100", 5);
             Assert.False(Interactable("m_BetButton"));
@@ -377,7 +374,7 @@ namespace Tests
         {
             Open();
             BetAndPrint(2);
-            EndRoundOn("2", 0);
+            EndRoundWith("2", 1, 0);
             Console("click m_InfoButton");
             WaitFor(() => Text("Ticket1/statusText") == "Won", 5);
             Console("click Ticket1");
@@ -392,7 +389,7 @@ namespace Tests
             Open();
             BetAndPrint(2);
             BetAndPrint(2);
-            EndRoundOn("2", 0);
+            EndRoundWith("2", 1, 0);
             Console("click m_InfoButton");
             WaitFor(() => Text("Ticket2/statusText") == "Won", 5);
             Console("click AllClaimButton");
