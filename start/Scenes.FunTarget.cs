@@ -1,6 +1,5 @@
 using System.Linq;
 using FunTarget;
-using TMPro;
 using UI.Dates;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,8 +18,7 @@ namespace Start
             Root<ApiHandler>("ApiHandler").m_gameId = gameId;
             var ui = Root<UIManager>("UIManager");
             var bets = Root<BetManager>("BetManager");
-            // The player data is kept across scenes; the balance label is this scene's.
-            Root<PlayerData>("PlayerData").m_Coins = Child(ui, "m_Coins").AddComponent<TextMeshProUGUI>();
+            Root<PlayerData>("PlayerData");
             Root<SoundManager>("SoundManager");
             Root<ClaimInputManager>("ClaimInputManager");
             var barcode = Root<BarcodeGenerator_FunTarget>("BarcodeGenerator");
@@ -61,6 +59,7 @@ namespace Start
             var betButton = Child(ui, "m_BetButton").AddComponent<Button>();
             Set(ui, "m_BetButton", betButton);
             Set(Root<FunTargetTitleGlow>("TitleGlow"), "BetButton", betButton.gameObject);
+            Child(ui, "AllClaimHomeButton").AddComponent<Button>().onClick.AddListener(ui.OnAllClaimHomeButtonClciked);
 
             // The info panel is the object that the info button opens; its history list is a pool
             // of ten rows; the date pickers serve both the panel's refresh and DateSelected.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lucky12Fruit;
-using TMPro;
 using UI.Dates;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,9 +20,8 @@ namespace Start
             Root<ApiHandler>("ApiHandler").m_gameId = gameId;
             // BetManager's Awake plays a click, so the sound manager wakes first.
             Root<SoundManager>("SoundManager");
+            Root<PlayerData>("PlayerData");
             var ui = Root<UIManager>("UIManager");
-            // The player data is kept across scenes; the balance label is this scene's.
-            Root<PlayerData>("PlayerData").m_Coins = Child(ui, "m_Coins").AddComponent<TextMeshProUGUI>();
             var bets = Root<BetManager>("BetManager");
             Root<ClaimInputManager>("ClaimInputManager");
             var barcode = Root<BarcodeGenerator_12Fruit>("BarcodeGenerator");
@@ -80,6 +78,7 @@ namespace Start
                 chip.onClick.AddListener(() => { bets.SetCurrentBet(value); bets.ScaleBetButton(chip.gameObject); });
                 if (value == 10) bets.currentBetButton = chip.gameObject;
             }
+            Child(ui, "AllClaimHomeButton").AddComponent<Button>().onClick.AddListener(ui.OnAllClaimHomeButtonClciked);
 
             // The info panel, as in FunTarget: ten history rows, the pickers shared with DateSelected.
             var info = Root<InfoPanel>("InfoPanel");

@@ -86,9 +86,16 @@ namespace Tests
         public void ClearTakesEveryStakeOffAndGivesTheCoinsBack()
         {
             Open();
-            Click("Chip_20", "Number_7", "Number_0", "m_ClearButton");
+            // A right click takes one number's stake off.
+            Click("Chip_20", "Number_7", "Number_0", "Number_3", "Number_3 right");
+            Assert.Equal(0, Stake(3));
+            Assert.Equal("", Chip(3));
+            Assert.Equal("40", Text("m_TotalBetPlaced"));
+            Assert.Equal("9960.00", Text("m_Coins"));
+            Click("m_ClearButton");
             Assert.Equal(0, Stake(7) + Stake(0));
             Assert.Equal("", Chip(7));
+            Assert.Equal("0", Text("m_TotalBetPlaced"));
             Assert.Equal("10000.00", Text("m_Coins"));
         }
 

@@ -163,12 +163,15 @@ namespace Tests
             Assert.Equal("10", Text("m_TotalBetPlaced"));
             Assert.Equal("", Text("Spot_7/m_BetInfo/m_BetInfoValue"));
             Assert.Equal("10", Text("Spot_5/m_BetInfo/m_BetInfoValue"));
+            WaitFor(() => Text("Spot_7/chipsParrent/Chip(Clone)/chipsValueText") == "", 1);
 
-            // After a special, undo takes back the special's stake, not a share of it.
+            // After a special, undo takes back the special's stake, not a share of it, and its
+            // shares leave its spots.
             Console("click Spot_Even");
             Console("click UndoButton");
             Assert.Equal("9990.00", Text("m_Coins"));
             Assert.Equal("10", Text("m_TotalBetPlaced"));
+            Assert.Equal("", Text("Spot_2/m_BetInfo/m_BetInfoValue"));
         }
 
         [Fact]
@@ -178,10 +181,13 @@ namespace Tests
             Console("click Chip_10");
             Console("click Spot_5");
             Console("click Spot_4-5-6");
+            Console("click Spot_Odd");
             Console("click ClearButton");
             Assert.Equal("10000.00", Text("m_Coins"));
             Assert.Equal("0", Text("m_TotalBetPlaced"));
             Assert.Equal(0, Player.Run(() => UnityEngine.Object.FindObjectsOfType<ChipsGrand>().Length));
+            Assert.Equal("", Text("Spot_5/m_BetInfo/m_BetInfoValue"));
+            Assert.Equal("", Text("Spot_1/m_BetInfo/m_BetInfoValue"));
         }
 
         [Fact]

@@ -38,6 +38,22 @@ public class BetAmount : MonoBehaviour, IPointerClickHandler
 
     private void OnRightClickClearBet()
     {
+        if (betAmount > 0)
+        {
+            SoundManager.Instance.PlayButtonClickSound();
+            PlayerData.Instance.AddCoins(betAmount);
+
+            BetData matchedBet = BetManager.Instance.playerBets.Find(b => b.bet == this);
+            if (matchedBet != null)
+            {
+                BetManager.Instance.playerBets.Remove(matchedBet);
+            }
+
+            betAmount = 0;
+            // With betAmount at zero this destroys the chip and refreshes the total.
+            SetCurrentBetAmountOnChips();
+            Debug.Log("Bet cleared via right-click");
+        }
     }
 
     private void OnBetButtonClicked()

@@ -89,6 +89,7 @@ public class BetManager : MonoBehaviour
             bet.bet.BackBetAmount(bet.amount); // add the bet coins back to the player
         }
         playerBets.Clear();
+        UIManager.Instance.SetTotalBetPlacedValue();
     }
 
     public void ClearPlayerBetsAndNoReturnCoins()

@@ -244,6 +244,7 @@ namespace FunTarget
 
             playerBets.Clear();
             betOrderStack.Clear(); // Also clear the order stack
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         public void ClearPlayerBetsAndNoReturnCoins()

@@ -25,7 +25,6 @@ namespace FunTarget
             // A second copy destroys itself, so Instance always points to the first one created.
             if (Instance != null && Instance != this)
             {
-                Instance.m_Coins = m_Coins;
                 Destroy(gameObject);
             }
             else

@@ -135,6 +135,7 @@ namespace  Lucky12Fruit
             }
 
             this.playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
 

@@ -25,7 +25,6 @@ namespace Lucky12Fruit
             // A second copy destroys itself, so Instance always points to the first one created.
             if (Instance != null && Instance != this)
             {
-                Instance.m_Coins = m_Coins;
                 Destroy(gameObject);
             }
             else
@@ -70,20 +69,6 @@ namespace Lucky12Fruit
             });
         }
 
-
-        /// <summary>
-        /// When the key is missing, the current in-memory total is written as the initial stored
-        /// value.
-        /// </summary>
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins(); // Initialize if not present
-            }
-
-            UpdateCoinUI();
-        }
 
         public void AddCoins(float amount)
         {

@@ -458,7 +458,7 @@ namespace VALNEVAN
         /// <summary>
         /// Right-click clear: refunds the bet to the wallet and clears its visuals.
         /// </summary>
-        void ClearBetAmount()
+        public void ClearBetAmount()
         {
             // Removal is ignored while the button is not interactable, which blocks refunds once
             // betting is locked.

@@ -154,15 +154,14 @@ namespace VALNEVAN
         private BetAmount lastSelectedBet;
 
         /// <summary>
-        /// Each bet's amount is handed back through BackBetAmount before the list is emptied.
-        /// Clearing first would lose the coins.
+        /// Each bet is taken off as its right click takes it off (a special with its shares), from a
+        /// copy of the list, since each removal drops its own entries.
         /// </summary>
         public void ClearAllBetAndReturnCoins()
         {
-            for (int i = 0; i < playerBets.Count; i++)
+            foreach (BetData betData in playerBets.ToArray())
             {
-                BetData betData = playerBets[i];
-                betData.bet.BackBetAmount(betData.amount, true); // returns amount & updates UI
+                betData.bet.ClearBetAmount(); // returns amount & updates UI
             }
 
             playerBets.Clear(); // clear all stored bets
@@ -481,22 +480,16 @@ namespace VALNEVAN
         }
 
         /// <summary>
-        /// Returns the selected button's whole betAmount, resets it, and then removes all of its
-        /// entries from playerBets.
+        /// Takes the selected button's bet off as its right click does: its own stake is refunded,
+        /// a special's shares leave its targets, and its entries leave playerBets.
         /// </summary>
         public void CancelSpecificBet()
         {
             if (lastSelectedBet != null)
             {
-                lastSelectedBet.BackBetAmount(lastSelectedBet.betAmount, true);
-                lastSelectedBet.betAmount = 0;
-                lastSelectedBet.SetCurrentBetAmountOnChips();
-
-                playerBets.RemoveAll(b => b.bet == lastSelectedBet);
+                lastSelectedBet.ClearBetAmount();
 
                 lastSelectedBet = null;
-
-                UIManager.Instance.SetTotalBetPlacedValue();
             }
         }
 
