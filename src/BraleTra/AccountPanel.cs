@@ -8,6 +8,16 @@ using TMPro;
 
 namespace BraleTra
 {
+    public class AccountData : MonoBehaviour
+    {
+        [Header("Text Fields")]
+        public TextMeshProUGUI Srno;
+        public TextMeshProUGUI dateText;
+        public TextMeshProUGUI playPointsText;
+        public TextMeshProUGUI winPointsText;
+        public TextMeshProUGUI endPointsText;
+    }
+
     public class AccountPanel : MonoBehaviour
     {
         public Button FetchWithSelectedDate;
