@@ -28,7 +28,10 @@ namespace Start
 
         static void BraleTraScene(bool exe, bool printer)
         {
-            // SoundManager before BetManager, whose Awake plays a sound.
+            // The terminal and mobile builds start on their own scene, so they make the device
+            // check that DusKaDum's scenes read. SoundManager before BetManager, whose Awake plays
+            // a sound.
+            if (!exe) Root<DeviceCheck>("DeviceCheck");
             Root<SoundManager>("SoundManager");
             Root<PlayerData>("PlayerData");
             var dates = DatePickers();
@@ -159,6 +162,11 @@ namespace Start
             Set(info, "ResultDetails", report);
             Set(info, "reportDetailsContentParent", Child(report.transform, "Report").transform);
             Set(info, "reportDetailsItemPrefab", Player.Prefab("ReportRow").AddComponent<ReportDetailsData>().gameObject);
+            // The home screen's claim-all button (inspector OnClick): the info panel's claim runs
+            // on the panel, so the panel opens first.
+            ui.m_AllCalimHomeTicketsButton = Child(ui, "m_AllCalimHomeTicketsButton").AddComponent<Button>();
+            ui.m_AllCalimHomeTicketsButton.onClick.AddListener(ui.InfoButton);
+            ui.m_AllCalimHomeTicketsButton.onClick.AddListener(info.OnAllClaimButtonClicked);
 
             var advance = Root<AdvanceDraw>("AdvanceDraw");
             advance.advanceDrawPrefab = Player.Prefab("AdvanceDrawRow").AddComponent<AdvanceDrawItem>();

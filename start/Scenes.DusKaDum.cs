@@ -22,6 +22,9 @@ namespace Start
 
         static void DusKaDumScene(bool exe)
         {
+            // The terminal and mobile builds' scenes can be started by name: the device check,
+            // which ApiHandler and UIManager read, comes first.
+            if (!exe) Root<DeviceCheck>("DeviceCheck");
             // SoundManager before BetManager, whose Awake plays a sound. Both stay across scene
             // loads, as BraleTra's do, so their objects are named after the game.
             Root<SoundManager>("DusKaDumSoundManager");

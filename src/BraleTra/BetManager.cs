@@ -159,6 +159,7 @@ namespace BraleTra
             }
 
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         /// <summary>

@@ -124,13 +124,13 @@ namespace DusKaDum
             foreach (BetData prevBet in playerRebetsBets)
             {
                 // Copies are added without merging by box, so a box can end up with two entries.
-                // No coins are subtracted here.
                 BetData newBet = new BetData
                 {
                     bet = prevBet.bet,
                     amount = prevBet.amount
                 };
                 playerBets.Add(newBet);
+                PlayerData.Instance.SubtractCoins(prevBet.amount);
                 prevBet.bet.betAmount += prevBet.amount;
                 prevBet.bet.SetCurrentBetAmountOnChips();
             }

@@ -709,18 +709,19 @@ module.exports = function games(shared) {
   }
 
   // BraleTra's and DusKaDum's draw labels: "currentdraw" is the last one held, "nextdraw" the one
-  // taking bets (DusKaDum shows gamenextdraw as its current draw).
+  // taking bets (DusKaDum shows gamenextdraw as its current draw). A declared round, which the
+  // games ask about 2 s before it ends, is held and takes no bets.
   function gamecurrentdraw({ query }) {
     const g = gameById(query.gameId);
     if (!g) return noGame();
-    const r = pastNewestFirst(g)[0];
+    const r = declaredRound(g);
     return ok({ success: true, currentdraw: { _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end), drawno: adaptor(g).resultText(g, r) } });
   }
 
   function gamenextdraw({ query }) {
     const g = gameById(query.gameId);
     if (!g) return noGame();
-    const r = current(g);
+    const r = isDeclared(current(g)) ? st().draws[g.gameId].ahead[1] : current(g);
     return ok({ success: true, nextdraw: { _id: r._id, timeopen: hms12(r.end), timeclose: ampm(r.end) } });
   }
 
