@@ -1,106 +1,107 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using BraleTra;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using static Tests.Harness;
 
 namespace Tests
 {
-    /// <summary>What the ticket printer wrote: the PDFs under ~/PDF (other runs print there too, so
-    /// a ticket is found by its own text).</summary>
-    static class Printed
+    /// <summary>What the tests of BraleTra and of DusKaDum, the game its builds switch to, share:
+    /// opening either from the menu or one of its builds' scenes after it, clicks that must be taken,
+    /// tickets bought through the board, rounds ended while the game runs, and the jobs that both
+    /// do alike.</summary>
+    public abstract class BraleTraAndDusKaDum : DrawGame
     {
-        static readonly string s_Dir = Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "/root", "PDF");
+        readonly string m_LoginScene;
 
-        public static string Text(string file) => Run("pdftotext", "-layout \"" + file + "\" -");
-        public static bool HasImage(string file) => Run("pdfimages", "-list \"" + file + "\"").Split('\n').Skip(2).Any(l => l.Contains("image"));
+        protected BraleTraAndDusKaDum(string scene, string gameId, string loginScene) : base(scene, gameId) { m_LoginScene = loginScene; }
 
-        /// <summary>The PDFs written since a time whose text holds every one of the strings.</summary>
-        public static string[] Files(DateTime since, params string[] texts) =>
-            Directory.Exists(s_Dir)
-                ? Directory.GetFiles(s_Dir, "*.pdf").Where(f => File.GetLastWriteTime(f) >= since.AddSeconds(-1))
-                    .Where(f => { var t = Text(f); return texts.All(t.Contains); }).ToArray()
-                : new string[0];
+        /// <summary>Whether the game has read its balance and timer.</summary>
+        protected virtual bool Ready() => !Active("Loader") && Text("m_TimerText") != "";
 
-        /// <summary>Waits for the printer to write count PDFs holding the strings; the newest one.</summary>
-        public static string Wait(DateTime since, int count, params string[] texts)
+        /// <summary>Logs in and opens the game from the menu (onMenu runs on the menu first); with a
+        /// scene, that scene is then loaded as its build would start it.</summary>
+        protected void Open(string scene = null, Action onMenu = null)
         {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (true)
-            {
-                var files = Files(since, texts);
-                if (files.Length >= count) return files.OrderBy(File.GetLastWriteTime).Last();
-                if (DateTime.UtcNow > end) throw new TimeoutException("no printed PDF with " + string.Join(", ", texts));
-                Thread.Sleep(300);
-            }
-        }
-
-        static string Run(string exe, string args)
-        {
-            var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false });
-            var output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output;
-        }
-    }
-
-    public class BraleTraTests
-    {
-        const string DemoId = "64a1f0c2e4b0a1b2c3d4e501", Player2Id = "64a1f0c2e4b0a1b2c3d4e502";
-
-        /// <summary>Logs in and opens BraleTra from the menu; another of its scenes is then loaded
-        /// as its build would start it.</summary>
-        static void Open(string scene = "BraleTra")
-        {
-            OpenGame("BraleTra");
-            if (scene != "BraleTra")
+            base.Open(onMenu: onMenu);
+            if (scene != null)
             {
                 Player.Run(() => SceneManager.LoadScene(scene));
                 WaitFor(() => Console("scene") == scene, 5);
             }
-            WaitFor(() => !Active("Loader") && Player.Run(() => UnityEngine.Object.FindObjectsOfType<AdvanceDrawItem>().Length) > 0, 10);
+            WaitFor(Ready, 10);
         }
 
-        static void Do(string command) => Assert.Equal("", Console(command));
-        static bool Active(string name) => Player.Run(() => { try { return PlayerConsole.Find(name).activeInHierarchy; } catch (Exception) { return false; } });
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
-        static string Stake(string cell) => Text(cell + "/Chip(Clone)/chipsValueText");
+        protected static void Do(string command) => Assert.Equal("", Console(command));
 
-        /// <summary>The user's BraleTra tickets on the server, newest first.</summary>
-        static JArray Tickets() => (JArray)JObject.Parse(Get("/api/app/tickets?id=" + DemoId + "&limit=10&gameId=braletra"))["data"];
-        static string Balance() => (string)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
+        /// <summary>The user's balance on the server.</summary>
+        protected static string Points() => (string)JObject.Parse(Balance())["balance"];
+
+        /// <summary>The user's tickets of this game on the server, newest first.</summary>
+        protected JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/tickets?id={DemoId}&limit=10&gameId={GameId}"))["data"];
 
         /// <summary>Bets the chip on the cells and submits them; the new ticket's id.</summary>
-        static string Submit(string chip, params string[] cells)
+        protected string Submit(string chip, params string[] cells)
         {
             int before = Tickets().Count;
             Do("click Chip" + chip);
             foreach (var cell in cells) Do("click " + cell);
             Do("click m_BetButton");
-            var end = DateTime.UtcNow.AddSeconds(5);
-            while (Tickets().Count == before)
-            {
-                if (DateTime.UtcNow > end) throw new TimeoutException("no ticket");
-                Thread.Sleep(100);
-            }
+            WaitFor(() => Tickets().Count > before, 5);
             return (string)Tickets()[0]["ticketid"];
         }
 
-        /// <summary>Ends the round in a few seconds with the given result (the server stand-in's own
-        /// path), and has the game read the timer again, as it does on loading or resuming.</summary>
-        static void EndRoundWith(string drawno, int booster)
+        /// <summary>Ends the round in a few seconds with the given result, and has the game read the
+        /// timer again, as it does on loading or resuming.</summary>
+        protected void EndRoundWith(string drawno, int booster)
         {
-            Post("/standin/endround", "{\"gameId\":\"braletra\",\"drawno\":\"" + drawno + "\",\"booster\":" + booster + "}");
-            Player.Run(() => ApiHandler.Instance.GetTimer());
+            EndRoundWith(drawno, booster, 6);
+            Player.Run(() => GameObject.Find("ApiHandler").SendMessage("GetTimer"));
         }
+
+        /// <summary>Starts a scene by name, as ./start.sh does: no scene before it made the device
+        /// check (which this process still holds from the tests before).</summary>
+        protected static void StartByName(string scene)
+        {
+            Player.Run(() => typeof(DeviceCheck).GetProperty("Instance").SetValue(null, null));
+            Load(scene);
+        }
+
+        [Fact]
+        public void ClaimingAnUnknownTicketShowsTheNoWinPopupForTwoSeconds()
+        {
+            Open();
+            Do("type claimInputField 0000000000");
+            Do("click claimButton");
+            WaitFor(() => Active("noWinPopup"), 5);
+            Assert.Equal("Invalid ticket id", Text("noWinMessageText"));
+            Assert.Equal("", Text("claimInputField"));
+            WaitFor(() => !Active("noWinPopup"), 4);
+        }
+
+        [Fact]
+        public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
+        {
+            Open();
+            // Without the menu's socket check, which would send the player to its own login first.
+            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
+            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-device\"}");
+            WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
+            WaitFor(() => Console("scene") == m_LoginScene, 5);
+        }
+    }
+
+    public class BraleTraTests : BraleTraAndDusKaDum
+    {
+        public BraleTraTests() : base("BraleTra", "braletra", "Menu_E") { }
+
+        protected override bool Ready() => base.Ready() && Player.Run(() => UnityEngine.Object.FindObjectsOfType<AdvanceDrawItem>().Length) > 0;
+
+        static string Stake(string cell) => Text(cell + "/Chip(Clone)/chipsValueText");
 
         [Fact]
         public void AChipSetsTheStakeAndLightsItsGlow_ACellTakesItOffTheCoins()
@@ -123,15 +124,9 @@ namespace Tests
         [Fact]
         public void ACellHoldsAtMost10000_AndAChipAboveTheCoinsShowsNotEnoughCoins()
         {
-            Open();
-            // 5000 more points from player2, then back to the game through the menu.
-            Post("/api/app/transfer", "{\"receiverId\":\"demo\",\"id\":\"" + Player2Id + "\",\"amount\":\"5000\",\"password\":\"pass123\"}");
-            var receivable = (string)JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"][0]["_id"];
-            Post("/api/app/receive", "{\"id\":\"" + DemoId + "\",\"receiveData\":[\"" + receivable + "\"]}");
-            Do("click m_CloseButton");
-            WaitFor(() => Console("scene") == "Menu_M", 5);
-            Do("click BraleTra");
-            WaitFor(() => Console("scene") == "BraleTra" && Text("m_Coins") == "15000.00", 10);
+            // 5000 more points from player2 before the game opens.
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => Text("m_Coins") == "15000.00", 5);
 
             Do("click Chip1000");
             for (int i = 0; i < 11; i++) Do("click JackHearts_1");
@@ -210,6 +205,7 @@ namespace Tests
             Do("click m_ClearButton");
             WaitFor(() => Stake("JackHearts_1") == "" && Stake("KingSpades_12") == "", 1);
             Assert.Empty(Player.Run(() => BetManager.Instance.playerBets));
+            Assert.Equal("0", Text("m_TotalBetPlaced"));
             Assert.Equal("10000.00", Text("m_Coins"));
         }
 
@@ -230,7 +226,7 @@ namespace Tests
         [Fact]
         public void BuyingSendsTheBoardAsATicketAndPrintsIt()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Do("click Chip100");
             Do("click JackHearts_1");
@@ -241,16 +237,15 @@ namespace Tests
             Assert.Equal("", Stake("JackHearts_1"));
             var ticket = Tickets()[0];
             Assert.Equal("140", (string)ticket["playpoints"]);
-            Assert.Equal("9860", Balance());
+            Assert.Equal("9860", Points());
 
-            var pdf = Printed.Wait(since, 1, "Ticket ID: " + id);
-            var text = Printed.Text(pdf);
+            var text = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game Name: BraleTra", text);
             Assert.Contains("Game ID: braletra", text);
             Assert.Contains("Total Point: 140", text);
             Assert.Contains("Terminal: demo", text);
             Assert.Matches(@"1\s+100\s+6\s+40", text);
-            Assert.True(Printed.HasImage(pdf));
+            Assert.Matches(@"\d+\s+\d+\s+image\s", text);
         }
 
         [Fact]
@@ -258,7 +253,7 @@ namespace Tests
         {
             Open();
             Do("click m_BetButton");
-            Thread.Sleep(1000);
+            Pause(1);
             Assert.Empty(Tickets());
         }
 
@@ -278,7 +273,7 @@ namespace Tests
         [Fact]
         public void AdvanceDrawsBookTheBoardOnEachChosenDraw_AndPrintATicketEach()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Do("type selectCountInput 2");
             Do("click JackHearts_1");
@@ -287,11 +282,11 @@ namespace Tests
             Submit("10");
             WaitFor(() => Tickets().Count == 2, 5);
             var tickets = Tickets();
-            Assert.Equal(10000 - 20, (int)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"]);
+            Assert.Equal("9980", Points());
             var state = JObject.Parse(Get("/standin/state"));
             var rounds = state["tickets"].Where(t => (string)t["gameId"] == "braletra").Select(t => (string)t["roundId"]).Distinct();
             Assert.Equal(2, rounds.Count());
-            foreach (var t in tickets) Printed.Wait(since, 1, "Ticket ID: " + (string)t["ticketid"]);
+            foreach (var t in tickets) Printed("Ticket ID: " + (string)t["ticketid"], since);
             // The chosen draws are cleared once the tickets are booked.
             WaitFor(() => Player.Run(() => UIManager.Instance.advanceDrawTotal) == 0, 5);
             Assert.Equal("", Player.Run(() => UIManager.Instance.advanceDraw.selectCountInput.text));
@@ -317,6 +312,12 @@ namespace Tests
             Assert.Equal("2x", Text("m_BossterText"));
             Assert.False(Active("LoadingObject"));
             Assert.StartsWith("00:01:", Text("m_TimerText"));
+            // The draw labels, read 2 s before the round ended, name the draw just held and the
+            // one now taking bets.
+            var held = JObject.Parse(Get("/api/app/gamecurrentdraw?gameId=braletra"))["currentdraw"];
+            var next = JObject.Parse(Get("/api/app/gamenextdraw?gameId=braletra"))["nextdraw"];
+            Assert.Equal(held["timeopen"] + " " + held["timeclose"], Text("m_CurrentDrawTimeText"));
+            Assert.Equal(next["timeopen"] + " " + next["timeclose"], Text("m_NextDrawTimeText"));
 
             Do("type claimInputField " + id);
             Do("submit claimInputField");
@@ -324,18 +325,6 @@ namespace Tests
             Assert.Equal("Congratulations! You won 2200 points", Text("winClaimMessageText"));
             WaitFor(() => Text("m_Coins") == "12100.00", 5);
             WaitFor(() => !Active("winClaimPopup"), 4);
-        }
-
-        [Fact]
-        public void ClaimingAnUnknownTicketShowsTheNoWinPopupForTwoSeconds()
-        {
-            Open();
-            Do("type claimInputField 0000000000");
-            Do("click claimButton");
-            WaitFor(() => Active("noWinPopup"), 5);
-            Assert.Equal("Invalid ticket id", Text("noWinMessageText"));
-            Assert.Equal("", Text("claimInputField"));
-            WaitFor(() => !Active("noWinPopup"), 4);
         }
 
         [Fact]
@@ -359,7 +348,7 @@ namespace Tests
             Assert.False(Active("m_TakeWinPopUp"));
             Assert.True(Interactable("JackHearts_1"));
             WaitFor(() => Text("m_Coins") == "11000.00", 5);
-            Assert.Equal("11000", Balance());
+            Assert.Equal("11000", Points());
         }
 
         [Fact]
@@ -385,7 +374,7 @@ namespace Tests
         [Fact]
         public void TheInfoPanelsReportCoversADateRange_AndPrints()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Submit("100", "JackHearts_1", "KingSpades_12");
             Do("click m_InfoButton");
@@ -394,7 +383,7 @@ namespace Tests
             Assert.Equal("demo", Text("ReportRow(Clone)/nameText"));
 
             Do("click PrintReportButton");
-            var report = Printed.Text(Printed.Wait(since, 1, "Dream Casino", "BraleTra", "Sale Point"));
+            var report = Printed("Game Name       : BraleTra", since);
             Assert.Matches(@"Sale Point\s+: 200", report);
             Assert.Matches(@"Retailer Name\s+: demo", report);
             Assert.Matches(@"From Date\s+: " + DateTime.Today.ToString("yyyy-MM-dd"), report);
@@ -434,44 +423,51 @@ namespace Tests
             WaitFor(() => Text("m_Coins") == "10000.00" && Text("Ticket1/statusText") == "Cancelled", 5);
             Do("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket already cancelled", 5);
-            Assert.Equal("10000", Balance());
+            Assert.Equal("10000", Points());
         }
 
         [Fact]
         public void TheInfoPanelReprintsASelectedTicket()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             var id = Submit("10", "JackHearts_1");
-            Printed.Wait(since, 1, "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, since);
+            Pause(1.5);
+            since = DateTime.UtcNow;
             Do("click m_InfoButton");
             WaitFor(() => Text("Ticket1/ticketIdText") == id, 5);
             Do("click Ticket1/selectButton");
             Do("click m_InfoPanel/ReprintButton");
-            Printed.Wait(since, 2, "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, since);
         }
 
         [Fact]
         public void TheInfoPanelClaimsASelectedWinningTicket_OrAllOfThem()
         {
             Open();
-            var first = Submit("10", "JackHearts_1");
+            Submit("10", "JackHearts_1");
             EndRoundWith("1", 1);
             WaitFor(() => !Interactable("m_BetButton"), 5);
             WaitFor(() => Interactable("m_BetButton"), 15);
-            Submit("20", "JackHearts_1");
+            // The home screen's claim-all button claims it in the info panel, which it opens.
+            Do("click m_AllCalimHomeTicketsButton");
+            WaitFor(() => Text("Ticket1/statusText") == "Claimed", 5);
+            Assert.Equal((10000 - 10 + 110).ToString(), Points());
+            Do("click m_InfoCloseButton");
+            var second = Submit("20", "JackHearts_1");
             Submit("50", "JackHearts_1");
-            Post("/standin/endround", "{\"gameId\":\"braletra\",\"drawno\":\"1\",\"booster\":1}");
+            EndRoundWith("1", 1, 6);
             Do("click m_InfoButton");
-            WaitFor(() => Text("Ticket3/ticketIdText") == first, 5);
+            WaitFor(() => Text("Ticket2/ticketIdText") == second, 5);
 
-            Do("click Ticket3/selectButton");
+            Do("click Ticket2/selectButton");
             Do("click CalimTicketButton");
-            WaitFor(() => Text("winClaimMessageText") == "Congratulations! You won 110 points", 5);
+            WaitFor(() => Text("winClaimMessageText") == "Congratulations! You won 220 points", 5);
 
             Do("click AllClaimButton");
-            WaitFor(() => Text("Ticket1/statusText") == "Claimed" && Text("Ticket2/statusText") == "Claimed", 5);
-            Assert.Equal((10000 - 80 + 110 + 220 + 550).ToString(), Balance());
+            WaitFor(() => Text("Ticket1/statusText") == "Claimed" && Text("Ticket3/statusText") == "Claimed", 5);
+            Assert.Equal((10000 - 80 + 110 + 220 + 550).ToString(), Points());
             WaitFor(() => Text("m_Coins") == "10800.00", 5);
         }
 
@@ -494,15 +490,17 @@ namespace Tests
         [Fact]
         public void TheReprintPanelPrintsTheChosenTicketAgain()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             var id = Submit("10", "JackHearts_1");
-            Printed.Wait(since, 1, "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, since);
+            Pause(1.5);
+            since = DateTime.UtcNow;
             Do("click m_CancelReprintSectionButton");
             Do("click m_ReprintButton");
             WaitFor(() => Text("ReprintTicketRow(Clone)/TicketId") == id, 5);
             Do("click ReprintTicketRow(Clone)/ReprintButton");
-            Printed.Wait(since, 2, "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, since);
             // In printer mode the info panel's reprint close buttons keep the panel open.
             Do("click m_InfoReprintButtonClose");
             Assert.True(Active("m_ReprintPanel"));
@@ -544,7 +542,7 @@ namespace Tests
         [Fact]
         public void TheAccountPanelShowsTheDaysSales_ForADateRange_AndPrintsItsSlips()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Submit("100", "JackHearts_1");
             Do("click m_AccountButton");
@@ -554,12 +552,12 @@ namespace Tests
             Assert.Equal("100", Text("AccountRow(Clone)/playPointsText"));
 
             Do("click PrintButtonCounterSale");
-            var counter = Printed.Text(Printed.Wait(since, 1, "BraleTra", "Counter Sale"));
+            var counter = Printed("BraleTra:\nCounter Sale", since);
             Assert.Contains("Play : 100", counter);
             Assert.Matches(@"OutStanding :\s+100", counter);
             Do("click NetToPayButton");
             Do("click PrintButtonNetToPay");
-            var net = Printed.Text(Printed.Wait(since, 1, "BraleTra", "Net To Pay", "Commission"));
+            var net = Printed("BraleTra :\nNet To Pay", since);
             Assert.Matches(@"Net To Pay :\s+100", net);
 
             Do("click m_SelectDateButton");
@@ -589,25 +587,17 @@ namespace Tests
             Open();
             Do("click dumGameButton");
             WaitFor(() => Console("scene") == "DusKaDam", 5);
-            Player.Run(() => SceneManager.LoadScene("BraleTra_T"));
-            WaitFor(() => Console("scene") == "BraleTra_T", 5);
+            // The terminal and mobile builds start on their own scene; DusKaDum's builds then read
+            // the device (not a mobile one) and show their claim field.
+            StartByName("BraleTra_T");
             Do("click dumGameButton");
             WaitFor(() => Console("scene") == "DusKaDam_T", 5);
-            Player.Run(() => SceneManager.LoadScene("BraleTra_M"));
-            WaitFor(() => Console("scene") == "BraleTra_M", 5);
+            WaitFor(() => Active("claimInputField"), 5);
+            StartByName("BraleTra_M");
             Do("click dumGameButton");
             WaitFor(() => Console("scene") == "DusKaDam_M", 5);
+            WaitFor(() => Active("claimInputField"), 5);
         }
 
-        [Fact]
-        public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
-        {
-            Open();
-            // Without the menu's socket check, which would send the player to its own login first.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-device\"}");
-            WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
-            WaitFor(() => Console("scene") == "Menu_E", 5);
-        }
     }
 }

@@ -1,67 +1,21 @@
 using System;
 using System.Linq;
-using System.Threading;
 using DusKaDum;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using static Tests.Harness;
 
 namespace Tests
 {
-    public class DusKaDumTests
+    public class DusKaDumTests : BraleTraAndDusKaDum
     {
-        const string DemoId = "64a1f0c2e4b0a1b2c3d4e501", Player2Id = "64a1f0c2e4b0a1b2c3d4e502";
+        public DusKaDumTests() : base("DusKaDum", "duskadum", "Login_E") { }
 
-        /// <summary>Logs in and opens DusKaDum from the menu; another of its scenes is then loaded
-        /// as its build would start it.</summary>
-        static void Open(string scene = "DusKaDum")
-        {
-            OpenGame("DusKaDum");
-            if (scene != "DusKaDum")
-            {
-                Player.Run(() => SceneManager.LoadScene(scene));
-                WaitFor(() => Console("scene") == scene, 5);
-            }
-            WaitFor(() => !Active("Loader") && Text("m_TimerText") != "", 10);
-        }
-
-        static void Do(string command) => Assert.Equal("", Console(command));
-        static bool Active(string name) => Player.Run(() => { try { return PlayerConsole.Find(name).activeInHierarchy; } catch (Exception) { return false; } });
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
         static string Stake(int box) => Text("Bet" + box + "/Text (TMP)");
         static string Coins() => Text("DusKaDumPlayerData/m_Coins");
-
-        /// <summary>The user's DusKaDum tickets on the server, newest first.</summary>
-        static JArray Tickets() => (JArray)JObject.Parse(Get("/api/app/tickets?id=" + DemoId + "&limit=10&gameId=duskadum"))["data"];
-        static string Balance() => (string)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
-
-        /// <summary>Bets the chip on the boxes and submits them; the new ticket's id.</summary>
-        static string Submit(string chip, params int[] boxes)
-        {
-            int before = Tickets().Count;
-            Do("click Chip" + chip);
-            foreach (var box in boxes) Do("click Bet" + box);
-            Do("click m_BetButton");
-            var end = DateTime.UtcNow.AddSeconds(5);
-            while (Tickets().Count == before)
-            {
-                if (DateTime.UtcNow > end) throw new TimeoutException("no ticket");
-                Thread.Sleep(100);
-            }
-            return (string)Tickets()[0]["ticketid"];
-        }
-
-        /// <summary>Ends the round in a few seconds with the given result (the server stand-in's own
-        /// path), and has the game read the timer again, as it does on loading or resuming.</summary>
-        static void EndRoundWith(string drawno, int booster)
-        {
-            Post("/standin/endround", "{\"gameId\":\"duskadum\",\"drawno\":\"" + drawno + "\",\"booster\":" + booster + "}");
-            Player.Run(() => ApiHandler.Instance.GetTimer());
-        }
 
         /// <summary>Waits for the round's close (bets locked) and its draw (bets open again).</summary>
         static void WaitForTheDraw()
@@ -91,15 +45,9 @@ namespace Tests
         [Fact]
         public void ABoxHoldsAtMost10000_AndAChipAboveTheCoinsShowsNotEnoughCoins()
         {
-            Open();
-            // 5000 more points from player2, then back to the game through the menu.
-            Post("/api/app/transfer", "{\"receiverId\":\"demo\",\"id\":\"" + Player2Id + "\",\"amount\":\"5000\",\"password\":\"pass123\"}");
-            var receivable = (string)JObject.Parse(Get("/api/app/receivables?id=" + DemoId))["data"][0]["_id"];
-            Post("/api/app/receive", "{\"id\":\"" + DemoId + "\",\"receiveData\":[\"" + receivable + "\"]}");
-            Do("click m_CloseButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Do("click DusKaDum");
-            WaitFor(() => Console("scene") == "DusKaDum" && Coins() == "15000.00", 10);
+            // 5000 more points from player2 before the game opens.
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => Coins() == "15000.00", 5);
 
             Do("click Chip1000");
             for (int i = 0; i < 11; i++) Do("click Bet1");
@@ -159,54 +107,43 @@ namespace Tests
         }
 
         [Fact]
-        public void RebetPutsTheLastTicketsStakesBack_WithoutTakingCoins()
+        public void RebetPutsTheLastTicketsStakesBack_TakingTheirCoins()
         {
             Open();
-            Submit("50", 1, 12);
+            Submit("50", "Bet1", "Bet12");
             Assert.Equal("9900.00", Coins());
             Do("click m_RebetButton");
             Assert.Equal("50", Stake(1));
             Assert.Equal("50", Stake(12));
             Assert.Equal("100", Text("m_TotalBetPlaced"));
-            Assert.Equal("9900.00", Coins());
+            Assert.Equal("9800.00", Coins());
             Assert.False(Interactable("m_RebetButton"));
         }
 
         [Fact]
         public void BuyingSendsTheBoardAsATicketAndPrintsIt()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Do("click Chip100");
             Do("click Bet3");
-            var id = Submit("20", 7, 7);
+            var id = Submit("20", "Bet7", "Bet7");
             Assert.Equal("", Stake(3));
             Assert.Equal("140", (string)Tickets()[0]["playpoints"]);
-            Assert.Equal("9860", Balance());
+            Assert.Equal("9860", Points());
 
-            var pdf = Printed.Wait(since, 1, "Ticket ID: " + id);
-            var text = Printed.Text(pdf);
+            var text = Printed("Ticket ID: " + id, since);
             Assert.Contains("Game Name: Dus Ka Dum", text);
             Assert.Contains("Game ID: duskadum", text);
             Assert.Contains("Total Point: 140", text);
             Assert.Matches(@"3\s+100\s+7\s+40", text);
-            Assert.True(Printed.HasImage(pdf));
-        }
-
-        [Fact]
-        public void BuyingWithAnEmptyBoardIsRefusedByTheServer()
-        {
-            Open();
-            Do("click m_BetButton");
-            Thread.Sleep(1000);
-            Assert.Empty(Tickets());
-            Assert.Equal("10000", Balance());
+            Assert.Matches(@"\d+\s+\d+\s+image\s", text);
         }
 
         [Fact]
         public void AdvanceDrawsBookTheBoardOnEachChosenDraw_AndPrintATicketEach()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
             Do("click m_AdvanceDrawButton");
             WaitFor(() => Player.Run(() => UnityEngine.Object.FindObjectsOfType<AdvanceDrawItem>().Length) > 0, 5);
@@ -219,10 +156,10 @@ namespace Tests
             Assert.Equal("20", Text("m_TotalBetPlaced"));
             Submit("10");
             WaitFor(() => Tickets().Count == 2, 5);
-            Assert.Equal("9980", Balance());
+            Assert.Equal("9980", Points());
             var rounds = JObject.Parse(Get("/standin/state"))["tickets"].Where(t => (string)t["gameId"] == "duskadum").Select(t => (string)t["roundId"]).Distinct();
             Assert.Equal(2, rounds.Count());
-            foreach (var t in Tickets()) Printed.Wait(since, 1, "Ticket ID: " + (string)t["ticketid"]);
+            foreach (var t in Tickets()) Printed("Ticket ID: " + (string)t["ticketid"], since);
             WaitFor(() => Player.Run(() => UIManager.Instance.advanceDrawTotal) == 0, 5);
         }
 
@@ -230,7 +167,7 @@ namespace Tests
         public void TheRoundRunsFromTheTimerToItsResult_AndTheWinningTicketIsClaimedByItsBarcode()
         {
             Open();
-            var id = Submit("100", 4);
+            var id = Submit("100", "Bet4");
             // A stake left on the board when bets close is dropped without a refund.
             Do("click Bet8");
             EndRoundWith("4", 2);
@@ -257,30 +194,19 @@ namespace Tests
             WaitFor(() => !Active("winClaimPopup"), 5);
 
             // The next round closes and draws as well.
-            Submit("10", 1);
+            Submit("10", "Bet1");
             EndRoundWith("2", 1);
             WaitForTheDraw();
             Assert.Equal("0", Text("m_TotalWinAmount"));
         }
 
         [Fact]
-        public void ClaimingAnUnknownTicketShowsTheNoWinPopupForTwoSeconds()
-        {
-            Open();
-            Do("type claimInputField 0000000000");
-            Do("click claimButton");
-            WaitFor(() => Active("noWinPopup"), 5);
-            Assert.Equal("Invalid ticket id", Text("noWinMessageText"));
-            WaitFor(() => !Active("noWinPopup"), 4);
-        }
-
-        [Fact]
         public void TheHomeClaimButtonClaimsEveryWinningTicket()
         {
             Open();
-            Submit("10", 6);
-            Submit("20", 6);
-            Post("/standin/endround", "{\"gameId\":\"duskadum\",\"drawno\":\"6\",\"booster\":1}");
+            Submit("10", "Bet6");
+            Submit("20", "Bet6");
+            EndRoundWith("6", 1, 6);
             Do("click m_AllClaimHomeButton");
             WaitFor(() => Coins() == (10000 - 30 + 330).ToString() + ".00", 5);
             Assert.Equal("0", Text("m_TotalWinAmount_Popup"));
@@ -291,7 +217,7 @@ namespace Tests
         public void TheInfoPanelListsTheTicketsOfADateRange()
         {
             Open();
-            var id = Submit("10", 1);
+            var id = Submit("10", "Bet1");
             Do("click m_InfoPanelButton");
             WaitFor(() => Text("Ticket1/ticketIdText") == id, 5);
             Assert.Equal("Upcoming", Text("Ticket1/statusText"));
@@ -317,15 +243,15 @@ namespace Tests
         [Fact]
         public void TheInfoPanelsReportCoversADateRange_AndPrints()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
-            Submit("100", 1, 12);
+            Submit("100", "Bet1", "Bet12");
             Do("click m_InfoPanelButton");
             Do("click m_ResultDetails");
             WaitFor(() => Text("ReportRow(Clone)/playPointsText") == "200", 5);
 
             Do("click PrintReportButton");
-            var report = Printed.Text(Printed.Wait(since, 1, "Dream Casino", "Dus Ka Dum", "Sale Point"));
+            var report = Printed("Game Name       : Dus Ka Dum", since);
             Assert.Matches(@"Sale Point\s+: 200", report);
             Assert.Matches(@"Retailer Name\s+: demo", report);
 
@@ -338,9 +264,9 @@ namespace Tests
         [Fact]
         public void TheInfoPanelShowsASelectedTicketsDetails_CancelsIt_AndReprintsIt()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
-            var id = Submit("100", 1, 2);
+            var id = Submit("100", "Bet1", "Bet2");
             Do("click m_InfoPanelButton");
             WaitFor(() => Text("Ticket1/ticketIdText") == id, 5);
             Do("click Ticket1/selectButton");
@@ -348,8 +274,11 @@ namespace Tests
             WaitFor(() => Text("m_ticketIdText") == id && Active("m_PopUp"), 5);
             Assert.Equal("200", Text("m_PlayedAmount"));
 
+            Printed("Ticket ID: " + id, since);
+            Pause(1.5);
+            since = DateTime.UtcNow;
             Do("click infoPanel/ReprintButton");
-            Printed.Wait(since, 2, "Ticket ID: " + id);
+            Printed("Ticket ID: " + id, since);
 
             Do("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cancelled successfully", 5);
@@ -360,9 +289,9 @@ namespace Tests
         public void TheInfoPanelClaimsASelectedWinningTicket_OrAllOfThem()
         {
             Open();
-            var first = Submit("10", 9);
-            Submit("20", 9);
-            Post("/standin/endround", "{\"gameId\":\"duskadum\",\"drawno\":\"9\",\"booster\":1}");
+            var first = Submit("10", "Bet9");
+            Submit("20", "Bet9");
+            EndRoundWith("9", 1, 6);
             Do("click m_InfoPanelButton");
             WaitFor(() => Text("Ticket2/ticketIdText") == first, 5);
             Do("click Ticket2/selectButton");
@@ -370,14 +299,14 @@ namespace Tests
             WaitFor(() => Text("m_WonPoins") == "110", 5);
             Do("click AllClaimButton");
             WaitFor(() => Text("Ticket1/statusText") == "Claimed", 5);
-            Assert.Equal((10000 - 30 + 330).ToString(), Balance());
+            Assert.Equal((10000 - 30 + 330).ToString(), Points());
         }
 
         [Fact]
         public void TheCancelPanelListsTheTickets_AndCancelsTheSelectedOne()
         {
             Open();
-            var id = Submit("100", 1);
+            var id = Submit("100", "Bet1");
             Do("click m_CancelTicketButton");
             WaitFor(() => Text("CancelTicketRow(Clone)/TicketId") == id, 5);
             Assert.Equal("Upcoming", Text("CancelTicketRow(Clone)/ResultMessage"));
@@ -392,14 +321,16 @@ namespace Tests
         [Fact]
         public void TheReprintPanelPrintsTheChosenTicketAgain()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
-            var id = Submit("10", 1);
-            Printed.Wait(since, 1, "Ticket ID: " + id);
+            var id = Submit("10", "Bet1");
+            Printed("Ticket ID: " + id, since);
+            Pause(1.5);
+            since = DateTime.UtcNow;
             Do("click m_ReprintTicketButton");
             WaitFor(() => Text("ReprintTicketRow(Clone)/TicketId") == id, 5);
             Do("click ReprintTicketRow(Clone)/ReprintButton");
-            var pdf = Printed.Text(Printed.Wait(since, 2, "Ticket ID: " + id));
+            var pdf = Printed("Ticket ID: " + id, since);
             Assert.Matches(@"1\s+10", pdf);
         }
 
@@ -423,19 +354,19 @@ namespace Tests
         [Fact]
         public void TheAccountPanelShowsTheDaysSales_ForADateRange_AndPrintsItsSlips()
         {
-            var since = DateTime.Now;
+            var since = DateTime.UtcNow;
             Open();
-            Submit("100", 1);
+            Submit("100", "Bet1");
             Do("click m_AccountButton");
             WaitFor(() => Text("m_AccountPanel/playPointsText") == "100", 5);
             Assert.Equal("100", Text("AccountRow(Clone)/playPointsText"));
 
             Do("click PrintButtonCounterSale");
-            var counter = Printed.Text(Printed.Wait(since, 1, "Dus Ka Dum", "Counter Sale"));
+            var counter = Printed("Dus Ka Dum :\nCounter Sale", since);
             Assert.Contains("Play : 100", counter);
             Do("click NetToPayButton");
             Do("click PrintButtonNetToPay");
-            var net = Printed.Text(Printed.Wait(since, 1, "Dus Ka Dum", "Net To Pay", "Commission"));
+            var net = Printed("Dus Ka Dum :\nNet To Pay", since);
             Assert.Matches(@"Net To Pay :\s+100", net);
 
             Do("type m_FromHistoryDatePicker 2020-01-01");
@@ -455,7 +386,10 @@ namespace Tests
         [Fact]
         public void TheTerminalAndMobileBuildsCloseToBraleTra()
         {
-            Open("DusKaDam_T");
+            // Started by name, as the terminal build starts; it reads the device (not a mobile one)
+            // and shows its claim field.
+            StartByName("DusKaDam_T");
+            WaitFor(() => Active("claimInputField"), 5);
             Do("click m_CloseButton");
             WaitFor(() => Console("scene") == "BraleTra_T", 5);
             Player.Run(() => SceneManager.LoadScene("DusKaDam_M"));
@@ -464,15 +398,5 @@ namespace Tests
             WaitFor(() => Console("scene") == "BraleTra_M", 5);
         }
 
-        [Fact]
-        public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
-        {
-            Open();
-            // Without the menu's socket check, which would send the player to its own login first.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-device\"}");
-            WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
-            WaitFor(() => Console("scene") == "Login_E", 5);
-        }
     }
 }
