@@ -138,6 +138,7 @@ public class BarcodeGenerator : MonoBehaviour
         if (m_PrintToggle != null && !m_PrintToggle.isOn)
         {
             Debug.Log("Print Ticket Toggle is OFF. Skipping print.");
+            ResetCardPoints();
             return;
         }
         print("Print Ticket Button Clicked.................");

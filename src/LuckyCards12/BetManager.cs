@@ -94,6 +94,7 @@ namespace LuckyCards12
             }
             // Clear the bets after adding them back to coins
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
 
         /// <summary>

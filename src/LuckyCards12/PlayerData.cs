@@ -65,16 +65,6 @@ namespace LuckyCards12
             });
         }
 
-        private void LoadCoins()
-        {
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-            {
-                SaveCoins();
-            }
-
-            UpdateCoinUI();
-        }
-
         public void AddCoins(float amount)
         {
             totalCoins += amount;

@@ -4,26 +4,17 @@ using UnityEngine;
 namespace LuckyCards12
 {
     /// <summary>
-    /// Persistent singleton with separate sources for looping music and one-shot effects.
+    /// Persistent singleton playing one-shot effects.
     /// </summary>
     public class SoundManager : MonoBehaviour
     {
-        public AudioSource musicSource;
         public AudioSource soundSource;
-
-        [Header("Background Music")]
-        public AudioClip backgroundMusic;
 
         [Header("Sound Effects")]
         public AudioClip m_WheelRotateSound;
         public AudioClip m_ButtonClickSound;
-        public AudioClip m_TimerSound;
-        public AudioClip m_NoMoreSound;
         public AudioClip m_WinSound;
         public AudioClip m_LoseSound;
-
-        private const string MusicPrefKey = "Music";
-        private const string SoundPrefKey = "Sound";
 
         public static SoundManager Instance { get; private set; }
         private void Awake()
@@ -40,31 +31,6 @@ namespace LuckyCards12
             }
         }
 
-        void Start()
-        {
-
-        }
-        public void PlayMusic(AudioClip clip)
-        {
-            // Asking for the clip already set does nothing, so the music isn't restarted.
-            if (musicSource.clip == clip) return;
-            musicSource.clip = clip;
-            musicSource.loop = true;
-            musicSource.Play();
-        }
-
-        public void PauseMusic()
-        {
-            musicSource.Pause();
-        }
-        public void UnPauseMusic()
-        {
-            musicSource.UnPause();
-        }
-        public void MuteSound(bool mute)
-        {
-            soundSource.mute = mute;
-        }
         public void PlaySound(AudioClip clip)
         {
             soundSource.PlayOneShot(clip);
@@ -80,10 +46,6 @@ namespace LuckyCards12
             if (soundSource.isPlaying)
                 soundSource.Stop();
         }
-        public void PlayNoMoreSound()
-        {
-            PlaySound(m_NoMoreSound);
-        }
         public void BraleTraSound()
         {
             PlaySound(m_WinSound);
@@ -96,11 +58,6 @@ namespace LuckyCards12
         public void PlayButtonClickSound()
         {
             PlaySound(m_ButtonClickSound);
-        }
-
-        public void PlayTimerSound()
-        {
-            PlaySound(m_TimerSound);
         }
     }
 }

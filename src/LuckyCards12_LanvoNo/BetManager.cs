@@ -90,6 +90,7 @@ namespace LuckyCards12_LanvoNo
                 bet.bet.BackBetAmount(bet.amount,addCoins);
             }
             playerBets.Clear();
+            UIManager.Instance.SetTotalBetPlacedValue();
         }
         /// <summary>
         /// Used after a printed ticket: stakes and chips are removed but coins are not given back.

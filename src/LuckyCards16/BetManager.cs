@@ -118,6 +118,7 @@ namespace LuckyCards16
 			}
 
 			playerBets.Clear();
+			UIManager.Instance.SetTotalBetPlacedValue();
 		}
 
 		/// <summary>
