@@ -838,8 +838,7 @@ namespace AlleLio
         }
 
         /// <summary>
-        /// This only checks that the coins cover the current total bet and shows a message if they
-        /// do not.
+        /// Doubles the bets when the coins cover the current total bet, else shows a message.
         /// </summary>
         private void OnDoubleButtonClicked()
         {
@@ -850,7 +849,7 @@ namespace AlleLio
                 Instance.ShowNotEnoughCoins();
                 return;
             }
-
+            BetManager.Instance.DoubleBet();
         }
 
         /// <summary>

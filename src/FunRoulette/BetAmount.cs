@@ -112,7 +112,7 @@ namespace FunRoulette
             }
         }
 
-        void AddBet()
+        internal void AddBet()
         {
             // Checked before the limit. A player short of coins sees the coin message even when
             // the spot is also full.

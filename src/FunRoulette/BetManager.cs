@@ -272,6 +272,40 @@ namespace FunRoulette
             }
         }
 
+        /// <summary>
+        /// Works from a snapshot because AddBet changes the playerBets entries while this loop
+        /// runs. Each spot takes its own stake again through its own add path, with that stake as
+        /// the chip, so the coins, the 5000 limit and the chips on the spot hold as for a click;
+        /// the picked chip is put back after.
+        /// </summary>
+        public void DoubleBet()
+        {
+            if (playerBets.Count == 0)
+            {
+                return;
+            }
+
+            List<BetData> newBets = new List<BetData>();
+            foreach (BetData betdata in playerBets)
+            {
+                BetData bet1 = new BetData
+                {
+                    bet = betdata.bet,
+                    amount = betdata.amount
+                };
+                newBets.Add(bet1);
+            }
+
+            float pickedBetAmount = currentBetAmount;
+            foreach (BetData betdata in newBets)
+            {
+                currentBetAmount = betdata.amount;
+                betdata.bet.AddBet();
+            }
+            currentBetAmount = pickedBetAmount;
+            UIManager.Instance.SetTotalBetPlacedValue();
+        }
+
         public float GetTotalBetAmount()
         {
             float totalBetAmount = 0;

@@ -682,6 +682,7 @@ public class UIManager : MonoBehaviour
             Instance.ShowNotEnoughCoins(); // Show "Not Enough Coins" message
             return;
         }
+        BetManager.Instance.DoubleBet();
     }
 
     private void OnRebetButtonClicked()

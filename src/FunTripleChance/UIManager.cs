@@ -803,6 +803,7 @@ namespace FunTripleChance
                 UIManager.Instance.ShowNotEnoughCoins();
                 return;
             }
+            BetManager.Instance.DoubleBet();
         }
 
         /// <summary>
