@@ -60,16 +60,6 @@ namespace FunTripleChance
             });
         }
 
-        private void LoadCoins()
-        {
-            // Writes the current in-memory total when no saved key exists yet. A stored value is
-            // never read back here.
-            if (!PlayerPrefs.HasKey(COIN_KEY))
-                SaveCoins();
-
-            UpdateCoinUI();
-        }
-
         public void AddCoins(float amount)
         {
             totalCoins += amount;

@@ -5,25 +5,14 @@ namespace FunTripleChance
     public class SoundManager : MonoBehaviour
     {
         public static SoundManager Instance { get; private set; }
-        [Header("Background Music")]
-        public AudioClip backgroundMusic;
         [Header("Sound Effects")]
         public AudioClip m_WheelRotateSound;
         public AudioClip m_ButtonClickSound;
-        public AudioClip m_TimerSound;
         public AudioClip m_WinSound;
         public AudioClip m_LoseSound;
         public AudioClip m_BetSound;
-        public AudioClip m_TakeButton;
-        public AudioClip m_WheelStop;
-        public AudioClip m_TakeCollect;
-        public AudioClip m_WelcomeSound;
-
-        private const string MusicPrefKey = "Music";
-        private const string SoundPrefKey = "Sound";
 
 
-        public AudioSource musicSource;
         public AudioSource soundSource;
 
         /// <summary>
@@ -43,39 +32,6 @@ namespace FunTripleChance
             }
         }
 
-        void Start()
-        {
-        }
-
-        /// <summary>
-        /// Requesting the clip that is already set does nothing, so the track is not restarted from
-        /// the beginning.
-        /// </summary>
-        public void PlayMusic(AudioClip clip)
-        {
-            if (musicSource.clip == clip)
-                return;
-
-            musicSource.clip = clip;
-            musicSource.loop = true;
-            musicSource.Play();
-        }
-
-        public void PauseMusic()
-        {
-            musicSource.Pause();
-        }
-        public void UnPauseMusic()
-        {
-            musicSource.UnPause();
-        }
-
-        // Mute or UnMute Sound Effects
-        public void MuteSound(bool mute)
-        {
-            soundSource.mute = mute;
-        }
-
 
         /// <summary>
         /// PlayOneShot lets effects overlap on the single sound source and respects its mute flag.
@@ -90,31 +46,6 @@ namespace FunTripleChance
             PlaySound(m_WheelRotateSound);
         }
 
-        public void PlayWelcomeSound()
-        {
-            PlaySound(m_WelcomeSound);
-        }
-
-        /// <summary>
-        /// Stops everything on soundSource, including any one-shot effects playing at the same
-        /// time, not only the wheel clip.
-        /// </summary>
-        public void StopWheelRotateSound()
-        {
-            if (soundSource.isPlaying)
-            {
-                soundSource.Stop();
-            }
-        }
-
-        public void PlayTakeButtonSound()
-        {
-            PlaySound(m_TakeButton);
-        }
-        public void PlayWheelStopSound()
-        {
-            PlaySound(m_WheelStop);
-        }
         public void BraleTraSound()
         {
             PlaySound(m_WinSound);
@@ -126,10 +57,6 @@ namespace FunTripleChance
         public void PlayButtonClickSound()
         {
             PlaySound(m_ButtonClickSound);
-        }
-        public void PlayTimerSound()
-        {
-            PlaySound(m_TimerSound);
         }
 
         public void PlayBetSound()
