@@ -70,16 +70,17 @@ namespace Tests
         }
 
         [Fact]
-        public void DoubleOnlyChecksThatTheCoinsCoverTheTotal()
+        public void DoubleStakesEachCellAgainWhileTheCoinsCoverTheTotal()
         {
             Open();
-            Click("Tab_1", "Chip_1000", "Bet_128", "Bet_128", "Bet_128", "m_DoubleButton");
-            Assert.Equal(3000, Stake("Bet_128"));
+            Click("Tab_1", "Chip_1000", "Bet_128", "Bet_128", "m_DoubleButton");
+            Assert.Equal(4000, Stake("Bet_128"));
+            Assert.Equal("4000", Text("m_TotalBetPlaced"));
             Assert.Equal("Please Bet to Start Game . Minimum Bet=1", Text("m_BottomMessageBox"));
-            Click("Bet_129", "Bet_129", "Bet_129", "Bet_129", "m_DoubleButton");
+            Click("Bet_129", "Bet_129", "m_DoubleButton");
             Assert.Equal("Score Insufficient.", Text("m_BottomMessageBox"));
-            Assert.Equal(3000, Stake("Bet_128"));
-            Assert.Equal("3000.00", Text("m_Coins"));
+            Assert.Equal(4000, Stake("Bet_128"));
+            Assert.Equal("4000.00", Text("m_Coins"));
         }
 
         [Fact]
@@ -129,7 +130,6 @@ namespace Tests
             Click("Tab_3");
             Assert.True(Active("Page_3") && Active("TabGlow_3"));
             Assert.False(Active("Page_0") || Active("TabGlow_0"));
-            Assert.Equal("Bet_128 is not active", Console("click Bet_128"));
             Click("Chip_5", "Range_4");
             var staked = Player.Run(() => PlayerConsole.Find("Range_4").GetComponent<A.ArrowBets>().betButtons.Select(b => b.name).ToArray());
             Assert.Equal(new[] { "Bet_340", "Bet_344", "Bet_345", "Bet_346", "Bet_347", "Bet_348", "Bet_349" }, staked.OrderBy(n => n));

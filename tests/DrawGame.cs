@@ -104,5 +104,16 @@ namespace Tests
         }
 
         protected static void Pause(double seconds) => System.Threading.Thread.Sleep((int)(seconds * 1000));
+
+        /// <summary>Open, with built run once the game's scene is built and awake, before its first
+        /// frame: where a test changes a value that the scene table sets (a terminal without a
+        /// printer).</summary>
+        protected void Open(Action built, int? seconds = null, string drawno = null, Action onMenu = null)
+        {
+            Action<string> loaded = name => { if (name == Game) built(); };
+            Player.SceneLoaded += loaded;
+            try { Open(seconds, drawno, onMenu: onMenu); }
+            finally { Player.SceneLoaded -= loaded; }
+        }
     }
 }

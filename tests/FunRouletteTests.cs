@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using FunRoulette;
@@ -12,74 +10,23 @@ using static Tests.Harness;
 
 namespace Tests
 {
-    public class FunRouletteTests
+    public class FunRouletteTests : DrawGame
     {
-        const string Game = "FunRoulette", GameId = "funroulette", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
+        public FunRouletteTests() : base("FunRoulette", "funroulette") { }
 
-        /// <summary>Logs in and opens the game from the menu; setUp runs on the fresh server state
-        /// before the game loads (and reads the round's timer). The mobile build is the same scene
-        /// with the printer off.</summary>
-        static void Open(Action setUp = null, bool printer = true)
-        {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            setUp?.Invoke();
-            Action<string> build = name => { if (name == Game) ApiHandler.Instance.isPrinterEnabled = printer; };
-            Player.SceneLoaded += build;
-            try
-            {
-                Console("click " + Game);
-                WaitFor(() => Console("scene") == Game, 5);
-            }
-            finally { Player.SceneLoaded -= build; }
-            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
-        }
+        /// <summary>The mobile build: the same scene with the printer off.</summary>
+        static void NoPrinter() => ApiHandler.Instance.isPrinterEnabled = false;
 
         /// <summary>A ticket on the current round, as another terminal of this user would send it.</summary>
-        static string Ticket(params (string drawno, double total, string label)[] lines)
+        string Ticket(params (string drawno, double total, string label)[] lines)
         {
             var draws = new JArray(lines.Select(l => new JObject { ["drawno"] = l.drawno, ["drawqty"] = l.total, ["drawtotal"] = l.total, ["label"] = l.label }));
             var body = new JObject { ["userId"] = DemoId, ["adminId"] = AdminId, ["gameId"] = GameId, ["totalBet"] = lines.Sum(l => l.total).ToString(), ["draws"] = draws };
             return (string)JObject.Parse(Post("/api/app/createbet", body.ToString()))["ticketData"]["ticketid"];
         }
 
-        static double Balance() => (double)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
-
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
+        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         static float Stake(string spot) => Player.Run(() => PlayerConsole.Find(spot).GetComponent<BetAmount>().betAmount);
-
-        /// <summary>The text of the newest PDF under ~/PDF that holds the given text (other runs
-        /// print there too).</summary>
-        internal static string Pdf(string holding, double seconds = 20)
-        {
-            string dir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"), found = null;
-            var since = DateTime.Now.AddMinutes(-2);
-            WaitFor(() =>
-            {
-                if (!Directory.Exists(dir)) return false;
-                foreach (var f in new DirectoryInfo(dir).GetFiles("*.pdf").Where(f => f.LastWriteTime > since).OrderByDescending(f => f.LastWriteTime))
-                {
-                    var text = Run("pdftotext", $"-layout \"{f.FullName}\" -");
-                    if (text.Contains(holding)) { found = text + "\n[images]\n" + Run("pdfimages", $"-list \"{f.FullName}\""); return true; }
-                }
-                return false;
-            }, seconds);
-            return found;
-        }
-
-        static string Run(string exe, string args)
-        {
-            using (var p = Process.Start(new ProcessStartInfo(exe, args) { RedirectStandardOutput = true, UseShellExecute = false }))
-            {
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
-            }
-        }
 
         // ------------------------------------------------------------------ placing bets
 
@@ -113,12 +60,12 @@ namespace Tests
             Assert.Equal(5.0, (double)lines.First(l => (string)l["label"] == "8-9")["drawtotal"], 3);
             Assert.Equal(10.0 / 12, (double)lines.First(l => (string)l["label"] == "1-2-3-4-5-6-7-8-9-10-11-12")["drawtotal"], 3);
 
-            EndRound(GameId, "8", 0);
+            EndRoundWith("8", 1, 0);
             Console("type claimInputField " + ticket);
             Console("click claimButton");
             WaitFor(() => Active("winClaimPopup"), 5);
             Assert.Equal("Congratulations! You won 210 points", Text("winClaimMessageText")); // 5 x 36 + 10/12 x 36
-            Assert.Equal(10000 - 20 + 210, Balance());
+            Assert.Equal(10000 - 20 + 210, Coins());
         }
 
         [Fact]
@@ -179,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ASpotTakesAtMost5000_BetsNeedTheCoins_AndDoubleOnlyChecksThem()
+        public void ASpotTakesAtMost5000_BetsNeedTheCoins_AndDoubleStakesEachSpotAgainWithinBoth()
         {
             Open();
             Console("click Chip_5000");
@@ -194,13 +141,18 @@ namespace Tests
             Assert.Equal("Score Insufficient.", Text("m_BottomMessageBox"));
             Assert.Equal(0, Stake("MBet_3"));
 
-            // Double has no bets to double; it only says when the coins could not cover them.
+            // Double stakes each spot again as a click would: one that would pass 5000 keeps its stake.
             Console("click m_ClearButton");
             Console("click Chip_10");
             Console("click MBet_4");
+            Console("click Chip_1000");
+            foreach (var i in Enumerable.Range(0, 3)) Console("click MBet_5");
             Console("click m_DoubleButton");
-            Assert.Equal(10, Stake("MBet_4"));
-            Assert.Equal("10", Text("m_TotalBetPlaced"));
+            Assert.Equal(20, Stake("MBet_4"));
+            Assert.Equal("20", Text("MBet_4/Chips/Chips(Clone)/chipsValueText"));
+            Assert.Equal(3000, Stake("MBet_5"));
+            Assert.Equal("3020", Text("m_TotalBetPlaced"));
+            Assert.Equal("6980.00", Text("m_Coins"));
         }
 
         [Fact]
@@ -245,6 +197,7 @@ namespace Tests
         public void SubmittingABetPrintsItsTicketWithABarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Console("click Chip_10");
             Console("click MBet_00");
             Console("click MBet_7");
@@ -255,7 +208,7 @@ namespace Tests
             string ticket = null;
             WaitFor(() => (ticket = Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText)) != "1234567890", 5);
 
-            var pdf = Pdf("Ticket ID: " + ticket);
+            var pdf = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Game Name: Fun Roulette", pdf);
             Assert.Contains("Game ID: funroulette", pdf);
             Assert.Contains("Total Point: 30", pdf);
@@ -263,17 +216,17 @@ namespace Tests
             Assert.Matches(@"3\s+3\.33\s+7\s+10", pdf);
             Assert.Matches(@"00\s+10", pdf);
             Assert.Matches(@"image\s+512\s+128", pdf); // the barcode
-            Assert.Equal(9970, Balance());
+            Assert.Equal(9970, Coins());
         }
 
         [Fact]
         public void ARoundRunsFromTheTimerToTheSpin_ItsWinIsTaken_AndRebetRepeatsItsBets()
         {
-            Open(() => EndRound(GameId, "7", 16), printer: false);
+            Open(NoPrinter, 16, "7");
             Console("click Chip_10");
             Console("click MBet_7");
             Console("click m_BetButton");
-            WaitFor(() => Balance() == 9990, 5);
+            WaitFor(() => Coins() == 9990, 5);
 
             // The wheel zooms in while it spins, then the result shows and its spot pulses.
             WaitFor(() => Player.Run(() => UIManager.Instance.spineRoulleteController.spineAnimation.transform.localScale.x) > 1.5f, 20);
@@ -287,7 +240,7 @@ namespace Tests
             WaitFor(() => Text("m_WinNumber") == "7", 5);
 
             Console("key Space");
-            WaitFor(() => Balance() == 10350 && Text("m_Coins") == "10350.00", 5);
+            WaitFor(() => Coins() == 10350 && Text("m_Coins") == "10350.00", 5);
             WaitFor(() => Text("UIManager/m_TotalWinAmount") == "0", 5);
             Assert.False(Active("m_TakeWinPopUp"));
 
@@ -295,20 +248,20 @@ namespace Tests
             WaitFor(() => Stake("MBet_7") == 10, 2);
             Assert.Equal("10340.00", Text("m_Coins"));
             Console("key Return");
-            WaitFor(() => Balance() == 10340, 5);
+            WaitFor(() => Coins() == 10340, 5);
         }
 
         [Fact]
         public void BetsCloseTenSecondsBeforeTheDraw_UnsentBetsAreDropped_AndA00DrawLandsOn00()
         {
-            Open(() => EndRound(GameId, "00", 13));
+            Open(13, "00");
             Console("click Chip_10");
             Console("click MBet_20");
             WaitFor(() => Text("m_BottomMessageBox") == "Bet Time Over.", 8);
             Assert.Equal("0", Text("m_TotalBetPlaced"));
             Assert.False(Interactable("MBet_20"));
             Assert.False(Interactable("m_BetButton"));
-            Assert.Equal(10000, Balance());
+            Assert.Equal(10000, Coins());
 
             WaitFor(() => Player.Run(() => UIManager.Instance.spineRoulleteController.targetAnimation) == "00", 10);
             WaitFor(() => Player.Run(() => PlayerConsole.Find("MBet_00/Highlight").GetComponent<Image>().color.a) > 0.9f, 10);
@@ -318,7 +271,7 @@ namespace Tests
         [Fact]
         public void AWinNotYetTakenOpensTheTakePopupOnArrival()
         {
-            Open(() => { Ticket(("7", 10, "7")); EndRound(GameId, "7", 0); }, printer: false);
+            Open(NoPrinter, 0, "7", onMenu: () => Ticket(("7", 10, "7")));
             WaitFor(() => Active("m_TakeWinPopUp"), 5);
             Assert.Equal("360", Text("m_TotalWinAmount_Popup"));
             WaitFor(() => Text("m_WinNumber") == "7", 5);
@@ -331,7 +284,7 @@ namespace Tests
         [Fact]
         public void BetsSentThisRoundAreBackOnTheTableOnReturn()
         {
-            Open(() => Ticket(("8", 5, "8-9"), ("9", 5, "8-9"), ("00", 20, "00")), printer: false);
+            Open(NoPrinter, onMenu: () => Ticket(("8", 5, "8-9"), ("9", 5, "8-9"), ("00", 20, "00")));
             WaitFor(() => Stake("H1Bet_Row_3") == 10, 5);
             Assert.Equal(20, Stake("MBet_00"));
             Assert.Equal("30", Text("m_TotalBetPlaced"));
@@ -368,7 +321,7 @@ namespace Tests
         public void TheInfoPanelListsTodaysTickets_AndFetchesAnotherDateRange()
         {
             var tickets = new string[2];
-            Open(() => { tickets[0] = Ticket(("1", 10, "1")); Thread.Sleep(20); tickets[1] = Ticket(("2", 20, "2")); });
+            Open(onMenu: () => { tickets[0] = Ticket(("1", 10, "1")); Thread.Sleep(20); tickets[1] = Ticket(("2", 20, "2")); });
             OpenInfo();
             Assert.Equal(tickets[1], Text("HistoryRow1/ticketIdText"));
             Assert.Equal(tickets[0], Text("HistoryRow2/ticketIdText"));
@@ -389,15 +342,16 @@ namespace Tests
         [Fact]
         public void TheReportForADateRangeIsShownAndPrinted()
         {
-            Open(() => { Ticket(("1", 10, "1")); Ticket(("3", 7, "3")); });
+            Open(onMenu: () => { Ticket(("1", 10, "1")); Ticket(("3", 7, "3")); });
             OpenInfo();
             Console("click ReportTab");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "17", 5);
             Console("type FromReportDate 2001-02-03");
             Console("click ReportFetch");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "17", 5);
+            var since = DateTime.UtcNow;
             Console("click PrintReport");
-            var pdf = Pdf("From Date : 2001-02-03");
+            var pdf = Printed("From Date : 2001-02-03", since);
             Assert.Contains("Dream Casino", pdf);
             Assert.Contains("Retailer Name : demo", pdf);
             Assert.Contains("To Date : " + DateTime.Today.ToString("yyyy-MM-dd"), pdf);
@@ -407,7 +361,7 @@ namespace Tests
         [Fact]
         public void ASelectedTicketIsCancelledBeforeItsDraw_ButNotAfter()
         {
-            Open(() => { Ticket(("4", 10, "4")); EndRound(GameId, "4", 0); Ticket(("6", 30, "6")); });
+            Open(onMenu: () => { Ticket(("4", 10, "4")); EndRoundWith("4", 1, 0); Ticket(("6", 30, "6")); });
             OpenInfo();
             Console("click HistoryRow1");
             Console("click CancelTicketButton");
@@ -424,7 +378,7 @@ namespace Tests
         public void TheDetailsOfASelectedTicketShowForTwoSeconds()
         {
             string ticket = null;
-            Open(() => { ticket = Ticket(("11", 10, "11")); EndRound(GameId, "11", 0); });
+            Open(0, "11", onMenu: () => ticket = Ticket(("11", 10, "11")));
             OpenInfo();
             Console("click HistoryRow1");
             Console("click m_DetailsButton");
@@ -439,11 +393,12 @@ namespace Tests
         public void AReprintPrintsTheSelectedTicketAgain()
         {
             string ticket = null;
-            Open(() => ticket = Ticket(("14", 2.5, "13-14-16-17"), ("13", 2.5, "13-14-16-17"), ("16", 2.5, "13-14-16-17"), ("17", 2.5, "13-14-16-17")));
+            Open(onMenu: () => ticket = Ticket(("14", 2.5, "13-14-16-17"), ("13", 2.5, "13-14-16-17"), ("16", 2.5, "13-14-16-17"), ("17", 2.5, "13-14-16-17")));
             OpenInfo();
             Console("click HistoryRow1");
+            var since = DateTime.UtcNow;
             Console("click ReprintButton");
-            var pdf = Pdf("Ticket ID: " + ticket);
+            var pdf = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Total Point: 10", pdf);
             Assert.Matches(@"13\s+2\.5\s+14\s+2\.5", pdf);
             Assert.Matches(@"16\s+2\.5\s+17\s+2\.5", pdf);
@@ -452,7 +407,7 @@ namespace Tests
         [Fact]
         public void AWinningSelectedTicketIsClaimed()
         {
-            Open(() => { Ticket(("9", 10, "9")); EndRound(GameId, "9", 0); });
+            Open(0, "9", onMenu: () => Ticket(("9", 10, "9")));
             OpenInfo();
             Console("click HistoryRow1");
             Console("click CalimTicketButton");
@@ -464,7 +419,7 @@ namespace Tests
         [Fact]
         public void ClaimAllPaysEveryWinningTicketOfTheGame()
         {
-            Open(() => { Ticket(("9", 10, "9")); Ticket(("9", 5, "9")); Ticket(("1", 5, "1")); EndRound(GameId, "9", 0); });
+            Open(0, "9", onMenu: () => { Ticket(("9", 10, "9")); Ticket(("9", 5, "9")); Ticket(("1", 5, "1")); });
             OpenInfo();
             Console("click AllClaimButton");
             WaitFor(() => Text("m_Coins") == (10000 - 20 + 540).ToString("0.00"), 5);
@@ -508,7 +463,7 @@ namespace Tests
                 Console("click m_BetButton");
                 WaitFor(() => Console("scene") != Game, 5);
                 Assert.Equal(1, Player.Run(() => PlayerPrefs.GetInt("NoInternet")));
-                Assert.Equal(10000, Balance());
+                Assert.Equal(10000, Coins());
             }
             finally { Console("network on"); }
         }

@@ -10,45 +10,15 @@ using static Tests.Harness;
 
 namespace Tests
 {
-    public class FunTripleChanceTests
+    public class FunTripleChanceTests : DrawGame
     {
-        const string Game = "FunTripleChance", GameId = "funtriplechance", DemoId = "64a1f0c2e4b0a1b2c3d4e501", AdminId = "64a1f0c2e4b0a1b2c3d4e500";
+        public FunTripleChanceTests() : base("FunTripleChance", "funtriplechance") { }
 
-        /// <summary>Logs in and opens the game from the menu; setUp runs on the fresh server state
-        /// before the game loads (and reads the round's timer). The mobile build is the same scene
-        /// with the printer off.</summary>
-        static void Open(Action setUp = null, bool printer = true)
-        {
-            Load("Login");
-            Console("type m_userName demo");
-            Console("type m_password demo123");
-            Console("click m_LoginButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            setUp?.Invoke();
-            Action<string> build = name => { if (name == Game) ApiHandler.Instance.isPrinterEnabled = printer; };
-            Player.SceneLoaded += build;
-            try
-            {
-                Console("click " + Game);
-                WaitFor(() => Console("scene") == Game, 10);
-            }
-            finally { Player.SceneLoaded -= build; }
-            WaitFor(() => Text("UIManager/m_TimerText") != "" && Text("m_Coins") != "", 5);
-        }
+        /// <summary>The mobile build: the same scene with the printer off.</summary>
+        static void NoPrinter() => ApiHandler.Instance.isPrinterEnabled = false;
 
-        /// <summary>A ticket on the current round, as another terminal of this user would send it.</summary>
-        static string Ticket(params (string drawno, int total)[] lines)
-        {
-            var draws = new JArray(lines.Select(l => new JObject { ["drawno"] = l.drawno, ["drawqty"] = l.total, ["drawtotal"] = l.total }));
-            var body = new JObject { ["userId"] = DemoId, ["adminId"] = AdminId, ["gameId"] = GameId, ["totalBet"] = lines.Sum(l => l.total).ToString(), ["draws"] = draws };
-            return (string)JObject.Parse(Post("/api/app/createbet", body.ToString()))["ticketData"]["ticketid"];
-        }
-
-        static double Balance() => (double)JObject.Parse(Get("/api/app/getBalance?id=" + DemoId))["balance"];
-
+        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         static void Click(params string[] names) { foreach (var name in names) Assert.Equal("", Console("click " + name)); }
-        static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
-        static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
         static float Stake(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<BetAmount>().betAmount);
         static float[] Stakes(params int[] cells) => Player.Run(() => cells.Select(n => PlayerConsole.Find("Bet_" + n).GetComponent<BetAmount>().betAmount).ToArray());
         static float Glow(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<Image>().color.a);
@@ -158,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ACellTakesAtMost5000_BetsNeedTheCoins_AndDoubleOnlyChecksThem()
+        public void ACellTakesAtMost5000_BetsNeedTheCoins_AndDoubleStakesEachCellAgain()
         {
             Open();
             Click("Chip_1000");
@@ -171,10 +141,10 @@ namespace Tests
             Assert.Equal("Score Insufficient.", Text("m_BottomMessageBox"));
             Assert.Equal(0, Stake("Bet_14"));
 
-            // Double has no bets to double; it only says when the coins could not cover them.
             Click("LeftPanelZoom", "m_ClearButton1", "Chip_10", "Bet_15", "m_DoubleButton");
-            Assert.Equal(10, Stake("Bet_15"));
-            Assert.Equal("10", Text("m_TotalBetPlaced"));
+            Assert.Equal(20, Stake("Bet_15"));
+            Assert.Equal("20", Text("m_TotalBetPlaced"));
+            Assert.Equal("9980.00", Text("m_Coins"));
         }
 
         [Fact]
@@ -198,20 +168,21 @@ namespace Tests
         public void PrintingABetPrintsItsTicketWithABarcode()
         {
             Open();
+            var since = DateTime.UtcNow;
             Assert.Equal("Print", Text("m_BetButton/Text (TMP)"));
             Click("Chip_20", "Bet_5", "Bet_45", "Tab_3", "Bet_345", "m_BetButton");
             Assert.Equal("Your Bet Has Been Accepted.", Text("m_BottomMessageBox"));
             string ticket = null;
             WaitFor(() => (ticket = Player.Run(() => UIManager.Instance.barcodeGenerator.barcodeText)) != "1234567890", 5);
 
-            var pdf = FunRouletteTests.Pdf("Ticket ID: " + ticket);
+            var pdf = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Game Name: Triple Chance", pdf);
             Assert.Contains("Game ID: funtriplechance", pdf);
             Assert.Contains("Total Point: 60", pdf);
             Assert.Matches(@"345\s+20\s+45\s+20", pdf);
             Assert.Matches(@"\n\s*5\s+20", pdf);
             Assert.Matches(@"image\s+512\s+128", pdf); // the barcode
-            Assert.Equal(9940, Balance());
+            Assert.Equal(9940, Coins());
             // The terminal clears the table for its next ticket.
             Assert.Equal(0, Stake("Bet_345"));
             Assert.True(Interactable("Bet_345"));
@@ -220,9 +191,9 @@ namespace Tests
         [Fact]
         public void ARoundRunsFromTheTimerToTheSpin_ItsWinIsTaken_AndRebetRepeatsItsBets()
         {
-            Open(() => EndRound(GameId, "792", 19), printer: false);
+            Open(NoPrinter, 19, "792");
             Click("Chip_10", "Bet_92", "Bet_2", "Tab_7", "Bet_792", "m_BetButton");
-            WaitFor(() => Balance() == 9970, 5);
+            WaitFor(() => Coins() == 9970, 5);
             Assert.False(Interactable("Bet_93"));
 
             // The wheel zooms in while it spins, shows the draw, and its cells glow.
@@ -242,7 +213,7 @@ namespace Tests
             WaitFor(() => Text("m_WinNumber") == "7-9-2", 5);
 
             Console("key Space");
-            WaitFor(() => Balance() == 19960 && Text("m_Coins") == "19960.00", 5);
+            WaitFor(() => Coins() == 19960 && Text("m_Coins") == "19960.00", 5);
             WaitFor(() => Text("UIManager/m_TotalWinAmount") == "0", 5);
             Assert.False(Active("m_TakeWinPopUp"));
 
@@ -251,19 +222,19 @@ namespace Tests
             Assert.Equal(10, Stake("Bet_2"));
             Assert.Equal("19930.00", Text("m_Coins"));
             Console("key Return");
-            WaitFor(() => Balance() == 19930, 5);
+            WaitFor(() => Coins() == 19930, 5);
         }
 
         [Fact]
         public void BetsCloseTwelveSecondsBeforeTheDraw_UnsentBetsAreDropped_AndCloseWaitsOutTheDraw()
         {
-            Open(() => EndRound(GameId, null, 15));
+            Open(15);
             Click("Chip_10", "Bet_20");
             WaitFor(() => Text("m_BottomMessageBox") == "Bet Time Over.", 8);
             Assert.Equal("0", Text("m_TotalBetPlaced"));
             Assert.False(Interactable("Bet_20"));
             Assert.False(Interactable("Tab_1"));
-            Assert.Equal(10000, Balance());
+            Assert.Equal(10000, Coins());
 
             WaitFor(() => !Interactable("m_CloseButton"), 10);
             Console("key Escape");
@@ -274,7 +245,7 @@ namespace Tests
         [Fact]
         public void AWinNotYetTakenOpensTheTakePopupOnArrival()
         {
-            Open(() => { Ticket(("38", 10)); EndRound(GameId, "138", 0); }, printer: false);
+            Open(NoPrinter, 0, "138", onMenu: () => Ticket(("38", 10)));
             WaitFor(() => Active("m_TakeWinPopUp"), 5);
             Assert.Equal("900", Text("m_TotalWinAmount_Popup"));
             WaitFor(() => Text("m_WinNumber") == "1-3-8", 5);
@@ -287,7 +258,7 @@ namespace Tests
         [Fact]
         public void BetsSentThisRoundAreBackOnTheTableOnReturn()
         {
-            Open(() => Ticket(("4", 10), ("64", 20), ("064", 30)), printer: false);
+            Open(NoPrinter, onMenu: () => Ticket(("4", 10), ("64", 20), ("064", 30)));
             WaitFor(() => Stake("Bet_064") == 30, 5);
             Assert.Equal(20, Stake("Bet_64"));
             Assert.Equal(10, Stake("Bet_4"));
@@ -300,7 +271,7 @@ namespace Tests
         public void AClaimByTicketIdPaysAWin_AndNamesWhyItPaysNothing()
         {
             string win = null;
-            Open(() => { win = Ticket(("5", 10)); EndRound(GameId, "345", 0); });
+            Open(0, "345", onMenu: () => win = Ticket(("5", 10)));
             Console("type claimInputField 0000000000");
             Console("submit claimInputField");
             WaitFor(() => Active("noWinPopup"), 5);
@@ -326,7 +297,7 @@ namespace Tests
         public void TheInfoPanelListsTodaysTickets_AndFetchesAnotherDateRange()
         {
             var tickets = new string[2];
-            Open(() => { tickets[0] = Ticket(("1", 10)); Thread.Sleep(20); tickets[1] = Ticket(("22", 20)); });
+            Open(onMenu: () => { tickets[0] = Ticket(("1", 10)); Thread.Sleep(20); tickets[1] = Ticket(("22", 20)); });
             OpenInfo();
             Assert.Equal(tickets[1], Text("HistoryRow1/ticketIdText"));
             Assert.Equal(tickets[0], Text("HistoryRow2/ticketIdText"));
@@ -347,15 +318,16 @@ namespace Tests
         [Fact]
         public void TheReportForADateRangeIsShownAndPrinted()
         {
-            Open(() => { Ticket(("1", 10)); Ticket(("333", 9)); });
+            Open(onMenu: () => { Ticket(("1", 10)); Ticket(("333", 9)); });
             OpenInfo();
             Click("ReportTab");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "19", 5);
             Console("type FromReportDate 2002-03-04");
             Click("ReportFetch");
             WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "19", 5);
+            var since = DateTime.UtcNow;
             Click("PrintReport");
-            var pdf = FunRouletteTests.Pdf("From Date : 2002-03-04");
+            var pdf = Printed("From Date : 2002-03-04", since);
             Assert.Contains("Triple Chance", pdf);
             Assert.Contains("Retailer Name : demo", pdf);
             Assert.Contains("Sale Point : 19", pdf);
@@ -364,7 +336,7 @@ namespace Tests
         [Fact]
         public void ASelectedTicketIsCancelledBeforeItsDraw_ButNotAfter()
         {
-            Open(() => { Ticket(("4", 10)); EndRound(GameId, "444", 0); Ticket(("6", 30)); });
+            Open(onMenu: () => { Ticket(("4", 10)); EndRoundWith("444", 1, 0); Ticket(("6", 30)); });
             OpenInfo();
             Click("HistoryRow1", "CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cancelled successfully", 5);
@@ -379,7 +351,7 @@ namespace Tests
         public void TheDetailsOfASelectedTicketShowForTwoSeconds()
         {
             string ticket = null;
-            Open(() => { ticket = Ticket(("11", 10)); EndRound(GameId, "311", 0); });
+            Open(0, "311", onMenu: () => ticket = Ticket(("11", 10)));
             OpenInfo();
             Click("HistoryRow1", "m_DetailsButton");
             WaitFor(() => Text("m_ticketIdText") == ticket, 5);
@@ -393,10 +365,11 @@ namespace Tests
         public void AReprintPrintsTheSelectedTicketAgain()
         {
             string ticket = null;
-            Open(() => ticket = Ticket(("909", 15), ("9", 25)));
+            Open(onMenu: () => ticket = Ticket(("909", 15), ("9", 25)));
             OpenInfo();
+            var since = DateTime.UtcNow;
             Click("HistoryRow1", "ReprintButton");
-            var pdf = FunRouletteTests.Pdf("Ticket ID: " + ticket);
+            var pdf = Printed("Ticket ID: " + ticket, since);
             Assert.Contains("Total Point: 40", pdf);
             Assert.Matches(@"9\s+25\s+909\s+15", pdf);
         }
@@ -404,7 +377,7 @@ namespace Tests
         [Fact]
         public void AWinningSelectedTicketIsClaimed()
         {
-            Open(() => { Ticket(("9", 10)); EndRound(GameId, "999", 0); });
+            Open(0, "999", onMenu: () => Ticket(("9", 10)));
             OpenInfo();
             Click("HistoryRow1", "CalimTicketButton");
             WaitFor(() => Active("winClaimPopup"), 5);
@@ -415,7 +388,7 @@ namespace Tests
         [Fact]
         public void ClaimAllPaysEveryWinningTicketOfTheGame()
         {
-            Open(() => { Ticket(("9", 10)); Ticket(("99", 5)); Ticket(("1", 5)); EndRound(GameId, "199", 0); });
+            Open(0, "199", onMenu: () => { Ticket(("9", 10)); Ticket(("99", 5)); Ticket(("1", 5)); });
             OpenInfo();
             Click("AllClaimButton");
             WaitFor(() => Text("m_Coins") == (10000 - 20 + 90 + 450).ToString("0.00"), 5);
