@@ -11,8 +11,6 @@ namespace DG.Tweening
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
-    public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
@@ -23,12 +21,9 @@ namespace DG.Tweening
         internal int m_Loops = 1, m_CompletedLoops;
         internal LoopType m_LoopType;
         internal Ease m_Ease = Ease.OutQuad;
-        internal bool m_Playing = true, m_Killed, m_Complete, m_Started, m_IgnoreTimeScale, m_AutoKill = true, m_InSequence;
-        internal TweenCallback m_OnComplete, m_OnUpdate, m_OnStart, m_OnKill, m_OnStepComplete, m_OnPlay;
+        internal bool m_Playing = true, m_Killed, m_Complete, m_Started, m_IgnoreTimeScale;
+        internal TweenCallback m_OnComplete;
         public object target => m_Target;
-        public float Duration(bool includeLoops = true) => m_Duration;
-        public float Elapsed(bool includeLoops = true) => m_Elapsed;
-        public float ElapsedPercentage(bool includeLoops = true) => m_Duration <= 0 ? 1 : Mathf.Clamp01(m_Elapsed / m_Duration);
 
         /// <summary>Moves the tween to a time within one loop; 0..duration.</summary>
         internal abstract void Render(float t, bool forward);
@@ -39,17 +34,15 @@ namespace DG.Tweening
             if (!m_Started)
             {
                 if (m_Delay > 0) { m_Delay -= dt; if (m_Delay > 0) return; dt = -m_Delay; m_Delay = 0; }
-                m_Started = true; m_OnStart?.Invoke();
+                m_Started = true;
             }
             m_Elapsed += dt;
             while (true)
             {
-                if (m_Elapsed < m_Duration) { Render(m_Elapsed, Forward); m_OnUpdate?.Invoke(); return; }
+                if (m_Elapsed < m_Duration) { Render(m_Elapsed, Forward); return; }
                 Render(m_Duration, Forward);
-                m_OnUpdate?.Invoke();
                 m_CompletedLoops++;
-                m_OnStepComplete?.Invoke();
-                if (m_Loops >= 0 && m_CompletedLoops >= m_Loops) { m_Complete = true; m_OnComplete?.Invoke(); if (m_AutoKill) Kill(); return; }
+                if (m_Loops >= 0 && m_CompletedLoops >= m_Loops) { m_Complete = true; m_OnComplete?.Invoke(); Kill(); return; }
                 m_Elapsed -= m_Duration;
                 if (m_Duration <= 0) return;
                 OnLoop();
@@ -63,7 +56,6 @@ namespace DG.Tweening
             if (m_Killed) return;
             if (complete && !m_Complete) { Render(m_Duration, true); m_Complete = true; m_OnComplete?.Invoke(); }
             m_Killed = true;
-            m_OnKill?.Invoke();
         }
         public void Complete() => Complete(false);
         public void Complete(bool withCallbacks)
@@ -72,18 +64,12 @@ namespace DG.Tweening
             if (m_Loops < 0) return;
             Render(m_Duration, m_Loops % 2 == 1 || m_LoopType != LoopType.Yoyo);
             m_Complete = true; m_OnComplete?.Invoke();
-            if (m_AutoKill) Kill();
+            Kill();
         }
         public void Pause() => m_Playing = false;
-        public void Play() { m_Playing = true; m_OnPlay?.Invoke(); }
-        public void PlayForward() => Play();
+        public void Play() => m_Playing = true;
         public void Restart(bool includeDelay = true) { m_Elapsed = 0; m_CompletedLoops = 0; m_Complete = false; m_Playing = true; Render(0, true); }
-        public void Rewind(bool includeDelay = true) { m_Elapsed = 0; m_Complete = false; Render(0, true); m_Playing = false; }
-        public void TogglePause() => m_Playing = !m_Playing;
         public bool IsActive() => !m_Killed;
-        public bool IsPlaying() => !m_Killed && m_Playing && !m_Complete;
-        public bool IsComplete() => m_Complete;
-        public void Goto(float to, bool andPlay) { m_Elapsed = to; Render(Mathf.Min(to, m_Duration), true); m_Playing = andPlay; }
         /// <summary>A yield instruction that waits until the tween completes or is killed.</summary>
         public YieldInstruction WaitForCompletion() => new TweenWait(this);
         public YieldInstruction WaitForCompletion(bool returnCustomYieldInstruction) => new TweenWait(this);
@@ -107,7 +93,6 @@ namespace DG.Tweening
             if (!forward) p = 1 - p;
             m_Apply?.Invoke(Easing.Evaluate(m_Ease, p));
         }
-        public Tweener ChangeEndValue(object v, bool snap = false) => this;
     }
 
     public sealed class Sequence : Tween
@@ -120,32 +105,14 @@ namespace DG.Tweening
         internal void Add(float at, Tween t)
         {
             DOTween.Remove(t);
-            t.m_InSequence = true;
             m_Items.Add((at, t));
             m_Duration = Math.Max(m_Duration, at + t.m_Delay + t.m_Duration * Math.Max(1, t.m_Loops));
         }
         public Sequence Append(Tween t) { m_LastAppendStart = m_Duration; Add(m_Duration, t); return this; }
         public Sequence Join(Tween t) { Add(m_LastAppendStart, t); return this; }
         public Sequence Insert(float at, Tween t) { Add(at, t); return this; }
-        public Sequence Prepend(Tween t)
-        {
-            float d = t.m_Delay + t.m_Duration * Math.Max(1, t.m_Loops);
-            for (int i = 0; i < m_Items.Count; i++) m_Items[i] = (m_Items[i].at + d, m_Items[i].tween);
-            for (int i = 0; i < m_Callbacks.Count; i++) m_Callbacks[i] = (m_Callbacks[i].at + d, m_Callbacks[i].cb);
-            m_Duration += d;
-            Add(0, t);
-            return this;
-        }
         public Sequence AppendInterval(float d) { m_Duration += d; return this; }
-        public Sequence PrependInterval(float d)
-        {
-            for (int i = 0; i < m_Items.Count; i++) m_Items[i] = (m_Items[i].at + d, m_Items[i].tween);
-            for (int i = 0; i < m_Callbacks.Count; i++) m_Callbacks[i] = (m_Callbacks[i].at + d, m_Callbacks[i].cb);
-            m_Duration += d; return this;
-        }
         public Sequence AppendCallback(TweenCallback cb) { m_Callbacks.Add((m_Duration, cb)); return this; }
-        public Sequence InsertCallback(float at, TweenCallback cb) { m_Callbacks.Add((at, cb)); m_Duration = Math.Max(m_Duration, at); return this; }
-        public Sequence PrependCallback(TweenCallback cb) { m_Callbacks.Add((0, cb)); return this; }
 
         internal override void OnLoop()
         {
@@ -191,10 +158,8 @@ namespace DG.Tweening
     public static class DOTween
     {
         static readonly List<Tween> s_Tweens = new List<Tween>();
-        public static bool useSafeMode = true;
         public static void Init() { }
         public static IDOTweenInit Init(bool? recycle, bool? safe = null, LogBehaviour? log = null) => null;
-        public static void SetTweensCapacity(int a, int b) { }
 
         internal static T Add<T>(T t) where T : Tween { s_Tweens.Add(t); return t; }
         internal static void Remove(Tween t) => s_Tweens.Remove(t);
@@ -221,13 +186,10 @@ namespace DG.Tweening
             foreach (var t in l) t.Kill(complete);
             return l.Count;
         }
-        public static int KillAll(bool complete = false) { var n = s_Tweens.Count; foreach (var t in s_Tweens.ToList()) t.Kill(complete); return n; }
         public static int Complete(object target, bool withCallbacks = false) { var l = s_Tweens.Where(t => Equals(t.m_Target, target)).ToList(); foreach (var t in l) t.Complete(); return l.Count; }
         public static int Pause(object target) { var l = s_Tweens.Where(t => Equals(t.m_Target, target)).ToList(); foreach (var t in l) t.Pause(); return l.Count; }
         public static int Play(object target) { var l = s_Tweens.Where(t => Equals(t.m_Target, target)).ToList(); foreach (var t in l) t.Play(); return l.Count; }
         public static int Restart(object target, bool includeDelay = true) { var l = s_Tweens.Where(t => Equals(t.m_Target, target)).ToList(); foreach (var t in l) t.Restart(); return l.Count; }
-        public static bool IsTweening(object target, bool alsoCheckIfIsPlaying = false) => s_Tweens.Any(t => Equals(t.m_Target, target) && !t.m_Killed && (!alsoCheckIfIsPlaying || t.IsPlaying()));
-        public static int TweensById(object id) => 0;
 
         public static Tweener To(Core.DOGetter<float> getter, Core.DOSetter<float> setter, float end, float duration)
         {
@@ -248,11 +210,6 @@ namespace DG.Tweening
         {
             Vector2 start = default;
             return Make<Tweener>(null, duration, () => start = getter(), p => setter(Vector2.LerpUnclamped(start, end, p)));
-        }
-        public static Tweener ToAlpha(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, float end, float duration)
-        {
-            float start = 0;
-            return Make<Tweener>(null, duration, () => start = getter().a, p => { var c = getter(); c.a = start + (end - start) * p; setter(c); });
         }
 
         internal static T Make<T>(object target, float duration, Action capture, Action<float> apply) where T : Tweener, new()
@@ -276,8 +233,6 @@ namespace DG.Tweening
         }
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onUpdate) =>
             DOTween.Make<Tweener>(null, duration, null, p => onUpdate(from + (to - from) * p));
-        public static Tweener Int(int from, int to, float duration, TweenCallback<int> onUpdate) =>
-            DOTween.Make<Tweener>(null, duration, null, p => onUpdate((int)Math.Round(from + (to - from) * p)));
     }
 }
 
@@ -285,11 +240,9 @@ namespace DG.Tweening.Core
 {
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T value);
-    public class TweenerCore<T1, T2, TPlugOptions> : Tweener { }
 }
 
 namespace DG.Tweening.Plugins.Options
 {
     public struct VectorOptions { }
-    public struct FloatOptions { }
 }
