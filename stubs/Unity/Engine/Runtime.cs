@@ -206,12 +206,12 @@ namespace UnityEngine
         public static void UnloadUnusedAssets() { }
     }
 
-    /// <summary>Sprites, audio clips, textures, materials and fonts: blank placeholders.</summary>
+    /// <summary>Sprites, audio clips, textures and fonts: blank placeholders.</summary>
     static class Assets
     {
         public static bool IsPlaceholder(Type t) =>
             typeof(Sprite).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t)
-            || typeof(Material).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t) || t.Name == "TMP_FontAsset";
+            || typeof(Font).IsAssignableFrom(t) || t.Name == "TMP_FontAsset";
 
         public static Object Placeholder(Type t, string name)
         {

@@ -25,7 +25,6 @@ namespace UnityEngine.EventSystems
             set => s_Current = value;
         }
         public GameObject currentSelectedGameObject => m_Selected != null ? m_Selected : null;
-        public bool alreadySelecting => false;
         public void SetSelectedGameObject(GameObject go) => SetSelectedGameObject(go, null);
         public void SetSelectedGameObject(GameObject go, BaseEventData data)
         {
@@ -35,12 +34,7 @@ namespace UnityEngine.EventSystems
             if (old != null) foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(new BaseEventData(this));
             if (go != null) foreach (var h in go.GetComponents<ISelectHandler>()) h.OnSelect(new BaseEventData(this));
         }
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int id) => false;
-        public void RaycastAll(PointerEventData data, List<RaycastResult> results) { }
     }
-
-    public struct RaycastResult { public GameObject gameObject; }
 
     public class AbstractEventData { public bool used { get; private set; } public void Use() => used = true; }
     public class BaseEventData : AbstractEventData
@@ -56,16 +50,10 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; } = 1;
-        public int pointerId { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
         public bool dragging { get; set; }
-        public Camera enterEventCamera => null;
         public Camera pressEventCamera => null;
     }
 

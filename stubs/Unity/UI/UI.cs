@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public static void ForceUpdateCanvases() { }
         /// <summary>The outermost canvas above this one (this one when it has none above).</summary>
@@ -44,26 +42,19 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public class Texture : Object
     {
         public int width { get; protected set; } = 64;
         public int height { get; protected set; } = 64;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0));
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t, rect = r, pivot = pivot, name = t?.name ?? "" };
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot, float ppu) => Create(t, r, pivot);
     }
@@ -73,18 +64,8 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 center { get; set; }
         public Vector3 size { get; set; }
-        public Vector3 extents => size * 0.5f;
     }
 
-    public class Material : Object
-    {
-        public Material() { }
-        public Material(Material m) { }
-        public Color color { get; set; } = Color.white;
-        public void SetFloat(string n, float v) { }
-        public void SetColor(string n, Color c) { }
-    }
-    public class Shader : Object { public static Shader Find(string n) => new Shader(); }
     public class Font : Object { }
     public sealed class Camera : Behaviour { public static Camera main => null; }
 }
@@ -95,40 +76,19 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget = true;
-        public Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => color = c;
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetNativeSize() { }
     }
 
-    public class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum Origin360 { Bottom, Right, Top, Left }
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => m_Sprite; set => m_Sprite = value; }
         public float fillAmount = 1f;
         public Type type = Type.Simple;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public int fillOrigin;
-        public bool fillClockwise = true;
-        public bool preserveAspect;
-        public float pixelsPerUnitMultiplier { get; set; } = 1f;
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-        public Rect uvRect { get; set; }
     }
 
     public class Text : MaskableGraphic
@@ -138,26 +98,15 @@ namespace UnityEngine.UI
         public int fontSize = 14;
         public Font font;
         public TextAnchor alignment;
-        public FontStyle fontStyle;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
     }
-
-    public class Outline : Shadow { }
-    public class Shadow : UIBehaviour { public Color effectColor { get; set; } public Vector2 effectDistance { get; set; } }
-    public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } }
-    public class RectMask2D : UIBehaviour { }
 
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.gray, colorMultiplier = 1, fadeDuration = 0.1f };
+        public Color normalColor, selectedColor;
+        public float fadeDuration;
+        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, selectedColor = Color.white, fadeDuration = 0.1f };
     }
-
-    [Serializable]
-    public struct SpriteState { public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite; }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
@@ -166,9 +115,7 @@ namespace UnityEngine.UI
         [SerializeField] Graphic m_TargetGraphic;
         public Transition transition = Transition.ColorTint;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         internal override void OnAddedInternal()
@@ -183,7 +130,6 @@ namespace UnityEngine.UI
             {
                 var g = t.GetComponent<CanvasGroup>();
                 if (g != null && g.enabled && !g.interactable) return false;
-                if (g != null && g.ignoreParentGroups) break;
             }
             return true;
         }
@@ -224,17 +170,10 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         public void NotifyToggleOn(Toggle t)
         {
             foreach (var o in FindObjectsOfType<Toggle>().Where(x => x.group == this && x != t)) o.isOn = false;
         }
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            foreach (var o in FindObjectsOfType<Toggle>().Where(x => x.group == this))
-                if (sendCallback) o.isOn = false; else o.SetIsOnWithoutNotify(false);
-        }
-        public bool AnyTogglesOn() => FindObjectsOfType<Toggle>().Any(x => x.group == this && x.isOn);
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -242,7 +181,6 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [NonSerialized] public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
         [SerializeField] ToggleGroup m_Group;
         public ToggleGroup group { get => m_Group; set => m_Group = value; }
         public bool isOn
@@ -256,61 +194,23 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
         public virtual void OnPointerClick(PointerEventData e) { if (IsActive() && IsInteractable()) isOn = !isOn; }
         public virtual void OnSubmit(BaseEventData e) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_Value;
-        public float minValue = 0f, maxValue = 1f;
-        public bool wholeNumbers;
-        [NonSerialized] public SliderEvent onValueChanged = new SliderEvent();
-        public float value { get => m_Value; set { var v = Mathf.Clamp(value, minValue, maxValue); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); } }
-        public void SetValueWithoutNotify(float v) => m_Value = v;
-        public Image fillRect;
-    }
-
-    public class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
-
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true, vertical = true;
         public float verticalNormalizedPosition { get; set; } = 1f;
-        public float horizontalNormalizedPosition { get; set; }
-        public Vector2 normalizedPosition { get; set; }
         public Vector2 velocity { get; set; }
-        public void StopMovement() { }
     }
 
-    public class LayoutGroup : UIBehaviour { public RectOffset padding = new RectOffset(); public TextAnchor childAlignment; }
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childForceExpandWidth, childForceExpandHeight, childControlWidth, childControlHeight; }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class LayoutGroup : UIBehaviour { public RectOffset padding = new RectOffset(); }
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount;
-    }
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit, verticalFit;
-    }
-    public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight, minWidth, minHeight, flexibleWidth, flexibleHeight; public bool ignoreLayout; }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution; public float matchWidthOrHeight; }
-    public class GraphicRaycaster : UIBehaviour { }
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform t) { }
-        public static void MarkLayoutForRebuild(RectTransform t) { }
     }
 }
 
