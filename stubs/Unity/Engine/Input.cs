@@ -42,12 +42,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
         public static bool GetKeyDown(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyDown(k);
         public static bool GetKey(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKey(k);
-        public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-        public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
-        public static bool anyKeyDown => s_Down.Count > 0;
-        public static bool anyKey => s_Down.Count > 0;
-        public static Vector3 mousePosition => Vector3.zero;
         /// <summary>The characters that this frame's pressed keys type.</summary>
         public static string inputString
         {
@@ -66,7 +60,5 @@ namespace UnityEngine
                 return sb.ToString();
             }
         }
-        public static int touchCount => 0;
-        public static float GetAxis(string axis) => 0f;
     }
 }

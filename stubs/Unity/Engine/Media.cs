@@ -13,21 +13,13 @@ namespace UnityEngine
     {
         Color32[] m_Pixels;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public bool isReadable => true;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width; this.height = height; this.format = format;
             m_Pixels = new Color32[width * height];
         }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(new Color32[16].Fill(new Color32(255, 255, 255, 255))); return t; } }
 
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
-        public Color[] GetPixels() => Array.ConvertAll(m_Pixels, c => (Color)c);
-        public Color GetPixel(int x, int y) => m_Pixels[y * width + x];
-        public void SetPixel(int x, int y, Color c) => m_Pixels[y * width + x] = c;
-        public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
-        public void SetPixels(Color[] colors) => SetPixels32(Array.ConvertAll(colors, c => (Color32)c));
         public void LoadRawTextureData(byte[] data)
         {
             for (int i = 0; i < m_Pixels.Length && i * 4 + 3 < data.Length; i++)
@@ -35,21 +27,6 @@ namespace UnityEngine
         }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool Reinitialize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; return true; }
-        public bool LoadImage(byte[] data)
-        {
-            using (var bmp = new System.Drawing.Bitmap(new MemoryStream(data)))
-            {
-                Reinitialize(bmp.Width, bmp.Height);
-                for (int y = 0; y < bmp.Height; y++)
-                    for (int x = 0; x < bmp.Width; x++)
-                    {
-                        var p = bmp.GetPixel(x, bmp.Height - 1 - y);
-                        m_Pixels[y * width + x] = new Color32(p.R, p.G, p.B, p.A);
-                    }
-            }
-            return true;
-        }
 
         /// <summary>Unity's rows run bottom-up; the PNG's run top-down.</summary>
         public byte[] EncodeToPNG()
@@ -73,11 +50,6 @@ namespace UnityEngine
         }
     }
 
-    static class ArrayFill
-    {
-        public static T[] Fill<T>(this T[] a, T v) { for (int i = 0; i < a.Length; i++) a[i] = v; return a; }
-    }
-
     public sealed class AudioClip : Object
     {
         public float length => 1f;
@@ -89,14 +61,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool mute;
-        public bool playOnAwake = true;
         float m_Until, m_Paused = -1f;
         public float time { get; set; }
         public bool isPlaying => m_Paused < 0 && (Time.time < m_Until);
-        float Length(AudioClip c) => c.length / (pitch > 0 ? pitch : 1f);
+        float Length(AudioClip c) => c.length;
         public void Play()
         {
             m_Paused = -1f;
@@ -105,12 +75,8 @@ namespace UnityEngine
         public void Play(ulong delay) => Play();
         public void PlayOneShot(AudioClip c) { if (c != null) { m_Paused = -1f; m_Until = Math.Max(m_Until, Time.time + Length(c)); } }
         public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
-        public void PlayDelayed(float d) => Play();
         public void Stop() { m_Until = 0f; m_Paused = -1f; }
         public void Pause() { if (isPlaying) m_Paused = m_Until - Time.time; }
         public void UnPause() { if (m_Paused >= 0) { m_Until = Time.time + m_Paused; m_Paused = -1f; } }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
     }
-
-    public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
 }

@@ -9,27 +9,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data = new byte[0];
         public byte[] data => m_Data;
         public string text => Encoding.UTF8.GetString(m_Data ?? new byte[0]);
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
     public class DownloadHandlerBuffer : DownloadHandler { }
-    public class DownloadHandlerTexture : DownloadHandler
-    {
-        public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
-        public Texture2D texture { get { var t = new Texture2D(2, 2); try { t.LoadImage(m_Data); } catch (Exception) { } return t; } }
-        public static Texture2D GetContent(UnityWebRequest r) => ((DownloadHandlerTexture)r.downloadHandler).texture;
-    }
 
     public class UploadHandler : IDisposable
     {
@@ -52,27 +41,16 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";
         static readonly HttpClient s_Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
         readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
-        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
         public string url { get; set; }
         public string method { get; set; } = "GET";
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public bool isDone { get; private set; }
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1 : 0;
-        public float uploadProgress => isDone ? 1 : 0;
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public CertificateHandler certificateHandler { get; set; }
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -99,20 +77,14 @@ namespace UnityEngine.Networking
             r.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
             return r;
         }
-        public static UnityWebRequest Put(string url, string data) => new UnityWebRequest(url, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(data ?? "")));
-        public static UnityWebRequest Put(string url, byte[] data) => new UnityWebRequest(url, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(data));
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace("+", " "));
 
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
         public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_ResponseHeaders.FirstOrDefault(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
-        public Dictionary<string, string> GetResponseHeaders() => m_ResponseHeaders;
-        public void Abort() { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             Task.Run(async () =>
             {
                 try
@@ -126,15 +98,8 @@ namespace UnityEngine.Networking
                     }
                     foreach (var h in m_Headers)
                         if (!string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    var send = s_Client.SendAsync(msg);
-                    if (timeout > 0 && await Task.WhenAny(send, Task.Delay(timeout * 1000)) != send)
-                    {
-                        Finish(op, Result.ConnectionError, 0, "Request timeout", null);
-                        return;
-                    }
-                    var resp = await send;
+                    var resp = await s_Client.SendAsync(msg);
                     var body = await resp.Content.ReadAsByteArrayAsync();
-                    m_ResponseHeaders = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key, h => string.Join(",", h.Value));
                     int code = (int)resp.StatusCode;
                     bool ok = code >= 200 && code < 300;
                     Finish(op, ok ? Result.Success : Result.ProtocolError, code, ok ? null : $"HTTP/1.1 {code} {resp.ReasonPhrase}", body);
@@ -153,18 +118,11 @@ namespace UnityEngine.Networking
             Player.Post(() =>
             {
                 responseCode = code; result = r; error = err;
-                if (downloadHandler != null) { downloadHandler.m_Data = body ?? new byte[0]; downloadHandler.isDone = true; }
-                isDone = true;
+                if (downloadHandler != null) downloadHandler.m_Data = body ?? new byte[0];
                 op.Complete();
             });
         }
 
-        public void Dispose() { }
-    }
-
-    public class CertificateHandler : IDisposable
-    {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => true;
         public void Dispose() { }
     }
 }

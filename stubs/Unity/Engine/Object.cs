@@ -163,7 +163,7 @@ namespace UnityEngine
         {
             d.m_LocalPosition = s.m_LocalPosition; d.m_LocalRotation = s.m_LocalRotation; d.m_LocalScale = s.m_LocalScale;
             if (s is RectTransform rs && d is RectTransform rd)
-            { rd.anchoredPosition = rs.anchoredPosition; rd.sizeDelta = rs.sizeDelta; rd.pivot = rs.pivot; rd.anchorMin = rs.anchorMin; rd.anchorMax = rs.anchorMax; }
+            { rd.anchoredPosition = rs.anchoredPosition; rd.sizeDelta = rs.sizeDelta; rd.pivot = rs.pivot; }
         }
 
         public static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
