@@ -18,17 +18,13 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = 1f / 60;
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; } = 1f / 60;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime => deltaTime;
-        public static float timeSinceLevelLoad => time;
         public static float realtimeSinceStartup => Player.RealTime;
         public static int frameCount { get; internal set; }
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt; unscaledTime += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale; time += deltaTime;
         }
     }
@@ -40,7 +36,6 @@ namespace UnityEngine
         static readonly object s_Lock = new object();
         /// <summary>Every line printed, for the console and the tests.</summary>
         public static event Action<LogType, string> Logged;
-        public static bool isDebugBuild => true;
 
         static void Write(LogType type, object message)
         {
@@ -51,17 +46,13 @@ namespace UnityEngine
         }
         public static void Log(object m) => Write(LogType.Log, m);
         public static void Log(object m, Object context) => Write(LogType.Log, m);
-        public static void LogFormat(string f, params object[] a) => Write(LogType.Log, string.Format(f, a));
         public static void LogWarning(object m) => Write(LogType.Warning, m);
         public static void LogWarning(object m, Object context) => Write(LogType.Warning, m);
-        public static void LogWarningFormat(string f, params object[] a) => Write(LogType.Warning, string.Format(f, a));
         public static void LogError(object m) => Write(LogType.Error, m);
         public static void LogError(object m, Object context) => Write(LogType.Error, m);
-        public static void LogErrorFormat(string f, params object[] a) => Write(LogType.Error, string.Format(f, a));
         public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
         public static void LogException(Exception e, Object context) => LogException(e);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -85,46 +76,30 @@ namespace UnityEngine
         }
         internal static string ExeDir => AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
         public static string dataPath => Path.Combine(ExeDir, "Program_Data");
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version => "1.0";
-        public static string productName => "Program";
-        public static string companyName => "TeltaTec";
         public static string identifier => "com.teltatec.program";
         public static void Quit() => Player.Quit();
         public static void Quit(int code) => Player.Quit();
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
     /// <summary>UnityEngine.Device.Application: Application as the device (or the Device
     /// Simulator) reports it; nothing of it is called.</summary>
     namespace Device { public static class Application { } }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
-
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public static class SystemInfo
     {
@@ -141,10 +116,6 @@ namespace UnityEngine
                 return s_Id;
             }
         }
-        public static string deviceModel => "PC";
-        public static string deviceName => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public static class PlayerPrefs
@@ -166,14 +137,11 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, (double)value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int def = 0) { lock (typeof(PlayerPrefs)) return Prefs[key]?.Type == JTokenType.Integer ? (int)Prefs[key] : def; }
-        public static float GetFloat(string key, float def = 0f) { lock (typeof(PlayerPrefs)) return Prefs[key]?.Type == JTokenType.Float ? (float)Prefs[key] : def; }
         public static string GetString(string key, string def = "") { lock (typeof(PlayerPrefs)) return Prefs[key]?.Type == JTokenType.String ? (string)Prefs[key] : def; }
         public static bool HasKey(string key) { lock (typeof(PlayerPrefs)) return Prefs[key] != null; }
         public static void DeleteKey(string key) { lock (typeof(PlayerPrefs)) { Prefs.Remove(key); Save(); } }
         public static void DeleteAll() { lock (typeof(PlayerPrefs)) { Prefs.RemoveAll(); Save(); } }
         public static void Save() { lock (typeof(PlayerPrefs)) File.WriteAllText(FilePath, Prefs.ToString()); }
-        /// <summary>Drops what was read, so that the file is read again (a new start of the player).</summary>
-        public static void Reload() { lock (typeof(PlayerPrefs)) s_Prefs = null; }
     }
 
     public class ScriptableObject : Object
@@ -202,8 +170,6 @@ namespace UnityEngine
             // build without it (the ticket printers then print the card's name).
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Sprites, audio clips, textures and fonts: blank placeholders.</summary>
@@ -269,7 +235,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string h) { } }
@@ -277,16 +242,6 @@ namespace UnityEngine
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type a, Type b) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DefaultExecutionOrder : Attribute { public DefaultExecutionOrder(int o) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
     public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
