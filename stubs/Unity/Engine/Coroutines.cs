@@ -28,7 +28,6 @@ namespace UnityEngine
     }
 
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -41,8 +40,7 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         readonly float m_End;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_End = Time.realtimeSinceStartup + time; }
+        public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting => Time.realtimeSinceStartup < m_End;
     }
 
@@ -53,18 +51,10 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         Action<AsyncOperation> m_Completed;
         public event Action<AsyncOperation> completed
@@ -158,20 +148,19 @@ namespace UnityEngine
 
     static class Invokes
     {
-        class Entry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
+        class Entry { public MonoBehaviour owner; public string method; public float time; }
         static readonly List<Entry> s_All = new List<Entry>();
 
-        public static void Add(MonoBehaviour owner, string method, float delay, float repeat) =>
-            s_All.Add(new Entry { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
+        public static void Add(MonoBehaviour owner, string method, float delay) =>
+            s_All.Add(new Entry { owner = owner, method = method, time = Time.time + delay });
         public static void Cancel(MonoBehaviour owner, string method) => s_All.RemoveAll(e => e.owner == owner && (method == null || e.method == method));
-        public static bool IsInvoking(MonoBehaviour owner, string method) => s_All.Any(e => e.owner == owner && (method == null || e.method == method));
 
         public static void Step()
         {
             foreach (var e in s_All.Where(e => e.time <= Time.time).ToList())
             {
                 if (e.owner.m_Destroyed) { s_All.Remove(e); continue; }
-                if (e.repeat > 0) e.time += e.repeat; else s_All.Remove(e);
+                s_All.Remove(e);
                 var m = e.owner.GetType().GetMethod(e.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (m == null) { Debug.LogError($"Trying to Invoke method: {e.owner.GetType().Name}.{e.method} couldn't be called."); continue; }
                 try { m.Invoke(e.owner, null); }

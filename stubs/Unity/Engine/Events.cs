@@ -6,14 +6,11 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 a);
-    public delegate void UnityAction<T0, T1>(T0 a, T1 b);
-    public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
 
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> m_Calls = new List<Delegate>();
         public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => 0;
         protected void Call(params object[] args)
         {
             foreach (var d in m_Calls.ToArray())
@@ -22,7 +19,6 @@ namespace UnityEngine.Events
                 catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
         }
-        public int ListenerCount => m_Calls.Count;
     }
 
     [Serializable]
@@ -39,13 +35,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
         public void Invoke(T0 a) => Call(a);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_Calls.Remove(call);
-        public void Invoke(T0 a, T1 b) => Call(a, b);
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool m_Destroyed;
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
-        public int GetInstanceID() => m_InstanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override int GetHashCode() => m_InstanceId;
         public override bool Equals(object other) => other is Object o ? this == o : (other == null && m_Destroyed);
@@ -89,12 +88,8 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindAll<T>(includeInactive).FirstOrDefault();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T[] FindObjectsOfType<T>() where T : Object => FindAll<T>(false).ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindAll<T>(includeInactive).ToArray();
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode mode) where T : Object => FindAll<T>(false).ToArray();
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode mode) where T : Object
-            => FindAll<T>(inactive == FindObjectsInactive.Include).ToArray();
         public static Object FindObjectOfType(Type type) => FindAll<Object>(false).FirstOrDefault(type.IsInstanceOfType);
 
         static IEnumerable<T> FindAll<T>(bool includeInactive) where T : Object
@@ -108,10 +103,6 @@ namespace UnityEngine
             }
         }
     }
-
-    public enum FindObjectsSortMode { None, InstanceID }
-    public enum FindObjectsInactive { Exclude, Include }
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
 
     /// <summary>Copies GameObjects with their children and components as Instantiate does: the
     /// serialized fields (public or [SerializeField]) are copied, references inside the copied
@@ -138,8 +129,6 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, false);
             go.m_ActiveSelf = src.m_ActiveSelf;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             foreach (var c in src.m_Components)

@@ -34,7 +34,6 @@ namespace UnityEngine
 
         /// <summary>The scene table: each scene that the code loads, by name, with what builds it.</summary>
         public static void AddScene(string name, Action build) => s_Scenes[name] = build;
-        public static bool HasScene(string name) => s_Scenes.ContainsKey(name);
 
         /// <summary>Starts the player loop on its own thread with the first scene.</summary>
         public static void Boot(string firstScene)
@@ -338,7 +337,6 @@ namespace UnityEngine
                 if (r.activeInHierarchy) Awaken(r);
             Debug.Log("Scene loaded: " + name);
             SceneLoaded?.Invoke(name);
-            SceneManager.RaiseLoaded(s_ActiveScene);
         }
 
         internal static void Quit()

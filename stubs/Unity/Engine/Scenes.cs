@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are built from the scene table (start/).
-using System;
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
@@ -11,9 +9,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int handle) { this.name = name; this.handle = handle; }
         public string name { get; }
         public int handle { get; }
-        public int buildIndex => 0;
-        public bool isLoaded => handle != 0;
-        public bool IsValid() => handle != 0;
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -22,20 +17,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         public static Scene GetActiveScene() => Player.s_ActiveScene;
         public static void LoadScene(string name) => Player.RequestScene(name);
         public static void LoadScene(string name, LoadSceneMode mode) => Player.RequestScene(name);
-        public static AsyncOperation LoadSceneAsync(string name)
-        {
-            var op = new AsyncOperation();
-            Player.RequestScene(name);
-            Action<string> done = null;
-            done = n => { Player.SceneLoaded -= done; op.Complete(); };
-            Player.SceneLoaded += done;
-            return op;
-        }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => LoadSceneAsync(name);
     }
 }

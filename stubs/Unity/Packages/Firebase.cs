@@ -35,7 +35,6 @@ namespace Firebase.Database
         public string Key { get; }
         public bool Exists => m_Value != null && m_Value.Type != JTokenType.Null;
         public object Value => Exists ? (m_Value is JValue v ? v.Value : m_Value.ToString()) : null;
-        public string GetRawJsonValue() => m_Value?.ToString(Newtonsoft.Json.Formatting.None);
     }
 
     public sealed class ValueChangedEventArgs : EventArgs
