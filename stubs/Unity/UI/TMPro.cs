@@ -15,7 +15,6 @@ namespace TMPro
     {
         [SerializeField] protected string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public float fontSize = 36;
         public TMP_FontAsset font;
         public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
     }

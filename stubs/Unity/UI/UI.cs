@@ -95,7 +95,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
         public Font font;
         public TextAnchor alignment;
     }
