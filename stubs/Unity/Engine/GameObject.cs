@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: components, activity, hierarchy look-ups, tags.
+// Stand-in for UnityEngine.GameObject: components, activity, hierarchy look-ups.
 using System;
 using System.Collections.Generic;
 using System.Linq;
