@@ -32,7 +32,6 @@ namespace Tests
         }
 
         static float Stake(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<A.BetAmount>().betAmount);
-        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         static void Click(params string[] names)

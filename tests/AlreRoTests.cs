@@ -22,7 +22,6 @@ namespace Tests
 
         static float Stake(int n) => Player.Run(() => PlayerConsole.Find("Number_" + n).GetComponent<R.BetAmount>().betAmount);
         static string Chip(int n) => Text($"Number_{n}/Chips/Chip(Clone)/chipsValueText");
-        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
         static void Click(params string[] names)

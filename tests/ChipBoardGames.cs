@@ -32,7 +32,6 @@ namespace Tests
         protected virtual string ReportTitle => null;
 
         protected string Slot(int n) => m_Slot + n;
-        protected static float ServerBalance() => JObject.Parse(Balance()).Value<float>("balance");
         /// <summary>A slot's chip stack, read a frame later (a removed stack goes at the frame's end).</summary>
         protected static string Chips(string slot) { Thread.Sleep(50); return Text(slot + "/Chips(Clone)/chipsValueText"); }
 
@@ -117,7 +116,7 @@ namespace Tests
             Console("click Bet10");
             Console("click " + Slot(6));
             Console("click m_BetButton");
-            WaitFor(() => ServerBalance() == 9990f, 5);
+            WaitFor(() => Coins() == 9990f, 5);
             // Without a printer the bet stays on the board and betting waits for the round.
             Assert.Equal("10", Chips(Slot(6)));
             Assert.False(Interactable(Slot(1)));
@@ -131,7 +130,7 @@ namespace Tests
             Assert.Equal((10 * Pays).ToString(), Text("m_TotalWinAmount"));
             WaitFor(() => Chips(Slot(6)) == "10" && Text("m_WinNumber") == "6", 5);
             Console("click m_TakeButton");
-            WaitFor(() => ServerBalance() == 9990f + 10 * Pays, 5);
+            WaitFor(() => Coins() == 9990f + 10 * Pays, 5);
             WaitFor(() => Text("m_Coins") == (9990 + 10 * Pays) + ".00", 5);
             Assert.False(Active("m_TakeWinPopUp"));
             Assert.False(Interactable("m_TakeButton"));
@@ -189,7 +188,7 @@ namespace Tests
 
             Console("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cancelled successfully", 5);
-            Assert.Equal(10000f, ServerBalance());
+            Assert.Equal(10000f, Coins());
             WaitFor(() => Text("Row1/statusText") == "Cancelled" && Text("m_Coins") == "10000.00", 5);
             WaitFor(() => !Active("cancelTicketMessageBox"), 5);
             Console("click CancelTicketButton");
@@ -207,14 +206,14 @@ namespace Tests
             WaitFor(() => Text("Row2/statusText") == "Won", 5);
             Console("click AllClaimButton");
             WaitFor(() => Text("Row1/statusText") == "Claimed" && Text("Row2/statusText") == "Claimed", 5);
-            Assert.Equal(9940f + 60 * Pays, ServerBalance());
+            Assert.Equal(9940f + 60 * Pays, Coins());
             WaitFor(() => Text("m_Coins") == (9940 + 60 * Pays) + ".00", 5);
 
             // The home screen's button claims the win of the next round.
             WaitFor(() => !JObject.Parse(Get("/standin/round?gameId=" + GameId)).Value<bool>("declared"), 10);
             WinningTicket();
             Console("click AllClaimHomeButton");
-            WaitFor(() => ServerBalance() == 9920f + 80 * Pays, 5);
+            WaitFor(() => Coins() == 9920f + 80 * Pays, 5);
             WaitFor(() => Text("m_Coins") == (9920 + 80 * Pays) + ".00", 5);
         }
 

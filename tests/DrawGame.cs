@@ -70,6 +70,7 @@ namespace Tests
         protected static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
         protected static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
         protected static string Balance() => Get("/api/app/getBalance?id=" + DemoId);
+        protected static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
 
         /// <summary>The text of the newest PDF printed since the given time that holds the needle.</summary>
         protected static string Printed(string needle, DateTime since)

@@ -15,7 +15,7 @@ namespace Tests
         public DusKaDumTests() : base("DusKaDum", "duskadum", "Login_E") { }
 
         static string Stake(int box) => Text("Bet" + box + "/Text (TMP)");
-        static string Coins() => Text("DusKaDumPlayerData/m_Coins");
+        static string CoinsShown() => Text("DusKaDumPlayerData/m_Coins");
 
         /// <summary>Waits for the round's close (bets locked) and its draw (bets open again).</summary>
         static void WaitForTheDraw()
@@ -39,7 +39,7 @@ namespace Tests
             Assert.Equal("200", Stake(3));
             Assert.Equal("20", Stake(12));
             Assert.Equal("220", Text("m_TotalBetPlaced"));
-            Assert.Equal("9780.00", Coins());
+            Assert.Equal("9780.00", CoinsShown());
         }
 
         [Fact]
@@ -47,18 +47,18 @@ namespace Tests
         {
             // 5000 more points from player2 before the game opens.
             Open(onMenu: () => GiveDemo(5000));
-            WaitFor(() => Coins() == "15000.00", 5);
+            WaitFor(() => CoinsShown() == "15000.00", 5);
 
             Do("click Chip1000");
             for (int i = 0; i < 11; i++) Do("click Bet1");
             Assert.Equal("10000", Stake(1));
-            Assert.Equal("5000.00", Coins());
+            Assert.Equal("5000.00", CoinsShown());
             Assert.False(Active("m_NotEnoughCoins"));
             for (int i = 0; i < 5; i++) Do("click Bet2");
             Do("click Bet3");
             Assert.True(Active("m_NotEnoughCoins"));
             Assert.Equal("", Stake(3));
-            Assert.Equal("0.00", Coins());
+            Assert.Equal("0.00", CoinsShown());
         }
 
         [Fact]
@@ -71,11 +71,11 @@ namespace Tests
             Do("click m_AdvanceDrawCloseButton");
             Do("click Bet1");
             Assert.Equal("30", Text("m_TotalBetPlaced"));
-            Assert.Equal("9970.00", Coins());
+            Assert.Equal("9970.00", CoinsShown());
             Player.Run(() => PlayerConsole.Find("Bet1").GetComponent<BetAmount>()
                 .OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }));
             Assert.Equal("", Stake(1));
-            Assert.Equal("10000.00", Coins());
+            Assert.Equal("10000.00", CoinsShown());
             Assert.Empty(Player.Run(() => BetManager.Instance.playerBets));
         }
 
@@ -89,7 +89,7 @@ namespace Tests
             Assert.Equal("", Stake(1));
             Assert.Equal("", Stake(2));
             Assert.Equal("0", Text("m_TotalBetPlaced"));
-            Assert.Equal("10000.00", Coins());
+            Assert.Equal("10000.00", CoinsShown());
         }
 
         [Fact]
@@ -103,7 +103,7 @@ namespace Tests
             Assert.Equal("40", Stake(1));
             Assert.Equal("40", Stake(12));
             Assert.Equal("80", Text("m_TotalBetPlaced"));
-            Assert.Equal("9920.00", Coins());
+            Assert.Equal("9920.00", CoinsShown());
         }
 
         [Fact]
@@ -111,12 +111,12 @@ namespace Tests
         {
             Open();
             Submit("50", "Bet1", "Bet12");
-            Assert.Equal("9900.00", Coins());
+            Assert.Equal("9900.00", CoinsShown());
             Do("click m_RebetButton");
             Assert.Equal("50", Stake(1));
             Assert.Equal("50", Stake(12));
             Assert.Equal("100", Text("m_TotalBetPlaced"));
-            Assert.Equal("9800.00", Coins());
+            Assert.Equal("9800.00", CoinsShown());
             Assert.False(Interactable("m_RebetButton"));
         }
 
@@ -175,7 +175,7 @@ namespace Tests
             Assert.False(Interactable("Bet4"));
             Assert.False(Interactable("cancelTicketButton"));
             Assert.Equal("", Stake(8));
-            Assert.Equal("9800.00", Coins());
+            Assert.Equal("9800.00", CoinsShown());
 
             WaitFor(() => Interactable("m_BetButton"), 10);
             Assert.True(Interactable("cancelTicketButton"));
@@ -190,7 +190,7 @@ namespace Tests
             Assert.Equal(id, Text("ApiHandler/m_TicketId"));
             Assert.Equal("4", Text("m_LuckyNumber"));
             Assert.Equal("2200", Text("m_WonPoins"));
-            WaitFor(() => Coins() == "12100.00", 5);
+            WaitFor(() => CoinsShown() == "12100.00", 5);
             WaitFor(() => !Active("winClaimPopup"), 5);
 
             // The next round closes and draws as well.
@@ -208,7 +208,7 @@ namespace Tests
             Submit("20", "Bet6");
             EndRoundWith("6", 1, 6);
             Do("click m_AllClaimHomeButton");
-            WaitFor(() => Coins() == (10000 - 30 + 330).ToString() + ".00", 5);
+            WaitFor(() => CoinsShown() == (10000 - 30 + 330).ToString() + ".00", 5);
             Assert.Equal("0", Text("m_TotalWinAmount_Popup"));
             Assert.All(Tickets(), t => Assert.Equal("Claimed", (string)t["statusName"]));
         }
@@ -282,7 +282,7 @@ namespace Tests
 
             Do("click CancelTicketButton");
             WaitFor(() => Text("cancelTicketText") == "Ticket cancelled successfully", 5);
-            WaitFor(() => Coins() == "10000.00" && Text("Ticket1/statusText") == "Cancelled", 5);
+            WaitFor(() => CoinsShown() == "10000.00" && Text("Ticket1/statusText") == "Cancelled", 5);
         }
 
         [Fact]
@@ -313,7 +313,7 @@ namespace Tests
             Do("click m_SelectTicket");
             Do("click cancelTicketButton");
             WaitFor(() => Text("CancelTicketRow(Clone)/ResultMessage") == "Canceled", 5);
-            WaitFor(() => Coins() == "10000.00", 5);
+            WaitFor(() => CoinsShown() == "10000.00", 5);
             Do("click m_CancelTicketCloseButton");
             Assert.False(Active("m_CancelTicketPanel"));
         }

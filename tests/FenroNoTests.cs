@@ -16,28 +16,10 @@ namespace Tests
     {
         public FenroNoTests() : base("FenroNo", "fenrono") { }
 
-        /// <summary>Logs in and opens FenroNo from the menu; setUp runs first on the fresh server
+        /// <summary>Logs in and opens FenroNo from the menu; setUp runs on the menu, on the fresh server
         /// state. A terminal without a printer (a mobile device) is the scene with the printer off.</summary>
-        void Open(Action setUp, bool printer = true)
-        {
-            Load("Login");
-            setUp?.Invoke();
-            Action<string> mobile = name => { if (name == "FenroNo") ApiHandler.Instance.isPrinterEnabled = false; };
-            if (!printer) Player.SceneLoaded += mobile;
-            try
-            {
-                Console("type m_userName demo");
-                Console("type m_password demo123");
-                Console("click m_LoginButton");
-                WaitFor(() => Console("scene") == "MainMenu", 5);
-                Console("click FenroNo");
-                WaitFor(() => Console("scene") == "FenroNo", 5);
-            }
-            finally { Player.SceneLoaded -= mobile; }
-            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
-        }
-
-        double Coins() => (double)JObject.Parse(Balance())["balance"];
+        void Open(Action setUp, bool printer = true) =>
+            Open(() => { if (!printer) ApiHandler.Instance.isPrinterEnabled = false; }, onMenu: setUp);
 
         JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 

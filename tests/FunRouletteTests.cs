@@ -25,7 +25,6 @@ namespace Tests
             return (string)JObject.Parse(Post("/api/app/createbet", body.ToString()))["ticketData"]["ticketid"];
         }
 
-        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         static float Stake(string spot) => Player.Run(() => PlayerConsole.Find(spot).GetComponent<BetAmount>().betAmount);
 
         // ------------------------------------------------------------------ placing bets

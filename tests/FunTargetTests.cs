@@ -73,7 +73,7 @@ namespace Tests
             Console("key Return");
             WaitFor(() => LastTicket() != "1234567890", 5);
             var ticket = LastTicket();
-            Assert.Equal(9940f, ServerBalance());
+            Assert.Equal(9940f, Coins());
             WaitFor(() => Text("m_Coins") == "9940.00", 5);
 
             var text = Printed("Ticket ID: " + ticket, since);
@@ -117,7 +117,7 @@ namespace Tests
             EndRoundWith("4", 1, 7);
 
             ClaimByIdThenRefused(win, lose);
-            Assert.Equal(10070f, ServerBalance());
+            Assert.Equal(10070f, Coins());
             WaitFor(() => Text("m_Coins") == "10070.00", 5);
         }
     }

@@ -17,7 +17,6 @@ namespace Tests
         /// <summary>The mobile build: the same scene with the printer off.</summary>
         static void NoPrinter() => ApiHandler.Instance.isPrinterEnabled = false;
 
-        static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
         static void Click(params string[] names) { foreach (var name in names) Assert.Equal("", Console("click " + name)); }
         static float Stake(string cell) => Player.Run(() => PlayerConsole.Find(cell).GetComponent<BetAmount>().betAmount);
         static float[] Stakes(params int[] cells) => Player.Run(() => cells.Select(n => PlayerConsole.Find("Bet_" + n).GetComponent<BetAmount>().betAmount).ToArray());

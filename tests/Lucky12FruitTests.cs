@@ -71,7 +71,7 @@ namespace Tests
             var since = DateTime.UtcNow;
             Assert.Equal("Print", Text("m_BetButton/Text (TMP)"));
             var ticket = Submit("Bet50", "Fruit_2", "Fruit_2", "Fruit_12");
-            Assert.Equal(9850f, ServerBalance());
+            Assert.Equal(9850f, Coins());
             WaitFor(() => Text("m_Coins") == "9850.00", 5);
 
             var text = Printed("Ticket ID: " + ticket, since);
@@ -116,13 +116,13 @@ namespace Tests
             EndRoundWith("4", 1, 7);
 
             ClaimByIdThenRefused(win, lose);
-            Assert.Equal(9990f, ServerBalance());
+            Assert.Equal(9990f, Coins());
 
             WaitFor(() => !Active("noWinPopup"), 5);
             SelectRow(listed);
             Console("click CalimTicketButton");
             WaitFor(() => Active("winClaimPopup"), 5);
-            Assert.Equal(11090f, ServerBalance());
+            Assert.Equal(11090f, Coins());
             WaitFor(() => Text("m_Coins") == "11090.00", 5);
         }
     }

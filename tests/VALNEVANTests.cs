@@ -16,32 +16,14 @@ namespace Tests
     {
         public VALNEVANTests() : base("VALNEVAN", "valnevan") { }
 
-        /// <summary>Logs in and opens VALNEVAN from the menu; setUp runs first on the fresh server
+        /// <summary>Logs in and opens VALNEVAN from the menu; setUp runs on the menu, on the fresh server
         /// state. A terminal without a printer is the scene with the printer unticked.</summary>
-        void Open(Action setUp, bool printer = true)
-        {
-            Load("Login");
-            setUp?.Invoke();
-            Action<string> unticked = name => { if (name == "VALNEVAN") ApiHandler.Instance.isPrinterEnabled = false; };
-            if (!printer) Player.SceneLoaded += unticked;
-            try
-            {
-                Console("type m_userName demo");
-                Console("type m_password demo123");
-                Console("click m_LoginButton");
-                WaitFor(() => Console("scene") == "MainMenu", 5);
-                Console("click VALNEVAN");
-                WaitFor(() => Console("scene") == "VALNEVAN", 5);
-            }
-            finally { Player.SceneLoaded -= unticked; }
-            WaitFor(() => Text("m_TimerText") != "" && Text("m_Coins") != "", 5);
-        }
+        void Open(Action setUp, bool printer = true) =>
+            Open(() => { if (!printer) ApiHandler.Instance.isPrinterEnabled = false; }, onMenu: setUp);
 
         /// <summary>A ticket of one number, labelled with it as the game labels a spot: its id.</summary>
         string Bet(string drawno, int amount) =>
             (string)JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"{amount}\",\"draws\":[{{\"drawno\":\"{drawno}\",\"drawqty\":{amount},\"drawtotal\":{amount},\"label\":\"{drawno}\"}}]}}"))["ticketData"]["ticketid"];
-
-        double Coins() => (double)JObject.Parse(Balance())["balance"];
 
         JArray Tickets() => (JArray)JObject.Parse(Get($"/api/app/gamehistory?id={DemoId}&gameId={GameId}&limit=100"))["data"];
 
