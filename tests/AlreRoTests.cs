@@ -310,7 +310,7 @@ namespace Tests
         public void LoggingInOnAnotherDeviceSendsTheGameBackToTheLoginScreen()
         {
             Open();
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            LogInElsewhere();
             WaitFor(() => Console("scene") == "Login", 6);
         }
     }

@@ -87,9 +87,8 @@ namespace Tests
         public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
         {
             Open();
-            // Without the menu's socket check, which would send the player to its own login first.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-device\"}");
+            StopTheMenusSocket();
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == m_LoginScene, 5);
         }

@@ -335,6 +335,7 @@ namespace Tests
         public void ALoginOnAnotherDeviceShowsThePopupAndGoesBackToTheLoginScreen()
         {
             Open();
+            StopTheMenusSocket();
             LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
@@ -343,14 +344,6 @@ namespace Tests
         /// <summary>Logs in as demo, runs the set-up (the server is fresh), then opens the game from
         /// the main menu.</summary>
         protected void OpenAfter(Action setUp) => Open(onMenu: setUp);
-
-        /// <summary>Logs demo in on another device, with the menu's socket check gone so that only
-        /// the game's own check answers.</summary>
-        protected static void LogInElsewhere()
-        {
-            Player.Run(() => UnityEngine.Object.Destroy(SocketIOManager.Instance.gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
-        }
 
         /// <summary>The stake shown on a card's spot ("" for none).</summary>
         protected static string Stake(string card) => Text("Table/Bet_" + card + "/Chips/Chip(Clone)/chipsValueText");
@@ -380,6 +373,25 @@ namespace Tests
             Assert.Equal("9930.00", Text("m_Coins"));
             Assert.True(Interactable("m_RebetButton"));
             return id;
+        }
+
+        /// <summary>The print test of the two games whose ticket names the game and lists each card's
+        /// stake: prints the stakes of PrintAndCheckTheSentStakes and reads the ticket back.</summary>
+        protected void PrintsTheTicketWithItsBarcode(string gameName, string card)
+        {
+            Open();
+            var since = DateTime.UtcNow;
+            var id = PrintAndCheckTheSentStakes(card);
+            var text = Pdf("Ticket ID: " + id, since);
+            Assert.Contains("Game Name: " + gameName, text);
+            Assert.Contains("Terminal: demo", text);
+            Assert.Contains("Game ID: " + GameId, text);
+            Assert.Contains("Total Point: 70", text);
+            Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
+            Assert.Equal(new[] { "20", "10", "10", "10", "10", "10" }, Amounts(text));
+            foreach (var printed in new[] { "JH", "QH", "QS", "QD", "QC", card }) Assert.Contains(printed, text);
+            Assert.Contains("image 512 128", text);
+            Assert.Equal(id, Barcode(id));
         }
 
         /// <summary>Selects a printed ticket in the info panel, reprints it and answers the reprint's

@@ -229,9 +229,8 @@ namespace Tests
         public void ALoginOfTheSameUserOnAnotherDeviceShowsThePopupAndReturnsToTheLogin()
         {
             Open();
-            // The menu's socket check, kept across scenes, would see it first: this is the game's own.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            StopTheMenusSocket();
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
         }

@@ -67,6 +67,14 @@ namespace Tests
             Post("/api/app/receive", $"{{\"id\":\"{DemoId}\",\"receiveData\":[\"{pending}\"]}}");
         }
 
+        /// <summary>demo logs in on another terminal.</summary>
+        protected static void LogInElsewhere() =>
+            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+
+        /// <summary>Removes the menu's socket check, kept across scenes, which would answer a login
+        /// elsewhere before the game's own check does.</summary>
+        protected static void StopTheMenusSocket() => Player.Run(() => UnityEngine.Object.Destroy(SocketIOManager.Instance.gameObject));
+
         protected static bool Active(string name) => Player.Run(() => PlayerConsole.Find(name).activeInHierarchy);
         protected static bool Interactable(string name) => Player.Run(() => PlayerConsole.Find(name).GetComponent<Selectable>().interactable);
         protected static string Balance() => Get("/api/app/getBalance?id=" + DemoId);

@@ -389,7 +389,7 @@ namespace Tests
             Open();
             Thread.Sleep(2500);
             Assert.Equal("FenroNo", Console("scene"));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            LogInElsewhere();
             WaitFor(() => Console("scene") == "Login", 6);
         }
     }

@@ -443,9 +443,8 @@ namespace Tests
         public void ALoginOnAnotherDeviceSendsThisTerminalBackToTheLogin()
         {
             Open();
-            // With the menu's socket down, the game's own poll finds the other login.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-terminal\",\"userDevice\":\"Exe\"}");
+            StopTheMenusSocket();
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
         }

@@ -413,7 +413,7 @@ namespace Tests
         public void ALoginOnAnotherDeviceSendsThisTerminalBackToTheLogin()
         {
             Open();
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-terminal\",\"userDevice\":\"Exe\"}");
+            LogInElsewhere();
             WaitFor(() => Console("scene").StartsWith("Login"), 8);
         }
 

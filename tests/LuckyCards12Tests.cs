@@ -32,22 +32,7 @@ namespace Tests
             ApiHandler.Instance.cardNameImage.sprite == UIManager.Instance.name_J && ApiHandler.Instance.cardTypeImage.sprite == UIManager.Instance.type_H;
 
         [Fact]
-        public void PrintSendsTheStakesAndPrintsTheTicketWithItsBarcode()
-        {
-            Open();
-            var since = DateTime.UtcNow;
-            var id = PrintAndCheckTheSentStakes("KC");
-            var text = Pdf("Ticket ID: " + id, since);
-            Assert.Contains("Game Name: Lucky Card 12", text);
-            Assert.Contains("Terminal: demo", text);
-            Assert.Contains("Game ID: " + GameId, text);
-            Assert.Contains("Total Point: 70", text);
-            Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
-            Assert.Equal(new[] { "20", "10", "10", "10", "10", "10" }, Amounts(text));
-            foreach (var card in new[] { "JH", "QH", "QS", "QD", "QC", "KC" }) Assert.Contains(card, text);
-            Assert.Contains("image 512 128", text);
-            Assert.Equal(id, Barcode(id));
-        }
+        public void PrintSendsTheStakesAndPrintsTheTicketWithItsBarcode() => PrintsTheTicketWithItsBarcode("Lucky Card 12", "KC");
 
         [Fact]
         public void ReprintPrintsTheSelectedTicketAgain()

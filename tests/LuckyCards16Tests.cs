@@ -33,22 +33,7 @@ namespace Tests
             ApiHandler.Instance.cardNameImage.sprite == UIManager.Instance.name_J && ApiHandler.Instance.cardTypeImage.sprite == UIManager.Instance.type_H;
 
         [Fact]
-        public void PrintSendsTheStakesAndPrintsTheTicketWithItsBarcode()
-        {
-            Open();
-            var since = DateTime.UtcNow;
-            var id = PrintAndCheckTheSentStakes("AC");
-            var text = Pdf("Ticket ID: " + id, since);
-            Assert.Contains("Game Name: Lucky Cards 16", text);
-            Assert.Contains("Terminal: demo", text);
-            Assert.Contains("Game ID: " + GameId, text);
-            Assert.Contains("Total Point: 70", text);
-            Assert.Matches(@"Draw Time: \d\d:\d\d:\d\d [AP]M", text);
-            Assert.Equal(new[] { "20", "10", "10", "10", "10", "10" }, Amounts(text));
-            foreach (var card in new[] { "JH", "QH", "QS", "QD", "QC", "AC" }) Assert.Contains(card, text);
-            Assert.Contains("image 512 128", text);
-            Assert.Equal(id, Barcode(id));
-        }
+        public void PrintSendsTheStakesAndPrintsTheTicketWithItsBarcode() => PrintsTheTicketWithItsBarcode("Lucky Cards 16", "AC");
 
         [Fact]
         public void ReprintPrintsTheSelectedTicketAgain()

@@ -374,9 +374,8 @@ namespace Tests
         public void ALoginOfTheSameUserOnAnotherDeviceSendsTheGameBackToTheLogin()
         {
             Open();
-            // The menu's socket check would send the user back too: without it, the game's own.
-            Player.Run(() => UnityEngine.Object.Destroy(SocketIOManager.Instance.gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-terminal\",\"userDevice\":\"Windows\"}");
+            StopTheMenusSocket();
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
         }

@@ -416,10 +416,8 @@ namespace Tests
         public void ALoginOnAnotherDeviceSendsThisOneBackToTheLogin()
         {
             Open();
-            // The menu's own socket check would answer first: stopped, so that the game's check is
-            // what answers.
-            Player.Run(() => UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<SocketIOManager>().gameObject));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"another-device\"}");
+            StopTheMenusSocket();
+            LogInElsewhere();
             WaitFor(() => Active("UserAlreadyLoginPopup"), 5);
             WaitFor(() => Console("scene") == "Login", 5);
         }

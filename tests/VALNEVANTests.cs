@@ -508,7 +508,7 @@ namespace Tests
             Open();
             Thread.Sleep(1500);
             Assert.Equal("VALNEVAN", Console("scene"));
-            Post("/api/app/login", "{\"username\":\"demo\",\"password\":\"demo123\",\"deviceId\":\"terminal-2\",\"userDevice\":\"Exe\"}");
+            LogInElsewhere();
             WaitFor(() => Console("scene") == "Login", 6);
         }
     }

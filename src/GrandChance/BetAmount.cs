@@ -47,8 +47,8 @@ namespace GrandChance
                 }
 
                 betAmount = 0;
+                // With betAmount at zero this destroys the chip and refreshes the total.
                 SetCurrentBetAmountOnChips();
-                UIManager.Instance.SetTotalBetPlacedValue();
                 Debug.Log("Bet cleared via right-click");
             }
         }
