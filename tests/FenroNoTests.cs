@@ -362,17 +362,37 @@ namespace Tests
         [Fact]
         public void ThePrintButtonSwitchesItsLabel_WithPrintingOffABetPrintsNoTicket()
         {
-            Open();
+            string earlier = null;
+            Open(() => earlier = Ticket(("4", 20)));
             Assert.Equal("Print ON", Text("m_PrintButtonText"));
-            Console("click m_PrintButton");
-            Assert.Equal("Print OFF", Text("m_PrintButtonText"));
-            Console("click Chip_10");
-            Console("click Card_3");
+            // 10 on card 3 with printing off: the ticket is made, nothing is printed, and its card
+            // is on neither the next printed ticket nor a reprint of the earlier one.
+            void Unprinted()
+            {
+                Console("click m_PrintButton");
+                Assert.Equal("Print OFF", Text("m_PrintButtonText"));
+                var count = Tickets().Count;
+                Console("click Chip_10");
+                Console("click Card_3");
+                Console("click m_BetButton");
+                WaitFor(() => Tickets().Count == count + 1, 5);
+                Thread.Sleep(3000);
+                Assert.False(System.IO.File.Exists(@"C:\TeltaTec_Barcodes/Barcode_" + Tickets()[0]["ticketId"] + ".png"));
+                Console("click m_PrintButton");
+            }
+            Unprinted();
+            var since = DateTime.UtcNow;
+            Console("click Card_5");
             Console("click m_BetButton");
-            WaitFor(() => Tickets().Count == 1, 5);
-            // The ticket's details come back and nothing is printed: no barcode image.
-            Thread.Sleep(3000);
-            Assert.False(System.IO.File.Exists(@"C:\TeltaTec_Barcodes/Barcode_" + Tickets()[0]["ticketId"] + ".png"));
+            WaitFor(() => Tickets().Count == 3, 5);
+            Assert.Matches(@"\n\s*10\s*\n", Printed("Ticket ID: " + Tickets()[0]["ticketId"], since));
+            Unprinted();
+            Console("click m_InfoButton");
+            WaitFor(() => Text("HistoryRow_4/ticketIdText") == earlier, 5);
+            Console("click HistoryRow_4");
+            since = DateTime.UtcNow;
+            Console("click ReprintButton");
+            Assert.Matches(@"\n\s*20\s*\n", Printed("Ticket ID: " + earlier, since));
         }
 
         [Fact]

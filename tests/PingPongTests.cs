@@ -175,6 +175,9 @@ namespace Tests
             Assert.False(File.Exists(BarcodeFile(id)));
             Console("click m_PrintButton");
             Assert.True(PrintShownOn());
+            // The next printed ticket holds its own slot alone, not the unprinted ticket's too.
+            var since = DateTime.UtcNow;
+            Assert.Matches(@"\n\s*5\s+100\s*\n", Printed("Ticket ID: " + BetAndPrint(5), since));
         }
 
         // ---------------------------------------------------------------- the round

@@ -113,7 +113,7 @@ namespace FenroNo
         /// </summary>
         public void PrintTicket()
         {
-            if (UIManager.Instance.isPrintON == false) return;
+            if (UIManager.Instance.isPrintON == false) { ResetCardPoints(); return; }
             terminal = PlayerPrefs.GetString("username");
             ticketId = barcodeText;
             GenerateAndPrintBarcode(barcodeText);

@@ -97,7 +97,12 @@ namespace PingPong1
         }
         public void PrintTicket()
         {
-            if (UIManager.Instance.isPrintON == false) return;
+            if (UIManager.Instance.isPrintON == false)
+            {
+                m_BetValue1 = m_BetValue2 = m_BetValue3 = m_BetValue4 = m_BetValue5 = m_BetValue6 = 0;
+                m_BetValue7 = m_BetValue8 = m_BetValue9 = m_BetValue10 = m_BetValue11 = m_BetValue12 = 0;
+                return;
+            }
             // Terminal and ticket ID are refreshed from the current state on each call; the other
             // header fields keep whatever was last assigned.
             terminal = PlayerPrefs.GetString("username");
