@@ -429,9 +429,6 @@ namespace Tests
         protected static string[] Amounts(string ticket) =>
             ticket.Split(new[] { "Card Amt Card Amt" }, StringSplitOptions.None)[1].Split('-')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(t => t.All(char.IsDigit)).ToArray();
 
-        /// <summary>The barcode image that the printer saved for a ticket and drew on it.</summary>
-        protected static string BarcodeFile(string ticketId) => Path.Combine(@"C:\TeltaTec_Barcodes", "Barcode_" + ticketId + ".png");
-
         /// <summary>What the barcode saved for a ticket reads.</summary>
         protected static string Barcode(string ticketId)
         {

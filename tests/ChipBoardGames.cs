@@ -85,7 +85,7 @@ namespace Tests
             Assert.Contains("Terminal: demo", text);
             Assert.Contains("Game ID: " + GameId, text);
             Assert.Contains("Total Point: " + total, text);
-            Assert.True(File.Exists(Path.Combine(@"C:\TeltaTec_Barcodes", "Barcode_" + ticket + ".png")));
+            Assert.True(File.Exists(BarcodeFile(ticket)));
             Assert.Matches(@"\bimage\b", text);
         }
 

@@ -80,6 +80,9 @@ namespace Tests
         protected static string Balance() => Get("/api/app/getBalance?id=" + DemoId);
         protected static float Coins() => JObject.Parse(Balance()).Value<float>("balance");
 
+        /// <summary>The barcode image that the printer saves for a ticket.</summary>
+        protected static string BarcodeFile(string ticketId) => Path.Combine(@"C:\TeltaTec_Barcodes", "Barcode_" + ticketId + ".png");
+
         /// <summary>The text of the newest PDF printed since the given time that holds the needle.</summary>
         protected static string Printed(string needle, DateTime since)
         {

@@ -377,7 +377,7 @@ namespace Tests
                 Console("click m_BetButton");
                 WaitFor(() => Tickets().Count == count + 1, 5);
                 Thread.Sleep(3000);
-                Assert.False(System.IO.File.Exists(@"C:\TeltaTec_Barcodes/Barcode_" + Tickets()[0]["ticketId"] + ".png"));
+                Assert.False(System.IO.File.Exists(BarcodeFile((string)Tickets()[0]["ticketId"])));
                 Console("click m_PrintButton");
             }
             Unprinted();

@@ -41,8 +41,6 @@ namespace Tests
 
         protected static string Stake(int slot) => Text($"Slot_{slot}/Chip(Clone)/chipsValueText");
 
-        static string BarcodeFile(string id) => @"C:\TeltaTec_Barcodes/Barcode_" + id + ".png";
-
         /// <summary>Bets 100 on a slot and sends the bet; answers the ticket's id.</summary>
         protected string BetAndPrint(int slot)
         {
