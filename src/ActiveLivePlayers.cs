@@ -258,7 +258,15 @@ public class ActiveLivePlayers : MonoBehaviour
             else
             {
                 string json = request.downloadHandler.text;
-                ActivePlayersResponse response = JsonUtility.FromJson<ActivePlayersResponse>(json);
+                ActivePlayersResponse response = null;
+                try
+                {
+                    response = JsonUtility.FromJson<ActivePlayersResponse>(json);
+                }
+                catch (Exception)
+                {
+                    response = null;
+                }
 
                 print($"[ActivePlayers] gameId: {gameId} | Raw: {json}");
 
