@@ -134,6 +134,7 @@ namespace AlleLio
             int height = 128;
             Texture2D barcodeTexture = GenerateBarcode(text, width, height);
             string sourcePath = SaveBarcodeToFiles(barcodeTexture, $"Barcode_{text}.png");
+            Destroy(barcodeTexture);
             PrintDirectly(sourcePath);
         }
 
