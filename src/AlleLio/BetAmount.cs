@@ -289,7 +289,7 @@ namespace AlleLio {
             }
         }
         public void OnPointerClick(PointerEventData eventData) {
-            if (eventData.button == PointerEventData.InputButton.Right) {
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable) {
                 ClearBetAmount();
             }
         }
