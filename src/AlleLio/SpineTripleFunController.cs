@@ -25,6 +25,7 @@ namespace AlleLio
         public Image m_MiddleCircleGlow;
         public Sprite[] m_MiddleCircleGlowSprite;
         bool showRebet = false;
+        Coroutine middleSpritesRoutine;
 
         void Start()
         {
@@ -140,7 +141,8 @@ namespace AlleLio
             m_ResultOnWheelNumber2.text = index2.ToString();
             m_ResultOnWheelNumber3.text = index1.ToString();
             UIManager.Instance.SetWinValueGlow(index1, index2, index3, singleIndex);
-            StartCoroutine(CycleMiddleSprites());
+            if (middleSpritesRoutine != null) StopCoroutine(middleSpritesRoutine);
+            middleSpritesRoutine = StartCoroutine(CycleMiddleSprites());
             StartCoroutine(DelayedRestore());
             Win();
         }
