@@ -302,7 +302,7 @@ namespace AlreRo
             }
 
             // Reset flag when new timer starts
-            if (time >= 89f)
+            if (time >= maxTime - 1f)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;
