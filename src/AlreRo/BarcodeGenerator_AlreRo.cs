@@ -236,6 +236,7 @@ namespace AlreRo
             // Characters not allowed in a path make the save throw.
             string fileName = "Barcode_" + text + ".png";
             string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             PrintDirectly(filePath);
         }
