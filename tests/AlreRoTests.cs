@@ -122,6 +122,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ARebetOntoAStakedNumberAddsToItsOneStake()
+        {
+            Open();
+            Click("Chip_10", "Number_7", "m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            // A right click then takes the whole stake off, and with it the whole total.
+            Click("Number_7", "m_RebetButton", "Number_7 right");
+            Assert.Equal("0", Text("m_TotalBetPlaced"));
+            Assert.Equal("9990.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void ARoundSpinsToTheServersNumberAndBoosterAndItsWinsAreClaimedByIdByRowAndAll()
         {
             Open(22, "7", booster: 2);

@@ -118,6 +118,12 @@ public class BetManager : MonoBehaviour
         foreach (var bet in playerRebetsBets)
         {
             totalBetNeeded += bet.amount;
+            BetData existingBet = playerBets.Find(b => b.bet == bet.bet);
+            if (existingBet != null && existingBet.amount + bet.amount > 10000)
+            {
+                Debug.Log("Bet limit reached, cannot rebet!");
+                return;
+            }
         }
 
         // Check if player has enough coins for all bets
@@ -131,9 +137,8 @@ public class BetManager : MonoBehaviour
         // Rebet all bets
         foreach (var bet in playerRebetsBets)
         {
-            // Create new BetData to avoid reference issues
-            BetData newBet = new BetData { bet = bet.bet, amount = bet.amount };
-            playerBets.Add(newBet);
+            // Merges into the spot's entry, or adds a new BetData to avoid reference issues
+            AddBets(bet.bet, bet.amount);
             PlayerData.Instance.SubtractCoins(bet.amount);
             bet.bet.betAmount += bet.amount;
             bet.bet.SetCurrentBetAmountOnChips();
@@ -171,7 +176,8 @@ public class BetManager : MonoBehaviour
 
     /// <summary>
     /// Doubles each spot. Passing a negative amount to BackBetAmount adds the amount again and
-    /// subtracts the coins. No balance or 10000 check is made, so coins can go below zero.
+    /// subtracts the coins. The caller checks the coins; nothing is doubled when a spot would pass
+    /// 10000.
     /// </summary>
     public void DoubleBet()
     {
@@ -186,6 +192,11 @@ public class BetManager : MonoBehaviour
 
         for (int i = 0; i < playerBets.Count; i++)
         {
+            if (playerBets[i].amount * 2 > 10000)
+            {
+                Debug.Log("Bet limit reached, cannot double!");
+                return;
+            }
             BetData bet = new BetData
             {
                 bet = playerBets[i].bet,
