@@ -87,7 +87,7 @@ namespace BraleTra
 
             if (isOn && selectCountInput != null)
             {
-                selectCountInput.text = "";
+                selectCountInput.SetTextWithoutNotify("");
             }
 
             // Every ticked item has already updated the total through its own listener. This call
