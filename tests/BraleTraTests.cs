@@ -196,6 +196,18 @@ namespace Tests
         }
 
         [Fact]
+        public void WithAdvanceDrawsACellTakesAChipOnlyWhenTheCoinsCoverEveryDraw()
+        {
+            Open();
+            Do("type selectCountInput 3");
+            Do("click Chip1000");
+            for (int i = 0; i < 4; i++) Do("click JackHearts_1");
+            Assert.True(Active("m_NotEnoughCoins"));
+            Assert.Equal("3000", Stake("JackHearts_1"));
+            Assert.Equal("1000.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void ClearReturnsEveryStake()
         {
             Open();

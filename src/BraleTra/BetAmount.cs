@@ -99,9 +99,9 @@ namespace BraleTra
             float playerTotalCoins = PlayerData.Instance.GetTotalCoins();
             float betAmountFromManager = BetManager.Instance.currentBetAmount;
 
-            // A chip value above the player's coins is rejected before any limit or bet type is
-            // checked.
-            if (playerTotalCoins < betAmountFromManager)
+            // A chip value above the player's coins, counted once for each advance draw, is
+            // rejected before any limit or bet type is checked.
+            if (playerTotalCoins < betAmountFromManager * Mathf.Max(1, UIManager.Instance.advanceDrawTotal))
             {
                 Debug.Log("Not enough coins!");
                 UIManager.Instance.ShowNotEnoughCoins();

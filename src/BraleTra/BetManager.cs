@@ -199,7 +199,7 @@ namespace BraleTra
                 sumOfBets += previousBet.amount;
             }
 
-            if (PlayerData.Instance.GetTotalCoins() < sumOfBets)
+            if (PlayerData.Instance.GetTotalCoins() < sumOfBets * Mathf.Max(1, UIManager.Instance.advanceDrawTotal))
             {
                 Debug.Log("Not enough coins to rebet!");
                 UIManager.Instance.ShowNotEnoughCoins();
@@ -571,7 +571,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBottom1.Count * currentBetAmount;
+            float expectedAmount = allBottom1.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -622,7 +622,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBottom2.Count * currentBetAmount;
+            float expectedAmount = allBottom2.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -671,7 +671,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBottom3.Count * currentBetAmount;
+            float expectedAmount = allBottom3.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -720,7 +720,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBottom4.Count * currentBetAmount;
+            float expectedAmount = allBottom4.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -768,7 +768,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allLeft1.Count * currentBetAmount;
+            float expectedAmount = allLeft1.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -818,7 +818,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allLeft2.Count * currentBetAmount;
+            float expectedAmount = allLeft2.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -868,7 +868,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allLeft3.Count * currentBetAmount;
+            float expectedAmount = allLeft3.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -920,7 +920,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allLeft4.Count * currentBetAmount;
+            float expectedAmount = allLeft4.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -970,7 +970,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allRed.Count * currentBetAmount;
+            float expectedAmount = allRed.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -1018,7 +1018,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBlack.Count * currentBetAmount;
+            float expectedAmount = allBlack.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -1066,7 +1066,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allOdd.Count * currentBetAmount;
+            float expectedAmount = allOdd.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -1113,7 +1113,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allEven.Count * currentBetAmount;
+            float expectedAmount = allEven.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {
@@ -1165,7 +1165,7 @@ namespace BraleTra
                 return;
             }
 
-            float expectedAmount = allBets.Count * currentBetAmount;
+            float expectedAmount = allBets.Count * currentBetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal);
 
             if (PlayerData.Instance.GetTotalCoins() < expectedAmount)
             {

@@ -76,7 +76,7 @@ namespace BraleTra
 
         public bool SubtractCoins(float amount)
         {
-            if (totalCoins >= amount)
+            if (totalCoins >= amount * (UIManager.Instance.advanceDrawTotal >= 1 ? UIManager.Instance.advanceDrawTotal : 1))
             {
                 // With an advance draw total of 1 or more, the deduction is multiplied by that
                 // count. For example, 10 with 3 draws takes 30.
