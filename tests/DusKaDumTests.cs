@@ -80,6 +80,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ARightClickTakesBackABoxRebetOverItsStake_WhichClearThenLeavesAlone()
+        {
+            Open();
+            Submit("50", "Bet1");
+            Do("click Bet1");
+            Do("click m_RebetButton");
+            Assert.Equal("100", Stake(1));
+            Assert.Equal("9850.00", CoinsShown());
+            Player.Run(() => PlayerConsole.Find("Bet1").GetComponent<BetAmount>()
+                .OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }));
+            Do("click m_ClearButton");
+            Assert.Equal("", Stake(1));
+            Assert.Equal("9950.00", CoinsShown());
+        }
+
+        [Fact]
         public void ClearReturnsEveryStake()
         {
             Open();

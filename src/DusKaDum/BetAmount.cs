@@ -48,11 +48,11 @@ namespace DusKaDum
 
                 // Remove from BetManager
                 BetData existingBet = BetManager.Instance.playerBets.Find(b => b.bet == this);
-                // The right-click path removes the entry from BetManager itself. ClearThisBet does
+                // The right-click path removes this box's entries from BetManager itself. ClearThisBet does
                 // not, so its caller has to keep playerBets in step.
                 if (existingBet != null)
                 {
-                    BetManager.Instance.playerBets.Remove(existingBet);
+                    BetManager.Instance.playerBets.RemoveAll(b => b.bet == this);
                 }
 
                 // Reset bet amount
