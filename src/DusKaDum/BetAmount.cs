@@ -79,9 +79,10 @@ namespace DusKaDum
         {
             var playerCoins = PlayerData.Instance.GetTotalCoins();
             var currentBetChipValue = BetManager.Instance.currentBetAmount;
-            // Coins are checked against the chip value before the box limit. A player with too few
-            // coins sees the warning even when the limit would also have refused the bet.
-            if (playerCoins < currentBetChipValue)
+            // Coins are checked against the chip value, once for each advance draw, before the box
+            // limit. A player with too few coins sees the warning even when the limit would also
+            // have refused the bet.
+            if (playerCoins < currentBetChipValue * Mathf.Max(1, UIManager.Instance.advanceDrawTotal))
             {
                 Debug.Log("Not enough coins!");
                 UIManager.Instance.ShowNotEnoughCoins();

@@ -113,7 +113,7 @@ namespace DusKaDum
             }
 
             // All or nothing: when the total is not covered, no box is rebet.
-            if (PlayerData.Instance.GetTotalCoins() < totalRebetAmount)
+            if (PlayerData.Instance.GetTotalCoins() < totalRebetAmount * Mathf.Max(1, UIManager.Instance.advanceDrawTotal))
             {
                 Debug.Log("Not enough coins to rebet!");
                 UIManager.Instance.ShowNotEnoughCoins();

@@ -74,7 +74,7 @@ namespace DusKaDum
 
         public bool SubtractCoins(float amount)
         {
-            if (totalCoins >= amount)
+            if (totalCoins >= (UIManager.Instance.advanceDrawTotal >= 1 ? amount * UIManager.Instance.advanceDrawTotal : amount))
             {
                 if (UIManager.Instance.advanceDrawTotal >= 1)
                 {
