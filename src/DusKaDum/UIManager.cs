@@ -547,7 +547,7 @@ namespace DusKaDum
 
                         // claimDetails may come back null from JsonUtility if the response lacks
                         // the array.
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }
