@@ -62,6 +62,20 @@ namespace Tests
         }
 
         [Fact]
+        public void UndoAfterARebetOnTheSameNumberTakesBackOnlyTheLastChip()
+        {
+            Open();
+            Submit("Bet10", "Number_3");
+            Console("click Bet5");
+            Console("click Number_3");
+            Console("click m_RebetButton");
+            Assert.Equal("15", Chips("Number_3"));
+            Console("click cancelLastBetButton");
+            Assert.Equal("10", Chips("Number_3"));
+            Assert.Equal("10", Text("m_TotalBetPlaced"));
+        }
+
+        [Fact]
         public void EnterSubmitsTheBet_TheBalanceFallsAndTheTicketPrintsWithItsNumbersAndBarcode()
         {
             Open();

@@ -204,18 +204,19 @@ namespace FunTarget
                 Debug.Log($"Returned {lastBet.amount} coins to player. New balance: {PlayerData.Instance.GetTotalCoins()}");
 
                 // Remove the LAST bet amount only
-                existingBet.amount -= lastBet.amount;
+                float cancelledAmount = lastBet.amount;
+                existingBet.amount -= cancelledAmount;
 
 
-                lastBet.bet.betAmount -= lastBet.amount;
+                lastBet.bet.betAmount -= cancelledAmount;
 
 
                 // If this bet is now 0, remove it
                 if (existingBet.amount <= 0)
                 {
                     playerBets.Remove(existingBet);
-                    lastBet.bet.betAmount = 0;
-                    if (lastBet.bet.currentChips != null)
+                    lastBet.bet.betAmount = Mathf.Max(0, lastBet.bet.betAmount);
+                    if (lastBet.bet.betAmount <= 0 && lastBet.bet.currentChips != null)
                     {
                         Destroy(lastBet.bet.currentChips.gameObject);
                         lastBet.bet.currentChips = null;
