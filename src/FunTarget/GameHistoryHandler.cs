@@ -39,8 +39,8 @@ namespace FunTarget
         public void AddHistoryItem(string drawNo, string timeOpen, string timeClose, int booster)
         {
             var historyObj = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
-            // Open and close times are joined with no separator.
-            string timeText = timeOpen + timeClose;
+            // Open and close times are joined with a space between them.
+            string timeText = timeOpen + " " + timeClose;
 
             // Find booster image by index (subtract 2 because 1 is base, 2+ are boosters)
             Sprite boosterSprite = null;
