@@ -114,6 +114,7 @@ namespace FunTripleChance
             // the earlier PNG.
             string fileName = $"Barcode_{text}.png";
             string fullPath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             PrintDirectly(fullPath);
         }
