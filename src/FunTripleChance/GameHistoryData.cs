@@ -27,7 +27,7 @@ namespace FunTripleChance
         public Image buttonBackground;
         /// <summary>
         /// Static, so exactly one row across all lists is treated as selected; it may still refer
-        /// to a row that has since been hidden or reused for another ticket.
+        /// to a row that has since been hidden.
         /// </summary>
         public static GameHistoryData currentlySelected = null;
 
@@ -43,6 +43,11 @@ namespace FunTripleChance
         /// </summary>
         public void SetData(InfoPanel.GameHistoryItem data)
         {
+            if (currentlySelected == this && currentTicketId != data.ticketId)
+            {
+                SetSelected(false);
+                currentlySelected = null;
+            }
             currentTicketId = data.ticketId;
             ticketIdText.text = data.ticketId;
             gameIdText.text = "Triple Chance";
