@@ -255,6 +255,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AWinNotYetTakenLocksClearAndCancelOnTheThirdTableToo()
+        {
+            Open(NoPrinter, 0, "138", onMenu: () => Ticket(("38", 10)));
+            WaitFor(() => Active("m_TakeWinPopUp"), 5);
+            Assert.False(Interactable("m_ClearButton3"));
+            Assert.False(Interactable("CancelSpecificBet3"));
+        }
+
+        [Fact]
         public void BetsSentThisRoundAreBackOnTheTableOnReturn()
         {
             Open(NoPrinter, onMenu: () => Ticket(("4", 10), ("64", 20), ("064", 30)));

@@ -743,6 +743,8 @@ namespace FunTripleChance
             CancelSpecificBet1.interactable = value;
             m_ClearButton2.interactable = value;
             CancelSpecificBet2.interactable = value;
+            m_ClearButton3.interactable = value;
+            CancelSpecificBet3.interactable = value;
 
             foreach (var btn in m_TableControllerButtons)
             {
