@@ -76,7 +76,7 @@ namespace HorseRace
             {
                 printButton.onClick.AddListener(() =>
                 {
-                    GenerateAndPrintBarcode(barcodeText);
+                    PrintTicket();
                 });
             }
             else Debug.LogWarning("Print Button not assigned.");
