@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -183,7 +184,7 @@ namespace Lucky12Fruit
                     
                     Debug.LogError("Total Timer "+timeData.totalTimer+" MaxTime : "+ maxTime);
                     // Parse time as float
-                    if (float.TryParse(timeData.time, out float parsedTime))
+                    if (float.TryParse(timeData.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsedTime))
                     {
                         serverStartTime = parsedTime;
                         localStartTimestamp = Time.realtimeSinceStartup;
@@ -264,7 +265,7 @@ namespace Lucky12Fruit
             }
            
             
-            if (time >= 89)
+            if (time >= maxTime - 1)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;
