@@ -274,7 +274,7 @@ namespace  Lucky12Fruit
             foreach (var doubledBet in betsToDouble)
             {
                 // Apply the bet via BackBetAmount to update UI and avoid duplicate logic
-                doubledBet.bet.BackBetAmount(-doubledBet.amount, true);
+                doubledBet.bet.BackBetAmount(-doubledBet.amount, !doubledBet.bet.isSpecialBet);
 
                 // Add new bet (or update if it already exists)
                 AddBets(doubledBet.bet, doubledBet.amount);
