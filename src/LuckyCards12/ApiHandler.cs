@@ -490,6 +490,7 @@ namespace LuckyCards12
 
                 CreateBetBody createBetBody = JsonUtility.FromJson<CreateBetBody>(json);
                 BarcodeGenerator_Lucky12 barcode = UIManager.Instance.barcodeGenerator_lucky12;
+                barcode.ResetCardPoints();
 
                 foreach (var draw in createBetBody.draws)
                 {
@@ -627,6 +628,8 @@ namespace LuckyCards12
                     var drawArray = parsed["drawData"];
                     if (drawArray != null && drawArray.HasValues)
                     {
+                        UIManager.Instance.barcodeGenerator_lucky12.ResetCardPoints();
+
                         foreach (var item in drawArray)
                         {
                             string drawNo = item["drawno"]?.ToString();
