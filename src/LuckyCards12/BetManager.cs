@@ -203,7 +203,7 @@ namespace LuckyCards12
                 // A negative value makes BackBetAmount raise the area's stake and refund a
                 // negative amount, which takes the coins. For example, a stake of 20 becomes 40
                 // and costs 20 more coins.
-                playerBet.bet.BackBetAmount(-playerBet.amount, true);
+                playerBet.bet.BackBetAmount(-playerBet.amount, !playerBet.bet.isSpecialBet);
 
                 // Merges into the existing entry, so for example an amount of 20 becomes 40.
                 AddBets(playerBet.bet, playerBet.amount);
