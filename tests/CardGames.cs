@@ -221,6 +221,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutAPrinterClaimAllTakesThePendingWinAsTheTakeButtonDoes()
+        {
+            OpenAfter(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Print("10", "Bet_JH");
+            EndRoundWith("JH", 1, 0);
+            Console("click m_CloseButton");
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+            Console("click " + Game);
+            WaitFor(() => Console("scene") == Game, 5);
+            WaitFor(() => Active("m_TakeWinPopUp"), 5);
+            Console("click ClaimAllButton");
+            WaitFor(() => Text("m_Coins") == (10000 - 10 + Win).ToString("F2"), 5);
+            Assert.False(Active("m_TakeWinPopUp"));
+            Assert.False(Interactable("m_TakeButton"));
+            Assert.True(Interactable("m_BetButton"));
+        }
+
+        [Fact]
         public void TheInfoPanelListsTheDaysTicketsAndNoneForAnEarlierRange()
         {
             Open();
