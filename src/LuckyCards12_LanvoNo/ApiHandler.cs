@@ -333,8 +333,8 @@ namespace LuckyCards12_LanvoNo
                 hasFetchedWinResult = true;
             }
 
-            // ✅ Reset flags after time goes above 89
-            if (time >= 89f)
+            // ✅ Reset flags when the countdown restarts from the round length
+            if (time >= maxTime - 1f)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false; // 🔁 Reset for next cycle
