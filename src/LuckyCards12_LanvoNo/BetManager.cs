@@ -206,7 +206,7 @@ namespace LuckyCards12_LanvoNo
             {
                 // Raises the stake by the same amount; addCoins with a negative value adds the
                 // negated amount, e.g. -20.
-                bet.bet.BackBetAmount(-bet.amount, true);
+                bet.bet.BackBetAmount(-bet.amount, !bet.bet.isSpecialBet);
                 // Add to playerBets.
                 AddBets(bet.bet, bet.amount);
             }
