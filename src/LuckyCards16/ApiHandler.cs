@@ -268,7 +268,7 @@ namespace LuckyCards16
                 hasFetchedWinResult = true;
             }
 
-            if (time >= 89f)
+            if (time >= maxTime - 1f)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;
