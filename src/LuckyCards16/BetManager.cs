@@ -247,9 +247,9 @@ namespace LuckyCards16
 
             foreach (BetData betData in tempBets)
             {
-                // A negative amount adds the stake back onto the spot and takes the same coins.
-                // For example, a 20 stake becomes 40 and the balance drops by 20.
-                betData.bet.BackBetAmount(-betData.amount, true);
+                // A negative amount adds the stake back onto the spot and, for non-special spots,
+                // takes the same coins. For example, a 20 stake becomes 40 and the balance drops by 20.
+                betData.bet.BackBetAmount(-betData.amount, !betData.bet.isSpecialBet);
                 // Merges into the same entry, so its amount also doubles.
                 AddBets(betData.bet, betData.amount);
             }
