@@ -482,14 +482,13 @@ namespace LuckyCards16
                 {
                     Debug.Log("All Claim Response: " + www.downloadHandler.text);
                     // JsonUtility leaves claimDetails null when the response has no such array, in
-                    // which case the foreach below throws before the display reset and balance
-                    // refresh further down.
+                    // which case the foreach below walks an empty array instead.
                     AllClaimResponse response = JsonUtility.FromJson<AllClaimResponse>(www.downloadHandler.text);
                     if (response.success)
                     {
                         Debug.Log($"🎉 {response.message}");
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }
