@@ -214,6 +214,7 @@ namespace PingPong1
             // image.
             string fileName = $"Barcode_{text}.png";
             string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             PrintDirectly(filePath);
         }
