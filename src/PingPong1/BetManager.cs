@@ -30,6 +30,8 @@ namespace PingPong1
         /// bet added.
         /// </summary>
         private bool hasUsedCancelThisRound = false;
+        private BetAmount lastAddedBet;
+        private float lastAddedAmount;
 
         public float currentBetAmount = 0; // Store the current bet amount
         GameObject previousBetButton;
@@ -61,6 +63,8 @@ namespace PingPong1
         public void AddBets(BetAmount bet, float betAmount)
         {
             hasUsedCancelThisRound = false; // Reset for this round
+            lastAddedBet = bet;
+            lastAddedAmount = betAmount;
 
             // Check if this bet already exists
             BetData existingBet = playerBets.Find(b => b.bet == bet);
@@ -112,6 +116,7 @@ namespace PingPong1
                 bet.bet.BackBetAmount(bet.amount, addCoin);
             }
             playerBets.Clear();
+            lastAddedBet = null;
             UIManager.Instance.SetTotalBetPlacedValue();
         }
 
@@ -128,6 +133,7 @@ namespace PingPong1
                 playerBets[i].bet.BackBetAmount(playerBets[i].amount, false);
             }
             playerBets.Clear();
+            lastAddedBet = null;
         }
 
 
@@ -326,14 +332,17 @@ namespace PingPong1
                 return;
             }
 
-            // Get the last bet added
-            BetData lastBet = playerBets[playerBets.Count - 1];
+            // Get the last chip added, or the last entry whole when no chip was added since a clear
+            BetData lastBet = playerBets.Find(b => b.bet == lastAddedBet) ?? playerBets[playerBets.Count - 1];
+            float cancelAmount = lastBet.bet == lastAddedBet ? lastAddedAmount : lastBet.amount;
 
             // Refund to the correct base bet component
-            lastBet.bet.BackBetAmount(lastBet.amount, !lastBet.bet.isSpecialBet);
+            lastBet.bet.BackBetAmount(cancelAmount, !lastBet.bet.isSpecialBet);
 
-            // Remove from playerBets
-            playerBets.RemoveAt(playerBets.Count - 1);
+            // Take it off playerBets, dropping the entry once nothing is left
+            lastBet.amount -= cancelAmount;
+            if (lastBet.amount <= 0)
+                playerBets.Remove(lastBet);
 
             // Update UI or total
             UIManager.Instance.SetTotalBetPlacedValue();
