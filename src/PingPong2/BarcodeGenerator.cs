@@ -120,6 +120,7 @@ namespace PingPong2
             // PNG.
             string fileName = "Barcode_" + text + ".png";
             string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
             PrintDirectly(filePath);
         }
 
