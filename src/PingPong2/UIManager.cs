@@ -783,12 +783,22 @@ namespace PingPong2
                 else
                 {
                     Debug.Log("Cancel Ticket Response: " + request.downloadHandler.text);
+                    var cancelResponse = JsonUtility.FromJson<CancelTicketResponse>(request.downloadHandler.text);
                     m_CancelPopup.SetActive(true);
-                    m_CancelPopupText.text = "Ticket Cancelled Successfully!";
+                    m_CancelPopupText.text = (cancelResponse != null && cancelResponse.success)
+                        ? "Ticket Cancelled Successfully!"
+                        : "Failed to Cancel Ticket. Ticket Already Expired!.";
                     Invoke(nameof(CloseCancelPopup), 2f);
                     PlayerData.Instance.SetPlayerBalance();
                 }
             }
+        }
+
+        [System.Serializable]
+        private class CancelTicketResponse
+        {
+            public bool success;
+            public string message;
         }
 
         public void CloseCancelPopup()
