@@ -29,6 +29,14 @@ public class RawPrinterHelper
     [DllImport("winspool.Drv", EntryPoint = "EndDocPrinter", SetLastError = true)]
     public static extern bool EndDocPrinter(IntPtr hPrinter);
 
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+    private struct DocInfo1
+    {
+        [MarshalAs(UnmanagedType.LPStr)] public string pDocName;
+        [MarshalAs(UnmanagedType.LPStr)] public string pOutputFile;
+        [MarshalAs(UnmanagedType.LPStr)] public string pDataType;
+    }
+
     // Send raw text to printer
     public static bool SendStringToPrinter(string printerName, string text)
     {
@@ -39,10 +47,35 @@ public class RawPrinterHelper
             // the bytes sent.
             byte[] bytes = System.Text.Encoding.ASCII.GetBytes(text + "\n");
             int dwWritten;
-            // No StartDocPrinter or StartPagePrinter call precedes this write, so the bytes go
-            // straight to the open handle; the result is returned as is and dwWritten is not
-            // checked against the length.
-            bool result = WritePrinter(hPrinter, bytes, bytes.Length, out dwWritten);
+            // The write is wrapped in a RAW document and page; the result is returned as is and
+            // dwWritten is not checked against the length.
+            bool result = false;
+            DocInfo1 docInfo = new DocInfo1 { pDocName = "Raw Document", pOutputFile = null, pDataType = "RAW" };
+            IntPtr pDocInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(DocInfo1)));
+            try
+            {
+                Marshal.StructureToPtr(docInfo, pDocInfo, false);
+                try
+                {
+                    if (StartDocPrinter(hPrinter, 1, pDocInfo))
+                    {
+                        if (StartPagePrinter(hPrinter))
+                        {
+                            result = WritePrinter(hPrinter, bytes, bytes.Length, out dwWritten);
+                            EndPagePrinter(hPrinter);
+                        }
+                        EndDocPrinter(hPrinter);
+                    }
+                }
+                finally
+                {
+                    Marshal.DestroyStructure(pDocInfo, typeof(DocInfo1));
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pDocInfo);
+            }
             // The handle is closed whether or not the write succeeded, so a failed write never
             // leaks it.
             ClosePrinter(hPrinter);
