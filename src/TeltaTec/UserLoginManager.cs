@@ -273,8 +273,13 @@ namespace TeltaTec
                     PlayerPrefs.Save();
                     SetLoggedInState(true);
                 }
+                else
+                {
+                    SetLoginState(true, string.IsNullOrEmpty(response.message) ? "Login failed" : response.message);
+                    yield break;
+                }
 
-                // Always save games list
+                // Save games list
                 PlayerPrefs.DeleteKey("games_json"); 
                 string gamesJson = JsonUtility.ToJson(new GameListWrapper { games = response.approvedGameList });
                 PlayerPrefs.SetString("games_json", gamesJson);
