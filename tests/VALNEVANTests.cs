@@ -478,6 +478,16 @@ namespace Tests
         }
 
         [Fact]
+        public void OfflineTheLocalTimerReachingZeroLeavesTheTable()
+        {
+            Open(() => EndRound(GameId, "5", 12));
+            Player.Run(() => NetworkConnectivity.Instance.gameObject.SetActive(false));
+            Console("network off");
+            WaitFor(() => Console("scene") == "MainMenu", 16);
+            Assert.Equal(1, Player.Run(() => PlayerPrefs.GetInt("NoInternet")));
+        }
+
+        [Fact]
         public void OfflineSendingABetLeavesTheTable()
         {
             Open();

@@ -567,9 +567,9 @@ namespace VALNEVAN
                 localTimer -= 1;
                 Debug.Log("Local Timer: " + localTimer);
 
-                // Exact comparison is reliable here because localTimer only drops by whole steps
-                // of 1 from its start; a fractional start value would skip zero.
-                if (localTimer == 0)
+                // localTimer drops by whole steps of 1 from its start, so a fractional start value
+                // steps past zero; the check therefore accepts any value at or below zero.
+                if (localTimer <= 0)
                 {
                     Debug.Log("🕛 Local timer 0 — back to lobby");
                     if (NetworkConnectivity.Instance != null && !NetworkConnectivity.Instance.IsInternetAvailable())
@@ -710,7 +710,7 @@ namespace VALNEVAN
                     // the newest item last in the history.
                     for (int i = response.data.Length - 1; i >= 0; i--)
                     {
-                        if (int.TryParse(response.data[i].drawno, out int drawNumber))
+                        if (int.TryParse(response.data[i].drawno == "00" ? "37" : response.data[i].drawno, out int drawNumber))
                         {
                             GameHistoryHandler.Instance.AddHistoryItem(drawNumber);
                         }
@@ -770,7 +770,7 @@ namespace VALNEVAN
                 {
                     string drawNoValue = data[0]["drawno"]?.ToString();
 
-                    if (int.TryParse(drawNoValue, out int drawNo))
+                    if (int.TryParse(drawNoValue == "00" ? "37" : drawNoValue, out int drawNo))
                     {
                         Debug.LogError("WIN NUMBER: " + drawNo);
                         winningNumber = drawNoValue;
