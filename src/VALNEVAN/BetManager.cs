@@ -648,7 +648,7 @@ namespace VALNEVAN
             var savedData = GetSavedBets();
 
             // Only entries whose button name equals betNumber are written. When a saved entry for
-            // that name already exists, its amount is added to.
+            // that name already exists, its amount is set to the live total.
             foreach (var fruitBet in playerBets.Where(b => b.bet != null && b.bet.name == betNumber))
             {
                 if (fruitBet.bet == null)
@@ -662,7 +662,7 @@ namespace VALNEVAN
                 var existingBet = savedData.bets.Find(x => x.BetNumber == betNumber);
                 if (existingBet != null)
                 {
-                    existingBet.BetTotalAmount += betAmount;
+                    existingBet.BetTotalAmount = betAmount;
                 }
                 else
                 {
