@@ -39,11 +39,14 @@ public class WindowsPrinter : MonoBehaviour
             System.Diagnostics.Process process = new System.Diagnostics.Process();
             process.StartInfo = psi;
             process.Start();
-            // Blocks the main thread until notepad exits, so the UI freezes for the whole print.
-            process.WaitForExit();
+            // Waits for notepad on a background thread, so the UI stays responsive during the print.
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                process.WaitForExit();
 
-            // Logged once notepad exits, which does not confirm the page actually printed.
-            Debug.Log("Printed Successfully!");
+                // Logged once notepad exits, which does not confirm the page actually printed.
+                Debug.Log("Printed Successfully!");
+            });
         }
         catch (Exception e)
         {
