@@ -90,6 +90,7 @@ namespace Tests
             string found = null;
             WaitFor(() =>
             {
+                if (!Directory.Exists(folder)) return false; // cups-pdf makes it with its first PDF
                 foreach (var file in new DirectoryInfo(folder).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc >= since.AddSeconds(-1)).OrderByDescending(f => f.LastWriteTimeUtc))
                 {
                     var text = Run("pdftotext", $"-layout \"{file.FullName}\" -");
