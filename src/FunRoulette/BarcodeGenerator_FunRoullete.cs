@@ -171,6 +171,7 @@ namespace FunRoulette
             // file.
             string fileName = "Barcode_" + text + ".png";
             string savedFilePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             // Pass valid items to print function
             PrintDirectly(savedFilePath, validItems);
