@@ -30,7 +30,7 @@ public class BetAmount : MonoBehaviour, IPointerClickHandler
     // Detect right-click directly on the object
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (eventData.button == PointerEventData.InputButton.Right)
+        if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
         {
             OnRightClickClearBet();
         }
