@@ -83,6 +83,16 @@ namespace Tests
         }
 
         [Fact]
+        public void DoubleStakesNothingWhereACellWouldPass5000()
+        {
+            Open();
+            Click("Tab_1", "Chip_1000", "Bet_128", "Bet_128", "Bet_128", "m_DoubleButton");
+            Assert.Equal(3000, Stake("Bet_128"));
+            Assert.Equal("Maximum Bet Limit is 5000.", Text("m_BottomMessageBox"));
+            Assert.Equal("7000.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void ARightClickClearsOneCellAndGivesItsCoinsBack()
         {
             Open();

@@ -189,6 +189,10 @@ namespace AlleLio {
             // Snapshot first, because AddBets changes the live list entries during the loop.
             List<BetData> previousBets = new List<BetData>();
             foreach (BetData data in playerBets) {
+                if (data.bet.betAmount * 2 > 5000) {
+                    UIManager.Instance.ShowMaxBetReached();
+                    return;
+                }
                 BetData pastBetData = new BetData {
                     bet = data.bet,
                     amount = data.amount
@@ -198,8 +202,8 @@ namespace AlleLio {
 
             foreach (BetData data in previousBets) {
                 // A negative return adds the amount back to the cell and takes the same coins, so
-                // 50 becomes 100 and 50 coins are spent. Coins are not checked and the 5000 cap is
-                // not applied.
+                // 50 becomes 100 and 50 coins are spent. The caller checks the coins and the loop
+                // above the 5000 cap.
                 data.bet.BackBetAmount(-data.amount, true);
                 AddBets(data.bet, data.amount);
             }
