@@ -74,7 +74,7 @@ namespace BraleTra
                 BetData foundBet = BetManager.Instance.playerBets.Find(b => b.bet == this);
                 if (foundBet != null)
                 {
-                    BetManager.Instance.playerBets.Remove(foundBet);
+                    BetManager.Instance.playerBets.RemoveAll(b => b.bet == this);
                 }
 
                 // Clear bet amount
@@ -265,7 +265,7 @@ namespace BraleTra
             BetData foundBet = BetManager.Instance.playerBets.Find(b => b.bet == this);
             if (foundBet != null)
             {
-                BetManager.Instance.playerBets.Remove(foundBet);
+                BetManager.Instance.playerBets.RemoveAll(b => b.bet == this);
             }
 
             betAmount = 0f;
