@@ -231,6 +231,7 @@ namespace BraleTra
             // overwrites the earlier PNG.
             string fileName = "Barcode_" + text + ".png";
             string savedFilePath = SaveBarcodeToFiles(barcodeOutput, fileName);
+            Destroy(barcodeOutput);
             PrintDirectly(savedFilePath);
         }
 
