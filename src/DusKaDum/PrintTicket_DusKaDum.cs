@@ -201,6 +201,7 @@ namespace DusKaDum
             // its earlier PNG rather than adding a new one.
             string filename = $"Barcode_{text}.png";
             string savedPath = SaveBarcodeToFiles(barcodeTexture, filename);
+            Destroy(barcodeTexture);
             PrintDirectly(savedPath);
         }
 
