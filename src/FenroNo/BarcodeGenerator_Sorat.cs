@@ -231,6 +231,7 @@ namespace FenroNo
             // path make the save fail before printing.
             string fileName = "Barcode_" + text + ".png";
             string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             PrintDirectly(filePath);
         }
