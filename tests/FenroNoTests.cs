@@ -74,6 +74,20 @@ namespace Tests
         }
 
         [Fact]
+        public void UndoTakesBackTheCardBetOnLast_ThoughItHeldABetBefore()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_7");
+            Console("click Card_1");
+            Console("click Card_7");
+            Console("click m_PreviousCancelButton");
+            Assert.Equal("9990.00", Text("m_Coins"));
+            Assert.Equal("10", Text("Card_1/chipsParrent/Chip(Clone)/chipsValueText"));
+            WaitFor(() => Text("Card_7/chipsParrent/Chip(Clone)/chipsValueText") == "", 1);
+        }
+
+        [Fact]
         public void ClearTakesBackEveryBet()
         {
             Open();

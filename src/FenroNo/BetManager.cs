@@ -70,7 +70,7 @@ namespace FenroNo
 
         /// <summary>
         /// Merges into an existing entry for the same outcome, so two stakes of 5 on one outcome
-        /// become one entry of 10.
+        /// become one entry of 10, and moves that entry to the end, where CancelLastBet looks.
         /// </summary>
         public void AddBets(BetAmount bet, float betAmount)
         {
@@ -78,6 +78,8 @@ namespace FenroNo
             if (existingBetData != null)
             {
                 existingBetData.amount += betAmount;
+                playerBets.Remove(existingBetData);
+                playerBets.Add(existingBetData);
                 return;
             }
 
@@ -394,8 +396,8 @@ namespace FenroNo
         }
 
         /// <summary>
-        /// Removes the most recent entry, but since AddBets merges, that entry can hold stakes from
-        /// several clicks, all refunded together.
+        /// Removes the entry of the outcome bet on last; since AddBets merges, that entry can hold
+        /// stakes from several clicks, all refunded together.
         /// </summary>
         public void CancelLastBet()
         {
