@@ -111,6 +111,11 @@ namespace BraleTra
 
         private void UpdateCoinUI()
         {
+            if (coinAnimationCoroutine != null)
+            {
+                StopCoroutine(coinAnimationCoroutine);
+                coinAnimationCoroutine = null;
+            }
             if (m_Coins != null)
             {
                 m_Coins.text = totalCoins.ToString("F2"); // 2 decimal places
