@@ -111,6 +111,11 @@ namespace DusKaDum
 
         private void UpdateCoinUI()
         {
+            if (coinAnimationCoroutine != null)
+            {
+                StopCoroutine(coinAnimationCoroutine);
+                coinAnimationCoroutine = null;
+            }
             if (m_Coins != null)
             {
                 m_Coins.text = totalCoins.ToString("F2");
