@@ -107,6 +107,11 @@ namespace FenroNo
 
         private void UpdateCoinUI()
         {
+            if (coinAnimationCoroutine != null)
+            {
+                StopCoroutine(coinAnimationCoroutine);
+                coinAnimationCoroutine = null;
+            }
             if (m_Coins != null)
                 m_Coins.text = totalCoins.ToString("F2");
                 
