@@ -645,6 +645,16 @@ namespace BraleTra
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
+                        // Without a printer, a claim while a win waits for Take releases the bet
+                        // controls and the wheel just as the take button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !UIManager.Instance.isWinValueClaimed)
+                        {
+                            UIManager.Instance.SetButtonInteractable(true);
+                            UIManager.Instance.m_TakeWinPopUp.SetActive(false);
+                            UIManager.Instance.m_TakeButton.interactable = false;
+                            UIManager.Instance.isWinValueClaimed = true;
+                        }
+
                         foreach (ClaimDetail detail in response.claimDetails)
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
