@@ -545,6 +545,15 @@ namespace DusKaDum
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
+                        // Without a printer, a claim while a win waits for Take releases the bet
+                        // controls just as the take button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && m_TakeButton.interactable)
+                        {
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                        }
+
                         // claimDetails may come back null from JsonUtility if the response lacks
                         // the array.
                         foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
