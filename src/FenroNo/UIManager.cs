@@ -528,6 +528,17 @@ namespace FenroNo
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
+                        // Without a printer, a claim while a win waits for Take releases the bet
+                        // controls and the wheel just as the take button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
+                        {
+                            m_TotalWinAmount_Popup.text = "0";
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                            isWinValueClaimed = true;
+                        }
+
                         // claimDetails can be null in JsonUtility output when the field is
                         // missing, so the loop assumes the server always sends it.
                         foreach (var claim in response.claimDetails)
