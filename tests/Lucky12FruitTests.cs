@@ -107,6 +107,26 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutAPrinterTheHomeClaimAllTakesAnUntakenWinAsTheTakeButtonDoes()
+        {
+            Open(onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Console("click Fruit_6");
+            Console("click m_BetButton");
+            WaitFor(() => Coins() == 9990f, 5);
+            EndRoundWith("6", 1, 0);
+            Console("click m_CloseButton2");
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+            Console("click " + Game);
+            WaitFor(() => Console("scene") == Game, 5);
+            WaitFor(() => Active("m_TakeWinPopUp"), 5);
+            Console("click AllClaimHomeButton");
+            WaitFor(() => Text("m_Coins") == (9990 + 10 * Pays) + ".00", 5);
+            Assert.False(Active("m_TakeWinPopUp"));
+            Assert.False(Interactable("m_TakeButton"));
+            Assert.True(Interactable("Fruit_1"));
+        }
+
+        [Fact]
         public void AWinningTicketPaysByItsIdOrFromTheHistory_ALosingAUsedOrUnknownOneShowsTheServersMessage()
         {
             Open();
