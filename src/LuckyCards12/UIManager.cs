@@ -495,7 +495,7 @@ namespace LuckyCards12
                         }
 
                         // Each claimed ticket is logged with its won points and draw time.
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }
