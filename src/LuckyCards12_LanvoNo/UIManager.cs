@@ -478,9 +478,20 @@ namespace LuckyCards12_LanvoNo
                     {
                         Debug.Log($"🎉 {response.message}");
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
-                        // claimDetails is iterated without a null check. A successful response
-                        // missing that array throws here, and the reset below is then skipped.
-                        foreach (var t in response.claimDetails)
+                        // Without a printer, a successful claim of a pending win releases the bet
+                        // controls and the wheel just as the take button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
+                        {
+                            m_TotalWinAmount_Popup.text = "0";
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                            isWinValueClaimed = true;
+                        }
+
+                        // A successful response missing the claimDetails array leaves it null, so an
+                        // empty array is walked instead and the reset below still runs.
+                        foreach (var t in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {t.ticketid}, Win: {t.wonpoints}, Draw: {t.drawtime}");
                         }
