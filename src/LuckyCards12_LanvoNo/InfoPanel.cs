@@ -654,9 +654,9 @@ namespace LuckyCards12_LanvoNo
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
                         
-                        // If claimDetails is missing from the response, JsonUtility leaves an
-                        // empty array here, so the loop simply does not run.
-                        foreach (var claim in response.claimDetails)
+                        // If claimDetails is missing from the response, JsonUtility leaves it
+                        // null, so an empty array is walked instead.
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }
