@@ -488,6 +488,17 @@ namespace LuckyCards16
                     {
                         Debug.Log($"🎉 {response.message}");
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
+                        // Without a printer, a successful claim of a pending win releases the bet
+                        // controls and the wheel just as the take button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
+                        {
+                            m_TotalWinAmount_Popup.text = "0";
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                            isWinValueClaimed = true;
+                        }
+
                         foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
