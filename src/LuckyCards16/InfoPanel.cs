@@ -596,7 +596,7 @@ public class InfoPanel : MonoBehaviour
                     Debug.Log("🎉 " + parsedResponse.message);
                     Debug.Log($"Total Win Amount: {parsedResponse.totalWinAmount}");
 
-                    foreach (var claim in parsedResponse.claimDetails)
+                    foreach (var claim in parsedResponse.claimDetails ?? new ClaimDetail[0])
                     {
                         Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                     }
