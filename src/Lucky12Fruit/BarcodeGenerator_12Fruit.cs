@@ -159,6 +159,7 @@ namespace Lucky12Fruit
             // again overwrites the earlier PNG.
             string fileName = $"Barcode_{text}.png";
             string printedFilePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             // PrintDirectly reads this file back with Image.FromFile, so it must be saved first.
             PrintDirectly(printedFilePath);
