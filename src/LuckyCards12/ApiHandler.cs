@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -209,7 +210,7 @@ namespace LuckyCards12
                     maxTime = data.totalTimer;
                     Debug.LogError("Total Timer " + data.totalTimer + " MaxTime : " + maxTime);
 
-                    if (float.TryParse(data.time, out float serverTime))
+                    if (float.TryParse(data.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float serverTime))
                     {
                         serverStartTime = serverTime;
                         localStartTimestamp = Time.realtimeSinceStartup;
@@ -293,7 +294,7 @@ namespace LuckyCards12
                 hasFetchedWinResult = true;
             }
 
-            if (time >= 89f)
+            if (time >= maxTime - 1f)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;
