@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -246,7 +247,7 @@ namespace LuckyCards12_LanvoNo
                     Debug.LogError("Total Timer " + response.totalTimer.ToString() + " MaxTime : " + maxTime.ToString());
 
                     // ⏱️ Set server time to countdown from server's current time
-                    if (float.TryParse(response.time, out float timeFloat))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float timeFloat))
                     {
                         serverStartTime = timeFloat;
                         localStartTimestamp = Time.realtimeSinceStartup;
@@ -523,6 +524,7 @@ namespace LuckyCards12_LanvoNo
 
                 CreateBetBody data = JsonUtility.FromJson<CreateBetBody>(jsonBody);
                 BarcodeGenerator generator = UIManager.Instance.barcodeGenerator;
+                generator.ResetCardPoints();
                 // Assign drawtotal values
                 foreach (var draw in data.draws)
                 {
@@ -660,6 +662,7 @@ namespace LuckyCards12_LanvoNo
                     {
                         if (drawData.HasValues)
                         {
+                            UIManager.Instance.barcodeGenerator.ResetCardPoints();
                             // ✅ Loop through and DEBUG
                             foreach (JToken item in drawData)
                             {
