@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using DG.Tweening;
 using Newtonsoft.Json;
@@ -188,7 +189,7 @@ namespace LuckyCards16
                 {
                     maxTime = response.totalTimer;
                     Debug.LogError("Total Timer " + response.totalTimer + " MaxTime : " + maxTime);
-                    if (float.TryParse(response.time, out float parsedTime))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsedTime))
                     {
                         serverStartTime = parsedTime;
                         localStartTimestamp = Time.realtimeSinceStartup;
@@ -478,6 +479,7 @@ namespace LuckyCards16
 
                 CreateBetBody betData = JsonUtility.FromJson<CreateBetBody>(jsonBody);
                 BarcodeGenerator ticketManager = UIManager.Instance.barcodeGenerator;
+                ticketManager.ResetCardPoints();
 
                 foreach (var draw in betData.draws)
                 {
@@ -606,6 +608,7 @@ namespace LuckyCards16
                     JToken drawDataToken = response["drawData"];
                     if (drawDataToken != null && drawDataToken.HasValues)
                     {
+                        UIManager.Instance.barcodeGenerator.ResetCardPoints();
                         foreach (var drawEntry in drawDataToken)
                         {
                             string drawNo = drawEntry["drawno"]?.ToString();
