@@ -18,6 +18,8 @@ namespace PingPong2
         public List<BetData> playerBets = new List<BetData>();
         public List<BetData> playerPlacedBets = new List<BetData>();
         public List<BetData> playerRebetsBets = new List<BetData>();
+        // Each chip added through AddBets since the last clear, in order, for undo.
+        private List<BetData> addedChips = new List<BetData>();
         public float currentBetAmount;
 
         public GameObject currentBetButton;
@@ -53,6 +55,7 @@ namespace PingPong2
 
         public void AddBets(BetAmount bet, float betAmount)
         {
+            addedChips.Add(new BetData { bet = bet, amount = betAmount });
             BetData existingBet = playerBets.Find(b => b.bet == bet);
             if (existingBet != null)
             {
@@ -110,6 +113,7 @@ namespace PingPong2
                 betData.bet.BackBetAmount(betData.amount, shouldReturnCoins);
             }
             playerBets.Clear();
+            addedChips.Clear();
             UIManager.Instance.SetTotalBetPlacedValue();
         }
 
@@ -121,6 +125,7 @@ namespace PingPong2
                 betData.bet.BackBetAmount(betData.amount, false);
             }
             playerBets.Clear();
+            addedChips.Clear();
         }
 
         public void Rebet()
@@ -308,14 +313,21 @@ namespace PingPong2
                 return;
             }
 
-            // Get the last placed bet
-            BetData lastBet = playerBets[playerBets.Count - 1];
+            // Get the last placed chip, or the last placed bet whole when no chip was added since
+            // a clear
+            BetData lastChip = addedChips.Count > 0 ? addedChips[addedChips.Count - 1] : null;
+            BetData lastBet = lastChip != null ? playerBets.Find(b => b.bet == lastChip.bet) : playerBets[playerBets.Count - 1];
+            float cancelAmount = lastChip != null ? lastChip.amount : lastBet.amount;
+            if (lastChip != null)
+                addedChips.RemoveAt(addedChips.Count - 1);
 
             // Return the bet amount
-            lastBet.bet.BackBetAmount(lastBet.amount, !lastBet.bet.isSpecialBet);
+            lastBet.bet.BackBetAmount(cancelAmount, !lastBet.bet.isSpecialBet);
 
-            // Remove from the playerBets list
-            playerBets.RemoveAt(playerBets.Count - 1);
+            // Take it off the playerBets list, dropping the entry once nothing is left
+            lastBet.amount -= cancelAmount;
+            if (lastBet.amount <= 0)
+                playerBets.Remove(lastBet);
 
             // Update UI
             UIManager.Instance.SetTotalBetPlacedValue();
