@@ -328,6 +328,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ShownAgainTheInfoPanelPrintsTodaysReportForTodaysDates()
+        {
+            Open();
+            BetAndPrint(3);
+            Console("click m_InfoButton");
+            Console("click m_ResultDetails");
+            Console("type m_ToReportDatePicker " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Console("click FetchWithSelectedDateReport");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "0", 5);
+            Console("click m_InfoCloseButton");
+            Console("click m_InfoButton");
+            WaitFor(() => Text("ReportItem(Clone)/playPointsText") == "100", 5);
+            var since = DateTime.UtcNow;
+            Console("click PrintReportButton");
+            var report = Printed("To Date : " + DateTime.Today.ToString("yyyy-MM-dd"), since);
+            Assert.Contains("Sale Point : 100", report);
+        }
+
+        [Fact]
         public void ASelectedTicketsDetailsShowForTwoSeconds()
         {
             Open();
