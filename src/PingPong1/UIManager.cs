@@ -593,6 +593,16 @@ namespace PingPong1
                     {
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
+                        // Without a printer, a pending win claimed here is released as the take
+                        // button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
+                        {
+                            BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                            isWinValueClaimed = true;
+                        }
                         // If the response has no claimDetails array, this loop can throw and the
                         // reset below will not run.
                         foreach (var detail in response.claimDetails)

@@ -563,6 +563,16 @@ namespace PingPong2
                     {
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
+                        // Without a printer, a pending win claimed here is released as the take
+                        // button does.
+                        if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
+                        {
+                            BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
+                            SetButtonInteractable(true);
+                            m_TakeWinPopUp.SetActive(false);
+                            m_TakeButton.interactable = false;
+                            isWinValueClaimed = true;
+                        }
                         foreach (var claim in response.claimDetails)
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
