@@ -332,8 +332,8 @@ namespace PingPong1
         }
 
         /// <summary>
-        /// Toggles bet, double, rebet, clear and every slot button together. The take button and
-        /// the print toggle are left as they are.
+        /// Toggles bet, double, rebet, clear, undo, the line, odd and even buttons and every slot
+        /// button together. The take button and the print toggle are left as they are.
         /// </summary>
         public void SetButtonInteractable(bool value)
         {
@@ -341,6 +341,11 @@ namespace PingPong1
             m_DoubleButton.interactable = value;
             m_RebetButton.interactable = value;
             m_ClearButton.interactable = value;
+            m_PreviousCancelButton.interactable = value;
+            m_UpperLineButton.interactable = value;
+            m_LowerLineButton.interactable = value;
+            m_OddButton.interactable = value;
+            m_EvenButton.interactable = value;
             foreach (Button button in m_BetableButtons)
             {
                 button.interactable = value;

@@ -337,8 +337,8 @@ namespace PingPong2
         }
 
         /// <summary>
-        /// Covers only bet, double, rebet, clear and the numbered buttons. Take and the line, odd
-        /// and even buttons are left as they are.
+        /// Covers only bet, double, rebet, clear, undo, the line, odd and even buttons and the
+        /// numbered buttons. Take is left as it is.
         /// </summary>
         public void SetButtonInteractable(bool value)
         {
@@ -346,6 +346,11 @@ namespace PingPong2
             m_DoubleButton.interactable = value;
             m_RebetButton.interactable = value;
             m_ClearButton.interactable = value;
+            m_PreviousCancelButton.interactable = value;
+            m_UpperLineButton.interactable = value;
+            m_LowerLineButton.interactable = value;
+            m_OddButton.interactable = value;
+            m_EvenButton.interactable = value;
 
             foreach (Button item in m_BetableButtons)
             {
