@@ -198,6 +198,7 @@ public class BarcodeGenerator : MonoBehaviour
         // file.
         string fileName = "Barcode_" + text + ".png";
         string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+        Destroy(barcodeTexture);
 
         // Choose which print method to use based on new toggle
         if (isNewLanvoNoTicket)
