@@ -145,6 +145,7 @@ public class BarcodeGenerator_Lucky12 : MonoBehaviour
         // Define file name and save
         string fileName = "Barcode_" + text + ".png";
         string savedPath = SaveBarcodeToFiles(barcodeTexture, fileName);
+        Destroy(barcodeTexture);
 
         // Print the saved barcode image
         PrintDirectly(savedPath);
