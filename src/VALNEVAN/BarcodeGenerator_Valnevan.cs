@@ -160,6 +160,7 @@ namespace VALNEVAN
             // file.
             string fileName = "Barcode_" + text + ".png";
             string filePath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             PrintDirectly(filePath, validItems);
         }
