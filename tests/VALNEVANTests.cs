@@ -256,6 +256,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ABetPlacedWhileTheWinCountsUpStaysOffTheShownBalance()
+        {
+            Open(() => EndRound(GameId, "5", 18), printer: false);
+            Console("click Chip_10");
+            Console("click Spot_5");
+            Console("click m_BetButton");
+            WaitFor(() => Active("m_TakeButton"), 30);
+            Console("click m_TakeButton");
+            WaitFor(() => Text("m_Coins") != "9990.00", 5);
+            Console("click Spot_5");
+            Thread.Sleep(1500);
+            Assert.Equal("10090.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void TheCrossedTicketBoardShowsTodaysResultsOfTheRunningBoard()
         {
             Open();

@@ -124,6 +124,11 @@ namespace VALNEVAN
 
         private void UpdateCoinUI()
         {
+            if (coinAnimationCoroutine != null)
+            {
+                StopCoroutine(coinAnimationCoroutine);
+                coinAnimationCoroutine = null;
+            }
             if (m_Coins != null)
             {
                 m_Coins.text = totalCoins.ToString("F2");
