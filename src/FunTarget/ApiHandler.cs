@@ -421,7 +421,7 @@ namespace FunTarget
                         string timeClose = firstData.timeclose;
                         int boosterId = firstData.booster;
 
-                        string drawTime = timeOpen + timeClose;
+                        string drawTime = timeOpen + " " + timeClose;
 
                         // --- 1. Set the Special Card Separately (First item) ---
                         Sprite boosterSprite = null;
