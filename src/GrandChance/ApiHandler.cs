@@ -333,7 +333,7 @@ namespace GrandChance
                             string timeClose = firstItem.timeclose;
                             int booster = firstItem.booster;
 
-                            string formattedDate = timeOpen + timeClose;
+                            string formattedDate = timeOpen + " " + timeClose;
 
                             Sprite boosterSprite = null;
                             if (booster > 1 && (booster - 2) < GameHistoryHandler.Instance.boosterSprites.Count)
