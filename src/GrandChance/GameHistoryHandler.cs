@@ -59,8 +59,8 @@ namespace GrandChance
             //instanciate a new history
             HistoryBase history = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
 
-            // Joined with no separator; any space has to come from the strings passed in.
-            string timeText = timeOpen + timeClose;
+            // Open and close times are joined with a space between them.
+            string timeText = timeOpen + " " + timeClose;
 
             Sprite boosterSprite = null;
             // Boosters of 1 or less have no icon. Sprite index = booster - 2, so booster 2 uses
