@@ -365,7 +365,7 @@ namespace HorseRace
                         string timeOpen = firstResult.timeopen;
                         string timeClose = firstResult.timeclose;
                         int booster = firstResult.booster;
-                        string drawTime = timeOpen + timeClose;
+                        string drawTime = timeOpen + " - " + timeClose;
 
                         Sprite boosterSprite = null;
                         if (booster > 1 && (booster - 2) < GameHistoryHandler.Instance.boosterSprites.Count)
