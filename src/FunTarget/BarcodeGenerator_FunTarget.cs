@@ -70,7 +70,7 @@ namespace FunTarget
             {
                 printButton.onClick.AddListener(() =>
                 {
-                    GenerateAndPrintBarcode(barcodeText);
+                    PrintTicket();
                 });
             }
             else
@@ -223,6 +223,7 @@ namespace FunTarget
             // the earlier PNG.
             string fileName = "Barcode_" + text + ".png";
             string filePath = SaveBarcodeToFiles(barcode, fileName);
+            Destroy(barcode);
             PrintDirectly(filePath);
         }
 
