@@ -73,7 +73,7 @@ namespace GrandChance
         {
             if (printButton != null)
             {
-                printButton.onClick.AddListener(() => GenerateAndPrintBarcode(barcodeText));
+                printButton.onClick.AddListener(() => PrintTicket());
             }
             else
             {
@@ -187,6 +187,7 @@ namespace GrandChance
             // earlier PNG.
             string fileName = "Barcode_" + text + ".png";
             string savedFilePath = SaveBarcodeToFiles(highResBarcode, fileName);
+            Destroy(highResBarcode);
 
             PrintDirectly(savedFilePath);
         }
