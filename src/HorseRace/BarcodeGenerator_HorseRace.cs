@@ -192,6 +192,7 @@ namespace HorseRace
             // overwrites its earlier PNG.
             string fileName = "Barcode_" + text + ".png";
             string fullPath = SaveBarcodeToFiles(barcodeTexture, fileName);
+            Destroy(barcodeTexture);
 
             // The saved file path goes to the print handler, which reloads the image from disk
             // when the page is drawn.
