@@ -21,15 +21,11 @@ namespace FunTripleChance
         [Header("UI")]
         public Button printButton;
 
-        /// <summary>
-        /// The print button prints barcodeText as it stands, without copying the username or ticket
-        /// id first as PrintTicket does.
-        /// </summary>
         private void Start()
         {
             // Optional: Print button
             if (printButton != null)
-                printButton.onClick.AddListener(() => GenerateAndPrintBarcode(barcodeText));
+                printButton.onClick.AddListener(() => PrintTicket());
             else
                 Debug.LogWarning("Print Button not assigned.");
 
