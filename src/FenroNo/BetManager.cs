@@ -305,7 +305,7 @@ namespace FenroNo
             {
                 // A negative amount makes BackBetAmount take the same sum again, e.g. a stake of 5
                 // is charged 5 more and AddBets raises the entry to 10.
-                betData.bet.BackBetAmount(-betData.amount, true);
+                betData.bet.BackBetAmount(-betData.amount, !betData.bet.isSpecialBet);
                 AddBets(betData.bet, betData.amount);
             }
 
