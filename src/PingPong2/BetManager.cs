@@ -214,7 +214,7 @@ namespace PingPong2
             foreach (BetData bet in betsToDouble)
             {
                 // No coin or 5000 limit check is done here, unlike a normal click.
-                bet.bet.BackBetAmount(-bet.amount, true);
+                bet.bet.BackBetAmount(-bet.amount, !bet.bet.isSpecialBet);
 
                 AddBets(bet.bet, bet.amount);
             }
