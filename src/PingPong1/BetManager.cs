@@ -233,7 +233,7 @@ namespace PingPong1
             foreach (BetData doubleBet in doubledBets)
             {
                 // There is no balance or 5000-limit check here, unlike OnBetButtonClicked.
-                doubleBet.bet.BackBetAmount(-doubleBet.amount, true);
+                doubleBet.bet.BackBetAmount(-doubleBet.amount, !doubleBet.bet.isSpecialBet);
                 AddBets(doubleBet.bet, doubleBet.amount); // This will double the amount
             }
             UIManager.Instance.SetTotalBetPlacedValue();
