@@ -291,9 +291,9 @@ namespace BraleTra
             // Apply double bet
             foreach (BetData betData in betsCopy)
             {
-                // The negated stake is passed with true. What that does to coins and the cell's
-                // own total is decided by BackBetAmount.
-                betData.bet.BackBetAmount(-betData.amount, true); // Use `true` for deducting coins
+                // The negated stake is passed, taking coins unless the cell is special. What that
+                // does to coins and the cell's own total is decided by BackBetAmount.
+                betData.bet.BackBetAmount(-betData.amount, !betData.bet.isSpecialBet);
                 // The cell already has an entry, so AddBets adds to that entry rather than
                 // appending a new one.
                 AddBets(betData.bet, betData.amount);
