@@ -568,7 +568,7 @@ namespace AlreRo
                         Debug.Log($"🎉 {response.message}");
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
-                        foreach (var detail in response.claimDetails)
+                        foreach (var detail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
                         }

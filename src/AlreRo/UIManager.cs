@@ -596,7 +596,7 @@ namespace AlreRo
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
-                        foreach (ClaimDetail detail in response.claimDetails)
+                        foreach (ClaimDetail detail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
                         }

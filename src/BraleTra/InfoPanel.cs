@@ -655,7 +655,7 @@ namespace BraleTra
                             UIManager.Instance.isWinValueClaimed = true;
                         }
 
-                        foreach (ClaimDetail detail in response.claimDetails)
+                        foreach (ClaimDetail detail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
                         }

@@ -539,9 +539,7 @@ namespace FenroNo
                             isWinValueClaimed = true;
                         }
 
-                        // claimDetails can be null in JsonUtility output when the field is
-                        // missing, so the loop assumes the server always sends it.
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }

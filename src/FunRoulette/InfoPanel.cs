@@ -597,9 +597,7 @@ namespace FunRoulette
                     {
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
-                        // Assumes claimDetails is present whenever success is true; an absent
-                        // array would stop the coroutine here before the history refresh.
-                        foreach (var claimDetail in response.claimDetails)
+                        foreach (var claimDetail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claimDetail.ticketid}, Win: {claimDetail.wonpoints}, Draw: {claimDetail.drawtime}");
                         }

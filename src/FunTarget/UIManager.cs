@@ -601,7 +601,7 @@ namespace FunTarget
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }

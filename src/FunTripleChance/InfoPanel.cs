@@ -740,9 +740,7 @@ namespace FunTripleChance
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
 
-                        // If claimDetails is missing from the reply, JsonUtility gives an empty
-                        // array, so this loop does not run.
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }

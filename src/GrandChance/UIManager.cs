@@ -465,9 +465,7 @@ namespace GrandChance
                     {
                         Debug.Log("🎉 " + response.message);
                         Debug.Log($"Total Win Amount: {response.totalWinAmount}");
-                        // claimDetails comes from the server's JSON; the loop relies on it being
-                        // present when success is true.
-                        foreach (var detail in response.claimDetails)
+                        foreach (var detail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
                         }

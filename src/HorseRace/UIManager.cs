@@ -576,8 +576,7 @@ namespace HorseRace
                         Debug.Log("🎉 " + claimResponse.message);
                         Debug.Log($"Total Win Amount: {claimResponse.totalWinAmount}");
 
-                        // Throws if the response has no claim details array.
-                        foreach (var claim in claimResponse.claimDetails)
+                        foreach (var claim in claimResponse.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }

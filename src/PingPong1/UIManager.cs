@@ -608,9 +608,7 @@ namespace PingPong1
                             m_TakeButton.interactable = false;
                             isWinValueClaimed = true;
                         }
-                        // If the response has no claimDetails array, this loop can throw and the
-                        // reset below will not run.
-                        foreach (var detail in response.claimDetails)
+                        foreach (var detail in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {detail.ticketid}, Win: {detail.wonpoints}, Draw: {detail.drawtime}");
                         }

@@ -578,7 +578,7 @@ namespace PingPong2
                             m_TakeButton.interactable = false;
                             isWinValueClaimed = true;
                         }
-                        foreach (var claim in response.claimDetails)
+                        foreach (var claim in response.claimDetails ?? new ClaimDetail[0])
                         {
                             Debug.Log($"Ticket: {claim.ticketid}, Win: {claim.wonpoints}, Draw: {claim.drawtime}");
                         }
