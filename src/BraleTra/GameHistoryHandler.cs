@@ -101,7 +101,7 @@ namespace BraleTra
         public void AddHistoryItem(string drawno, string timeOpen, string timeClose, int booster)
         {
             HistoryBase item = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
-            string timeRange = timeOpen + timeClose;
+            string timeRange = timeOpen + " " + timeClose;
             item.SetCard(drawno, timeRange, booster);
         }
     }

@@ -345,7 +345,7 @@ namespace Lucky12Fruit
                         string open = firstDraw.timeopen;
                         string close = firstDraw.timeclose;
                         int boosterValue = firstDraw.booster;
-                        string timeRange = open + close;
+                        string timeRange = open + " " + close;
                         
                         // Get booster sprite
                         Sprite boosterSprite = null;

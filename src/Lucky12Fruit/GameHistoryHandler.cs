@@ -99,8 +99,8 @@ namespace Lucky12Fruit
         public void AddHistoryItem(string drawno, string timeOpen, string timeClose, int booster)
         {
             HistoryBase historyBase = Object.Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
-            // Open and close times are joined with no separator.
-            string time = timeOpen + timeClose;
+            // Open and close times are joined with a space between them.
+            string time = timeOpen + " " + timeClose;
             Sprite sprite = GetBoosterSprite(booster);
             historyBase.SetCard(drawno,time, booster, sprite);
         }

@@ -383,7 +383,7 @@ namespace LuckyCards12
                         string timeopen = drawResult0.timeopen;
                         string timeclose = drawResult0.timeclose;
                         int boosterIndex = drawResult0.booster;
-                        string joker = timeopen+timeclose;
+                        string joker = timeopen + " " + timeclose;
                         // ✅ SAFELY get booster sprite
                         Sprite boosterSprite = null;
                         if (boosterIndex > 1 && (boosterIndex - 2) < GameHistoryHandler.Instance.boosterSprites.Count)

@@ -44,8 +44,8 @@ namespace LuckyCards12
             // Create History item
             HistoryBase historyBase = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
 
-            // The two times are joined directly with no separator.
-            string timeText = timeOpen + timeClose;  // Combine open + close time
+            // The two times are joined with a space between them.
+            string timeText = timeOpen + " " + timeClose;  // Combine open + close time
 
             // Find Booster Sprite
             Sprite boosterSprite = null;

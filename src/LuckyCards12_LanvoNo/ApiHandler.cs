@@ -421,7 +421,7 @@ namespace LuckyCards12_LanvoNo
                         string firstOpenTime = first.timeopen;
                         string firstCloseTime = first.timeclose;
                         int firstBooster = first.booster;
-                        string firstTime = firstOpenTime + firstCloseTime;
+                        string firstTime = firstOpenTime + " " + firstCloseTime;
 
                         Sprite boosterSprite = null;
                         if (firstBooster > 1 && (firstBooster - 2) < GameHistoryHandler.Instance.boosterSprites.Count)

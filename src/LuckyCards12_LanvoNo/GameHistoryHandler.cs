@@ -45,9 +45,9 @@ namespace LuckyCards12_LanvoNo
         public void AddHistoryItem(string cardName, string cardType, string timeOpen, string timeClose, int booster)
         {
             HistoryBase newHistoryItem = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
-            // Open and close times are joined with no separator, e.g. "10:00" and "10:05" give
-            // "10:0010:05".
-            string timeText = timeOpen + timeClose;
+            // Open and close times are joined with a space, e.g. "10:00" and "10:05" give
+            // "10:00 10:05".
+            string timeText = timeOpen + " " + timeClose;
 
             Sprite boosterSprite = null;
             // Booster values start at 2, so booster 2 maps to sprite 0 and 3 to sprite 1; 0, 1 or

@@ -362,7 +362,7 @@ namespace LuckyCards16
                         int boosterValue = firstItem.booster;
 
                         // Combine time open and close
-                        string drawTime = timeopen + timeclose;
+                        string drawTime = timeopen + " " + timeclose;
 
                         // Load booster sprite
                         Sprite boosterSprite = null;

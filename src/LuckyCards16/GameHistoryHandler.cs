@@ -29,8 +29,8 @@ namespace LuckyCards16
 		{
 			HistoryBase historyItem = Instantiate(UIManager.Instance.historyPrefab, m_HistoryBaseParent);
 
-			// The two times are joined with no separator.
-			string fullTimeText = timeOpen + timeClose;
+			// The two times are joined with a space between them.
+			string fullTimeText = timeOpen + " " + timeClose;
 			Sprite chosenBoosterSprite = null;
 
 			// Sprites start at booster 2, so index 0 is booster 2. For example, booster 4 uses
