@@ -775,6 +775,8 @@ namespace AlleLio
 
             m_ClearButton2.interactable = value;
             CancelSpecificBet2.interactable = value;
+            m_ClearButton3.interactable = value;
+            CancelSpecificBet3.interactable = value;
 
             foreach (var button in m_TableControllerButtons)
             {
