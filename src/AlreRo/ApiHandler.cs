@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -214,7 +215,7 @@ namespace AlreRo
                 {
                     maxTime = response.totalTimer;
                     Debug.LogError("Total Timer " + response.totalTimer.ToString() + " MaxTime : " + maxTime.ToString());
-                    if (float.TryParse(response.time, out float serverTime))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float serverTime))
                     {
                         serverStartTime = serverTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

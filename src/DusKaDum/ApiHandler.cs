@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using DG.Tweening;
 using UnityEngine;
@@ -221,7 +222,7 @@ namespace DusKaDum
                     }
 
                     // Fallback: Try parsing directly as float
-                    if (float.TryParse(response.time, out float directFloatTime))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float directFloatTime))
                     {
                         serverStartTime = directFloatTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DG.Tweening;
@@ -189,7 +190,7 @@ namespace FenroNo
                 {
                     maxTime = data.totalTimer;
                     Debug.LogError("Total Timer " + data.totalTimer + " MaxTime : " + maxTime);
-                    if (float.TryParse(data.time, out float parsedTime))
+                    if (float.TryParse(data.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsedTime))
                     {
                         serverStartTime = parsedTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -254,7 +255,7 @@ namespace FunTarget
                     maxTime = response.totalTimer;
                     Debug.LogError("Total Timer " + response.totalTimer + " MaxTime : " + maxTime);
 
-                    if (float.TryParse(response.time, out float serverTime))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float serverTime))
                     {
                         serverStartTime = serverTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TMPro;
 using Newtonsoft.Json;
@@ -176,7 +177,7 @@ namespace GrandChance
                     maxTime = timeData.totalTimer;
                     Debug.LogError("Total Timer " + timeData.totalTimer + " MaxTime : " + maxTime);
 
-                    if (float.TryParse(timeData.time, out float serverTime))
+                    if (float.TryParse(timeData.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float serverTime))
                     {
                         serverStartTime     = serverTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using Newtonsoft.Json;
@@ -182,7 +183,7 @@ namespace HorseRace
                 {
                     maxTime = response.totalTimer;
                     Debug.LogError("Total Timer " + response.totalTimer +  " MaxTime : " + maxTime);
-                    if (float.TryParse(response.time, out float parsedTime))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsedTime))
                     {
                         serverStartTime = parsedTime;
                         localStartTimestamp = Time.realtimeSinceStartup;

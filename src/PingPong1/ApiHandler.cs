@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using TMPro;
 using Newtonsoft.Json;
@@ -241,7 +242,7 @@ namespace PingPong1
                     maxTime = response.totalTimer;
                     Debug.LogError("Total Timer " + response.totalTimer + " MaxTime : " + maxTime);
                     // If the time does not parse as a float, the countdown is not restarted.
-                    if (float.TryParse(response.time, out float totalSeconds))
+                    if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float totalSeconds))
                     {
                         // The server value is paired with a local real-time stamp. SyncedCountdown
                         // then derives the remaining time from these two values instead of

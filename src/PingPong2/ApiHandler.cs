@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -194,7 +195,7 @@ namespace PingPong2{
      Debug.LogError("Total Timer " + response.totalTimer.ToString() + " MaxTime : " + maxTime.ToString());
      // time arrives as a string, so a value that cannot be parsed leaves the current countdown
      // running unchanged.
-     if (float.TryParse(response.time, out float receivedTime))
+     if (float.TryParse(response.time, NumberStyles.Float, CultureInfo.InvariantCulture, out float receivedTime))
      {
       serverStartTime = receivedTime;
       localStartTimestamp = Time.realtimeSinceStartup;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using VALNEVAN;
 using Newtonsoft.Json;
@@ -385,7 +386,7 @@ namespace VALNEVAN
             string[] parts = time.Trim().Split(':');
 
             if (parts.Length == 1) // Just "ss"
-                return float.TryParse(parts[0], out seconds);
+                return float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
             else if (parts.Length == 2 && int.TryParse(parts[0], out int mm) && int.TryParse(parts[1], out int ss))
             {
                 // Example: "01:30" gives 1*60 + 30 = 90 seconds. A single part is parsed as a
