@@ -398,7 +398,7 @@ namespace BraleTra
                 }
                 hasFetchedWinResult = true;
             }
-            if (time >= 89)
+            if (time >= maxTime - 1)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;

@@ -260,7 +260,7 @@ namespace GrandChance
             }
 
             // Reset once timer resets
-            if (time >= 89)
+            if (time >= maxTime - 1)
             {
                 noMoreBetsCalled    = false;
                 hasFetchedWinResult = false;

@@ -264,7 +264,7 @@ namespace HorseRace
                 hasFetchedWinResult = true;
             }
 
-            if (time >= 89f)
+            if (time >= maxTime - 1f)
             {
                 noMoreBetsCalled = false;
                 hasFetchedWinResult = false;
