@@ -36,7 +36,7 @@ namespace LuckyCards12
         }
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Right)
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
             {
                 OnRightClickClearBet();
             }
