@@ -33,7 +33,7 @@ namespace LuckyCards12_LanvoNo
         }
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Right)
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
             {
                 OnRightClickClearBet();
             }
