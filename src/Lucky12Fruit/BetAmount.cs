@@ -43,7 +43,7 @@ namespace Lucky12Fruit
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Right)
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
             {
                 OnRightClickClearBet();
             }
