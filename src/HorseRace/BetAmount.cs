@@ -37,7 +37,7 @@ namespace HorseRace
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Right)
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
             {
                 OnRightClickClearBet();
             }
