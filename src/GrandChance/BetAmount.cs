@@ -25,7 +25,7 @@ namespace GrandChance
         // Handle right-click
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Right)
+            if (eventData.button == PointerEventData.InputButton.Right && BetButton.interactable)
             {
                 OnRightClickClearBet();
             }
