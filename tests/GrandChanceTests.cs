@@ -1,6 +1,7 @@
 using System.Collections;
 using GrandChance;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static Tests.Harness;
 
@@ -30,6 +31,20 @@ namespace Tests
             Assert.True(Active("Roulette/m_BoosterImage"));
             WaitFor(() => Text("HistoryBase_Special(Clone)/m_Result") == "7", 5);
             TheNextRoundOpens();
+        }
+
+        [Fact]
+        public void WithoutAPrinterARightClickAfterTheBetIsSentLeavesTheStakeAndTheCoins()
+        {
+            Open(() => ApiHandler.Instance.isPrinterEnabled = false);
+            Console("click Bet_4");
+            Console("click m_BetButton");
+            Assert.False(Interactable("Bet_4"));
+            Player.Run(() => PlayerConsole.Find("Bet_4").GetComponent<BetAmount>()
+                .OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right }));
+            Assert.Equal("5", Chip("Bet_4"));
+            Assert.Equal("9995.00", Text("m_Coins"));
+            Assert.Single(Player.Run(() => BetManager.Instance.playerBets));
         }
     }
 }
