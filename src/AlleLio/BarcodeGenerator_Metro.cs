@@ -77,7 +77,7 @@ namespace AlleLio
             {
                 printButton.onClick.AddListener(() =>
                 {
-                    GenerateAndPrintBarcode(barcodeText);
+                    PrintTicket();
                 });
             }
             else
