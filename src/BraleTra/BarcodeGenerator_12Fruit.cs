@@ -103,9 +103,9 @@ namespace BraleTra
         {
             if (printButton != null)
             {
-                // The lambda reads barcodeText when the button is clicked, not when Start runs, so
+                // PrintTicket reads barcodeText when the button is clicked, not when Start runs, so
                 // later changes to the field are printed.
-                printButton.onClick.AddListener(() => GenerateAndPrintBarcode(barcodeText));
+                printButton.onClick.AddListener(() => PrintTicket());
             }
             else
             {
