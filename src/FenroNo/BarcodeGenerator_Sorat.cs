@@ -84,6 +84,8 @@ namespace FenroNo
             {
                 printButton.onClick.AddListener(() =>
                 {
+                    terminal = PlayerPrefs.GetString("username");
+                    ticketId = barcodeText;
                     GenerateAndPrintBarcode(barcodeText);
                 });
             }
