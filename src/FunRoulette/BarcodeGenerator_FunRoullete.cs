@@ -63,9 +63,9 @@ namespace FunRoulette
 
             if (printButton != null)
             {
-                // Uses the barcodeText value current at click time, since the lambda reads the
+                // Uses the barcodeText value current at click time, since PrintTicket reads the
                 // field rather than capturing a copy.
-                printButton.onClick.AddListener(() => GenerateAndPrintBarcode(barcodeText));
+                printButton.onClick.AddListener(() => PrintTicket());
             }
             else
             {
