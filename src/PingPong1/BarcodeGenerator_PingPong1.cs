@@ -85,7 +85,12 @@ namespace PingPong1
             {
                 // The button always prints whatever barcodeText holds when clicked, not the value
                 // at Start.
-                printButton.onClick.AddListener(() => GenerateAndPrintBarcode(barcodeText));
+                printButton.onClick.AddListener(() =>
+                {
+                    terminal = PlayerPrefs.GetString("username");
+                    ticketId = barcodeText;
+                    GenerateAndPrintBarcode(barcodeText);
+                });
             }
             else
             {
