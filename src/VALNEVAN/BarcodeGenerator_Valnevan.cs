@@ -48,7 +48,7 @@ namespace VALNEVAN
         {
             if (printButton != null)
             {
-                printButton.onClick.AddListener(() => { GenerateAndPrintBarcode(barcodeText); });
+                printButton.onClick.AddListener(() => { PrintTicket(); });
             }
             else
             {
