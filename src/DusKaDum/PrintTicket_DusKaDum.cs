@@ -103,7 +103,7 @@ namespace DusKaDum
             {
                 printButton.onClick.AddListener(() =>
                 {
-                    GenerateAndPrintBarcode(barcodeText);
+                    PrintTicket();
                 });
             }
             else
