@@ -76,9 +76,7 @@ namespace AlreRo
             {
                 printButton.onClick.AddListener(() =>
                 {
-                    // The button always prints the current barcodeText and does not refresh
-                    // terminal or ticketId, unlike PrintTicket.
-                    GenerateAndPrintBarcode(barcodeText);
+                    PrintTicket();
                 });
             }
             else
