@@ -383,7 +383,7 @@ namespace LuckyCards12
                         string timeopen = drawResult0.timeopen;
                         string timeclose = drawResult0.timeclose;
                         int boosterIndex = drawResult0.booster;
-                        string joker = timeopen + " " + timeclose;
+                        string timeText = timeopen + " " + timeclose;
                         // ✅ SAFELY get booster sprite
                         Sprite boosterSprite = null;
                         if (boosterIndex > 1 && (boosterIndex - 2) < GameHistoryHandler.Instance.boosterSprites.Count)
@@ -396,7 +396,7 @@ namespace LuckyCards12
                         {
                             Transform parent = GameHistoryHandler.Instance.m_HistoryBaseParent;
                             HistoryBase_Special specialInstance = Instantiate(UIManager.Instance.m_SpecialHistoryPrefab, parent);
-                            specialInstance.SetSpecialCard(name, type, joker, boosterIndex, boosterSprite);
+                            specialInstance.SetSpecialCard(name, type, timeText, boosterIndex, boosterSprite);
                         }
 
                         Roulette roulette = UIManager.Instance?.roulette;
