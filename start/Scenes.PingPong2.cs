@@ -55,7 +55,7 @@ namespace Start
             // The symbols that the result pulses through, a sprite each, and the one it reveals.
             var win = Root<WinAnimation>("WinAnimation");
             win.objectsToAnimate = s_PingPong2Animals.Select(a => Child(win, a)).ToList();
-            win.spriteList = s_PingPong2Animals.Select(a => (Sprite)Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f))).ToList();
+            win.spriteList = s_PingPong2Animals.Select(a => Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f))).ToList();
             win.targetObject = Child(win, "targetObject");
             win.targetImage = win.targetObject.AddComponent<Image>();
             win.winNumber = Child(win.targetObject.transform, "winNumber").AddComponent<TextMeshProUGUI>();

@@ -376,7 +376,7 @@ namespace AlreRo
                 yPos += targetHeight + barcodeTextTopSpacing;
 
                 // Draw barcode text under the barcode
-                g.DrawString(barcodeText ?? "", normalFont, brush, (float)barcodeTextLeftOffset, yPos);
+                g.DrawString(barcodeText ?? "", normalFont, brush, barcodeTextLeftOffset, yPos);
             };
 
             try

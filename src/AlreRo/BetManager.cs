@@ -306,7 +306,7 @@ public class BetManager : MonoBehaviour
                 BetAmount betAmount = button.GetComponent<BetAmount>();
                 if (betAmount != null && betAmount.name.EndsWith("_" + drawNo))
                 {
-                    float amount = (float)drawQty;
+                    float amount = drawQty;
 
                     // Create new bet
                     BetData newBet = new BetData { bet = betAmount, amount = amount };

@@ -286,7 +286,7 @@ namespace DusKaDum
                 UIManager.Instance.StopGlowHomeClaim();
             }
 
-            if ((time > (float)3 && time <= (float)4) && !hasFetchedWinResult)
+            if ((time > 3 && time <= 4) && !hasFetchedWinResult)
             {
                 FetchWinResult();
                 FetchTempWinAmount();

@@ -287,7 +287,7 @@ namespace DusKaDum
                     if (betAmount != null && betAmount.name.Equals("Bet" + drawNumber))
                     {
                         // Create bet data entry
-                        float currentBetValue = (float)drawQty;
+                        float currentBetValue = drawQty;
 
                         // Add to playerBets list
                         BetData betDataEntry = new BetData

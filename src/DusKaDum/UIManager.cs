@@ -614,7 +614,7 @@ namespace DusKaDum
         private List<int> GenerateDecaySequence(int startAmount, float decayFactor = 0.666666666666667f, int minValue = 1)
         {
             List<int> sequence = new List<int>();
-            float currentValue = (float)startAmount;
+            float currentValue = startAmount;
 
             // The loop stops once the value drops below minValue, so a start of 0 or less yields
             // no entries and the result is just the trailing 0.

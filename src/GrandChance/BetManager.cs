@@ -345,7 +345,7 @@ namespace GrandChance
                             amount = amountValue
                         };
                         playerBets.Add(newBetData);
-                        betAmount.betAmount += (float)amountValue;
+                        betAmount.betAmount += amountValue;
 
                         // Update the chips display
                         betAmount.SetCurrentBetAmountOnChips();

@@ -407,7 +407,7 @@ namespace HorseRace
                     {
                         // sumDrawQty is used as the stake amount, and no coins are subtracted for
                         // these rebuilt bets.
-                        float amount = (float)sumDrawQty;
+                        float amount = sumDrawQty;
 
                         // Add to playerBets
                         BetData newBet = new BetData

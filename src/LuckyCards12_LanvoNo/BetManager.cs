@@ -327,7 +327,7 @@ namespace LuckyCards12_LanvoNo
                     // dropped silently.
                     if (bet != null && !bet.isSpecialBet && bet.name.EndsWith("_" + drawno))
                     {
-                        float rebuiltAmount = (float)amount; // safer cast
+                        float rebuiltAmount = amount;
                         BetData newBet = new BetData
                         {
                             bet = bet,

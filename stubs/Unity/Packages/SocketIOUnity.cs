@@ -24,7 +24,7 @@ public class SocketIOUnity : SocketIO
     public void EmitStringAsJSON(string eventName, string json)
     {
         object value = JsonSerializer is SocketIOClient.Newtonsoft.Json.NewtonsoftJsonSerializer
-            ? (object)JToken.Parse(json)
+            ? JToken.Parse(json)
             : System.Text.Json.JsonDocument.Parse(json).RootElement;
         Task.Run(() => EmitAsync(eventName, value));
     }
