@@ -136,6 +136,11 @@ namespace AlreRo
             historyEndDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             cancelTicketMessageBox.SetActive(false);
 
