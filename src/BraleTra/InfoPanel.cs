@@ -125,6 +125,11 @@ namespace BraleTra
 
             reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             cancelTicketMessageBox.SetActive(false);
 
