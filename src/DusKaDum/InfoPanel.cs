@@ -114,6 +114,11 @@ namespace DusKaDum
             historyEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
             cancelTicketMessageBox.SetActive(false);
             // Fetch initial data when panels are enabled
             GameHistoryRefresh();
