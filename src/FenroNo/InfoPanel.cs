@@ -136,8 +136,8 @@ namespace FenroNo
             }
         }
         /// <summary>
-        /// Each time the panel is shown, both ranges reset to today in local time and history
-        /// reloads. The report loads only when its tab is chosen or a report button is used.
+        /// Each time the panel is shown, both ranges reset to today in local time, and history and
+        /// the report reload for that range.
         /// </summary>
         private void OnEnable()
         {
@@ -148,6 +148,11 @@ namespace FenroNo
 
             reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             GameHistoryRefresh(); // refresh the history data
         }
