@@ -140,6 +140,11 @@ namespace FunRoulette
             historyEndDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
             cancelTicketMessageBox.SetActive(false);
             GameHistoryRefresh();
         }
