@@ -174,6 +174,11 @@ namespace FunTarget
             historyEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             // The message box starts hidden in case it was left open when the panel was last
             // disabled.
