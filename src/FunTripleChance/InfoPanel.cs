@@ -283,6 +283,11 @@ namespace FunTripleChance
 
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             cancelTicketMessageBox.SetActive(false);
 
