@@ -127,6 +127,11 @@ namespace HorseRace
             // Set default start and end date to current date in "yyyy-MM-dd" format
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             cancelTicketMessageBox.SetActive(false);
 
