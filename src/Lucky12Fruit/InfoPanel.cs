@@ -115,6 +115,11 @@ namespace Lucky12Fruit
 
             reportStartDate = DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
 
             cancelTicketMessageBox.SetActive(false);
 
