@@ -137,6 +137,11 @@ namespace LuckyCards12
             historyEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
             cancelTicketMessageBox.SetActive(false);
             GameHistoryRefresh();
         }
