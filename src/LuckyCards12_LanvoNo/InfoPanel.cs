@@ -129,6 +129,11 @@ namespace LuckyCards12_LanvoNo
             
             reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
             reportEndDate = System.DateTime.Now.ToString("yyyy-MM-dd");
+            foreach (Transform child in reportDetailsContentParent)
+            {
+                Destroy(child.gameObject);
+            }
+            GameReportRefresh();
             
             cancelTicketMessageBox.SetActive(false); // Disable the message box initially
             GameHistoryRefresh();
