@@ -136,6 +136,11 @@ public class InfoPanel : MonoBehaviour
 
         reportStartDate = System.DateTime.Now.ToString("yyyy-MM-dd");
         reportEndDate =   System.DateTime.Now.ToString("yyyy-MM-dd");
+        foreach (Transform child in reportDetailsContentParent)
+        {
+            Destroy(child.gameObject);
+        }
+        GameReportRefresh();
 
         cancelTicketMessageBox.SetActive(false);
         GameHistoryRefresh();
