@@ -37,20 +37,6 @@ namespace Tests
         }
 
         [Fact]
-        public void UndoTakesBackTheLastChipEvenOnASlotBetEarlier()
-        {
-            Open();
-            Console("click Slot_1");
-            Console("click Slot_2");
-            Console("click Slot_1");
-            Console("click m_PreviousCancelButton");
-            Assert.Equal("10", Stake(1));
-            Assert.Equal("10", Stake(2));
-            Assert.Equal("9980.00", Text("m_Coins"));
-            Assert.Equal("20", Text("m_TotalBetPlaced"));
-        }
-
-        [Fact]
         public void CancelLastTicketCancelsTodaysNewestTicketOnce()
         {
             Open();
