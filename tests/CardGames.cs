@@ -226,10 +226,7 @@ namespace Tests
             OpenAfter(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
             Print("10", "Bet_JH");
             EndRoundWith("JH", 1, 0);
-            Console("click m_CloseButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
+            Reopen();
             WaitFor(() => Active("m_TakeWinPopUp"), 5);
             Console("click ClaimAllButton");
             WaitFor(() => Text("m_Coins") == (10000 - 10 + Win).ToString("F2"), 5);

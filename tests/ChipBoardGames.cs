@@ -122,10 +122,7 @@ namespace Tests
             Assert.False(Interactable(Slot(1)));
             EndRoundWith("6", 1, 7);
 
-            Console("click " + m_CloseButton);
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
+            Reopen(m_CloseButton);
             WaitFor(() => Active("m_TakeWinPopUp"), 5);
             Assert.Equal((10 * Pays).ToString(), Text("m_TotalWinAmount"));
             WaitFor(() => Chips(Slot(6)) == "10" && Text("m_WinNumber") == "6", 5);

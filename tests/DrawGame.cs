@@ -19,6 +19,16 @@ namespace Tests
 
         protected DrawGame(string scene, string gameId) { Game = scene; GameId = gameId; }
 
+        /// <summary>Back to the main menu by the close button and into the game again: the game
+        /// reads the server's timer anew.</summary>
+        protected void Reopen(string closeButton = "m_CloseButton")
+        {
+            Console("click " + closeButton);
+            WaitFor(() => Console("scene") == "MainMenu", 5);
+            Console("click " + Game);
+            WaitFor(() => Console("scene") == Game, 5);
+        }
+
         /// <summary>Logs in and opens the game; with seconds, the current round is first cut to end
         /// that soon with the given result, so that the game reads the short round on opening;
         /// onMenu runs on the main menu, before the game opens.</summary>

@@ -431,10 +431,7 @@ namespace Tests
         public void CloseAndEscapeReturnToTheMainMenu()
         {
             Open();
-            Console("click m_CloseButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
+            Reopen();
             Console("key Escape");
             WaitFor(() => Console("scene") == "MainMenu", 5);
         }

@@ -114,10 +114,7 @@ namespace Tests
             Console("click m_BetButton");
             WaitFor(() => Coins() == 9990f, 5);
             EndRoundWith("6", 1, 0);
-            Console("click m_CloseButton2");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
+            Reopen("m_CloseButton2");
             WaitFor(() => Active("m_TakeWinPopUp"), 5);
             Console("click AllClaimHomeButton");
             WaitFor(() => Text("m_Coins") == (9990 + 10 * Pays) + ".00", 5);

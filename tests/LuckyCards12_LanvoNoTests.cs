@@ -85,10 +85,7 @@ namespace Tests
         public void EitherCloseButtonGoesBackToTheMainMenu()
         {
             Open();
-            Console("click m_CloseButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
+            Reopen();
             Console("click m_CloseButton2");
             WaitFor(() => Console("scene") == "MainMenu", 5);
         }

@@ -29,16 +29,6 @@ namespace Tests
         /// <summary>Whether the bet button reads "Print" with a printer and "Bet" without.</summary>
         protected virtual bool LabelsTheBetButton => false;
 
-        /// <summary>Back to the main menu and into the game again: the game reads the server's timer
-        /// anew.</summary>
-        protected void Reopen()
-        {
-            Console("click m_CloseButton");
-            WaitFor(() => Console("scene") == "MainMenu", 5);
-            Console("click " + Game);
-            WaitFor(() => Console("scene") == Game, 5);
-        }
-
         protected static string Stake(int slot) => Text($"Slot_{slot}/Chip(Clone)/chipsValueText");
 
         /// <summary>Bets 100 on a slot and sends the bet; answers the ticket's id.</summary>
