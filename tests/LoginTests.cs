@@ -59,6 +59,8 @@ namespace Tests
             Console("toggle m_RememberMe on");
             LogIn("demo", "demo123");
             WaitFor(() => Console("scene") == "MainMenu", 5);
+            // The password is not kept as it was typed.
+            Assert.DoesNotContain("demo123", Player.Run(() => PlayerPrefs.GetString("saved_password")));
             Player.Run(() => UnityEngine.SceneManagement.SceneManager.LoadScene("Login"));
             WaitFor(() => Console("scene") == "Login", 5);
             Assert.Equal("demo", Player.Run(() => Object.FindObjectOfType<UserLoginManager>().m_userName.text));

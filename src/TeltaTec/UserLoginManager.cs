@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking; 
@@ -120,7 +121,7 @@ namespace TeltaTec
             if (PlayerPrefs.GetInt("remember_me", 0) == 1)
             {
                 m_userName.text = PlayerPrefs.GetString("saved_username", "");
-                m_password.text = PlayerPrefs.GetString("saved_password", "");
+                m_password.text = LoadSavedPassword();
                 m_RememberMe.isOn = true;
                 Debug.Log("Loaded saved credentials from PlayerPrefs.");
             }
@@ -133,7 +134,7 @@ namespace TeltaTec
                     Debug.Log("Remember Me is ON: filling username/password, but NOT auto-logging in.");
 
                     m_userName.text = PlayerPrefs.GetString("saved_username", "");
-                    m_password.text = PlayerPrefs.GetString("saved_password", "");
+                    m_password.text = LoadSavedPassword();
                 }
                 else
                 {
@@ -206,6 +207,20 @@ namespace TeltaTec
             Debug.Log("Is EXE Build: " + isExeBuild);
         }
 
+        // The remembered password is kept encrypted for this user of the machine; one that can't be
+        // read back (saved in plain text before) fills nothing.
+        private static string LoadSavedPassword()
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(PlayerPrefs.GetString("saved_password", "")), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+
         private static string EscapeJson(string value)
         {
             return string.IsNullOrEmpty(value) ? value : value.Replace("\\", "\\\\").Replace("\"", "\\\"");
@@ -259,7 +274,7 @@ namespace TeltaTec
                     {
                         PlayerPrefs.SetInt("remember_me", 1);
                         PlayerPrefs.SetString("saved_username", username);
-                        PlayerPrefs.SetString("saved_password", password);
+                        PlayerPrefs.SetString("saved_password", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser)));
                         Debug.Log("Remember Me enabled. Saved credentials.");
                     }
                     else
