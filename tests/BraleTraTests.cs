@@ -121,6 +121,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereACellWouldPass10000()
+        {
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => Text("m_Coins") == "15000.00", 5);
+            Submit("10", "JackHearts_1");
+            Do("click Chip1000");
+            for (int i = 0; i < 10; i++) Do("click JackHearts_1");
+            Do("click m_RebetButton");
+            Assert.Equal("10000", Stake("JackHearts_1"));
+            Assert.Equal("4990.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void ACellHoldsAtMost10000_AndAChipAboveTheCoinsShowsNotEnoughCoins()
         {
             // 5000 more points from player2 before the game opens.

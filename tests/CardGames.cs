@@ -146,6 +146,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereASpotWouldPass10000()
+        {
+            OpenAfter(() => GiveDemo(5000));
+            WaitFor(() => Text("m_Coins") == "15000.00", 5);
+            Print("10", "Bet_JH");
+            Console("click Chip1000");
+            for (int i = 0; i < 10; i++) Console("click Bet_JH");
+            Console("click m_RebetButton");
+            Assert.Equal("10000", Stake("JH"));
+            Assert.Equal("4990.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void TheRoundRunsFromTheServersTimerToTheWheelsResultAndItsWin()
         {
             Open(18, DrawnCard, 2);
@@ -221,18 +234,34 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutAPrinterTheRoundsSentBetComesBackOnReopening()
+        {
+            OpenAfter(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Print("10", "Bet_JH", "Bet_JH");
+            Reopen();
+            WaitFor(() => Stake("JH") == "20", 5);
+            Assert.False(Interactable("Bet_QS"));
+        }
+
+        [Fact]
         public void WithoutAPrinterClaimAllTakesThePendingWinAsTheTakeButtonDoes()
         {
             OpenAfter(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
             Print("10", "Bet_JH");
             EndRoundWith("JH", 1, 0);
+            // This round's bet, sent from another terminal, comes back on the table at its stake.
+            Ticket(("QS", 20));
             Reopen();
-            WaitFor(() => Active("m_TakeWinPopUp"), 5);
+            WaitFor(() => Active("m_TakeWinPopUp") && Stake("QS") == "20", 5);
             Console("click ClaimAllButton");
-            WaitFor(() => Text("m_Coins") == (10000 - 10 + Win).ToString("F2"), 5);
+            WaitFor(() => Text("m_Coins") == (10000 - 30 + Win).ToString("F2"), 5);
             Assert.False(Active("m_TakeWinPopUp"));
             Assert.False(Interactable("m_TakeButton"));
             Assert.True(Interactable("m_BetButton"));
+            // As Take does, the claim takes the paid bet off the table: Clear gives nothing back.
+            WaitFor(() => Stake("QS") == "", 1);
+            Console("click m_ClearButton");
+            Assert.Equal((10000 - 30 + Win).ToString("F2"), Text("m_Coins"));
         }
 
         [Fact]

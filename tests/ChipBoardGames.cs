@@ -109,6 +109,20 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereASlotWouldPass10000()
+        {
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => Text("m_Coins") == "15000.00", 5);
+            Submit("Bet10", Slot(4));
+            Console("click Bet5000");
+            Console("click " + Slot(4));
+            Console("click " + Slot(4));
+            Console("click m_RebetButton");
+            Assert.Equal("10000", Chips(Slot(4)));
+            Assert.Equal("4990.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void OnATerminalWithoutPrinterAnUntakenWinIsOfferedOnOpening_TakeAddsItToTheBalance()
         {
             Open(onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));

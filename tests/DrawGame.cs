@@ -53,10 +53,11 @@ namespace Tests
         protected void EndRoundWith(string drawno, int booster, int seconds) =>
             Post("/standin/endround", $"{{\"gameId\":\"{GameId}\",\"drawno\":\"{drawno}\",\"booster\":{booster},\"seconds\":{seconds}}}");
 
-        /// <summary>A ticket bought on the server for the current round: number → stake.</summary>
+        /// <summary>A ticket bought on the server for the current round, as a game sends it: number →
+        /// stake.</summary>
         protected string Ticket(params (string drawno, int stake)[] lines)
         {
-            var draws = string.Join(",", lines.Select(l => $"{{\"drawno\":\"{l.drawno}\",\"drawqty\":1,\"drawtotal\":{l.stake},\"label\":\"{l.stake}\"}}"));
+            var draws = string.Join(",", lines.Select(l => $"{{\"drawno\":\"{l.drawno}\",\"drawqty\":{l.stake},\"drawtotal\":{l.stake},\"label\":\"{l.stake}\"}}"));
             var reply = JObject.Parse(Post("/api/app/createbet", $"{{\"userId\":\"{DemoId}\",\"adminId\":\"{AdminId}\",\"gameId\":\"{GameId}\",\"totalBet\":\"{lines.Sum(l => l.stake)}\",\"draws\":[{draws}]}}"));
             return (string)reply["ticketData"]["ticketid"];
         }

@@ -62,6 +62,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereABoxWouldPass10000()
+        {
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => CoinsShown() == "15000.00", 5);
+            Submit("10", "Bet1");
+            Do("click Chip1000");
+            for (int i = 0; i < 10; i++) Do("click Bet1");
+            Do("click m_RebetButton");
+            Assert.Equal("10000", Stake(1));
+            Assert.Equal("4990.00", CoinsShown());
+        }
+
+        [Fact]
         public void ARightClickTakesABoxBack_RefundingItForEachAdvanceDraw()
         {
             Open();

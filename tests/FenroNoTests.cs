@@ -47,6 +47,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereACardWouldPass5000()
+        {
+            Open();
+            Console("click Chip_10");
+            Console("click Card_4");
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            WaitFor(() => Text("Card_4/chipsParrent/Chip(Clone)/chipsValueText") == "", 1);
+            Console("click Chip_500");
+            for (int i = 0; i < 10; i++) Console("click Card_4");
+            Console("click m_RebetButton");
+            Assert.Equal("5000", Text("Card_4/chipsParrent/Chip(Clone)/chipsValueText"));
+            Assert.Equal("4990.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void AChipAboveTheBalanceShowsNotEnoughCoins()
         {
             Open();
@@ -210,11 +226,32 @@ namespace Tests
         [Fact]
         public void WithoutAPrinterThisRoundsBetsComeBackOnTheCards()
         {
-            Open(() => { Ticket(("5", 10), ("9", 10)); Ticket(("5", 20)); }, printer: false);
+            Open(() => { Ticket(("8", 10)); EndRoundWith("8", 1, 0); Ticket(("5", 10), ("9", 10)); Ticket(("5", 20)); }, printer: false);
             WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "30", 5);
             Assert.Equal("10", Text("Card_9/chipsParrent/Chip(Clone)/chipsValueText"));
             Assert.Equal("40", Text("m_TotalBetPlaced"));
             Assert.Equal("Card_5 is not interactable", Console("click Card_5"));
+
+            // Claiming the last round's win from the table takes them off, as Take does: Clear then
+            // gives nothing back.
+            Console("click AllClaimHomeButton");
+            WaitFor(() => Text("m_Coins") == "10060.00", 5);
+            WaitFor(() => Text("Card_5/chipsParrent/Chip(Clone)/chipsValueText") == "", 1);
+            Console("click m_ClearButton");
+            Assert.Equal("10060.00", Text("m_Coins"));
+        }
+
+        [Fact]
+        public void WithoutAPrinterABetSentFromTheTableComesBackAtItsStakeOnTheNextVisit()
+        {
+            Open(() => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Console("click Chip_10");
+            Console("click Card_7");
+            Console("click Card_7");
+            Console("click m_BetButton");
+            WaitFor(() => Tickets().Count == 1, 5);
+            Reopen();
+            WaitFor(() => Text("Card_7/chipsParrent/Chip(Clone)/chipsValueText") == "20", 5);
         }
 
         [Fact]

@@ -114,13 +114,19 @@ namespace Tests
             Console("click m_BetButton");
             WaitFor(() => Coins() == 9990f, 5);
             EndRoundWith("6", 1, 0);
+            // This round's bet, sent from another terminal, comes back on the table at its stake.
+            Ticket(("4", 20));
             Reopen("m_CloseButton2");
-            WaitFor(() => Active("m_TakeWinPopUp"), 5);
+            WaitFor(() => Active("m_TakeWinPopUp") && Chips("Fruit_4") == "20", 5);
             Console("click AllClaimHomeButton");
-            WaitFor(() => Text("m_Coins") == (9990 + 10 * Pays) + ".00", 5);
+            WaitFor(() => Text("m_Coins") == (9970 + 10 * Pays) + ".00", 5);
             Assert.False(Active("m_TakeWinPopUp"));
             Assert.False(Interactable("m_TakeButton"));
             Assert.True(Interactable("Fruit_1"));
+            // As Take does, the claim takes the paid bet off the table: Clear gives nothing back.
+            WaitFor(() => Chips("Fruit_4") == "", 1);
+            Console("click m_ClearButton");
+            Assert.Equal((9970 + 10 * Pays) + ".00", Text("m_Coins"));
         }
 
         [Fact]

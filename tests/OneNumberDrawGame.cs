@@ -209,6 +209,36 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereASlotWouldPass10000()
+        {
+            Open(onMenu: () => GiveDemo(5000));
+            WaitFor(() => Text("m_Coins") == "15000.00", 5);
+            Console("click Chip_10");
+            Console("click Bet_7");
+            Console("click m_BetButton");
+            WaitFor(() => Chip("Bet_7") == "", 1);
+            Console("click Chip_1000");
+            for (int i = 0; i < 10; i++) Console("click Bet_7");
+            Console("click m_RebetButton");
+            Assert.Equal("10000", Chip("Bet_7"));
+            Assert.Equal("4990.00", Text("m_Coins"));
+        }
+
+        [Fact]
+        public void WithoutAPrinterTheRoundsSentBetComesBackOnReopening()
+        {
+            Open(onMenu: () => Player.Run(() => DeviceCheck.Instance.isMobile = true));
+            Console("click Chip_10");
+            Console("click Bet_7");
+            Console("click Bet_7");
+            Console("click m_BetButton");
+            WaitFor(() => Coins() == 9980, 5);
+            Reopen(closeButton);
+            WaitFor(() => Chip("Bet_7") == "20", 5);
+            Assert.False(Interactable("Bet_7"));
+        }
+
+        [Fact]
         public void ClaimingAWinningTicketByItsIdPaysItsWin()
         {
             Open();

@@ -59,6 +59,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RebetPutsNothingBackWhereASlotWouldPass5000()
+        {
+            Open();
+            BetAndPrint(4);
+            WaitFor(() => Stake(4) == "", 1);
+            Console("click Chip1000");
+            for (int i = 0; i < 5; i++) Console("click Slot_4");
+            Console("click m_RebetButton");
+            Assert.Equal("5000", Stake(4));
+            Assert.Equal("4900.00", Text("m_Coins"));
+        }
+
+        [Fact]
         public void PickingAChipSetsTheStakeOfASlotBet()
         {
             Open();

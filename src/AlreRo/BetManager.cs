@@ -264,7 +264,7 @@ public class BetManager : MonoBehaviour
             simpleDraws.Add(new SimpleDraw
             {
                 drawno = drawno,
-                drawqty = 1,
+                drawqty = playerBet.amount,
                 drawtotal = playerBet.amount,
                 label = playerBet.amount.ToString()
             });

@@ -197,6 +197,11 @@ namespace BraleTra
             foreach (BetData previousBet in playerRebetsBets)
             {
                 sumOfBets += previousBet.amount;
+                if (previousBet.bet.betAmount + playerRebetsBets.Where(b => b.bet == previousBet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             if (PlayerData.Instance.GetTotalCoins() < sumOfBets * Mathf.Max(1, UIManager.Instance.advanceDrawTotal))
@@ -372,9 +377,9 @@ namespace BraleTra
                 temp.amount = bet.amount;
 
                 playerPlacedBets.Add(temp);
-                // qty is always 1 here and the stake goes into drawtotal and label. For a 30-coin
-                // stake on "Cell_7", the entry is drawno "7", qty 1, drawtotal 30, label "30".
-                simpleBets.Add(new ApiHandler.SimpleDraw { drawno = betNumber, qty = 1, drawtotal = bet.amount, label = bet.amount.ToString() });
+                // The stake goes into qty, drawtotal and label. For a 30-coin stake on "Cell_7",
+                // the entry is drawno "7", qty 30, drawtotal 30, label "30".
+                simpleBets.Add(new ApiHandler.SimpleDraw { drawno = betNumber, qty = bet.amount, drawtotal = bet.amount, label = bet.amount.ToString() });
                 // The total only counts entries that were actually added to simpleBets, so it
                 // always equals the sum of the drawtotals sent.
                 totalBetValue += bet.amount;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -110,6 +111,11 @@ namespace DusKaDum
             foreach (BetData bet in playerRebetsBets)
             {
                 totalRebetAmount += bet.amount;
+                if (bet.bet.betAmount + playerRebetsBets.Where(b => b.bet == bet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // All or nothing: when the total is not covered, no box is rebet.
@@ -229,7 +235,7 @@ namespace DusKaDum
                 parsedDraws.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = parsedDrawNo,
-                    qty = 1.0f,
+                    qty = placedBet.amount,
                     drawtotal = placedBet.amount,
                     label = placedBet.amount.ToString()
                 });

@@ -549,6 +549,7 @@ namespace DusKaDum
                         // controls just as the take button does.
                         if (!ApiHandler.Instance.isPrinterEnabled && m_TakeButton.interactable)
                         {
+                            BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
                             SetButtonInteractable(true);
                             m_TakeWinPopUp.SetActive(false);
                             m_TakeButton.interactable = false;

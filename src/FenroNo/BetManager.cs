@@ -220,6 +220,11 @@ namespace FenroNo
             foreach (BetData rebetData in playerRebetsBets)
             {
                 totalCost += rebetData.amount;
+                if (rebetData.bet.betAmount + playerRebetsBets.Where(b => b.bet == rebetData.bet).Sum(b => b.amount) > 5000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // The whole rebet is checked up front so it is placed fully or not at all; special
@@ -373,7 +378,7 @@ namespace FenroNo
                 draws.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = drawNoString,
-                    drawqty = 1,
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

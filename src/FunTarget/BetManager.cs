@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -279,6 +280,11 @@ namespace FunTarget
             foreach (BetData prevBet in playerRebetsBets)
             {
                 totalPreviousBetAmount += prevBet.amount;
+                if (prevBet.bet.betAmount + playerRebetsBets.Where(b => b.bet == prevBet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
             // Check if player has enough coins for previous bets
             if (PlayerData.Instance.GetTotalCoins() < totalPreviousBetAmount)
@@ -435,7 +441,7 @@ namespace FunTarget
                 draws.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = number,
-                    drawqty = 1,
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

@@ -141,6 +141,11 @@ namespace GrandChance
             foreach (var previousBetData in playerRebetsBets)  // Iterate over BetData
             {
                 totalRebetCost += previousBetData.amount;  // Use amount from BetData
+                if (previousBetData.bet.betAmount + playerRebetsBets.Where(b => b.bet == previousBetData.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // Check if the player has enough coins
@@ -294,7 +299,7 @@ namespace GrandChance
                 betQuantities.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = betNumberString,
-                    drawqty = 1f,
+                    drawqty = betData.amount,
                     drawtotal = betData.amount,
                     label = betData.amount.ToString()
                 });

@@ -174,6 +174,11 @@ namespace HorseRace
             foreach (BetData bet in playerRebetsBets)
             {
                 totalRebetAmount += bet.amount;
+                if (bet.bet.betAmount + playerRebetsBets.Where(b => b.bet == bet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // ✅ Check if player has enough coins
@@ -355,12 +360,12 @@ namespace HorseRace
                 };
                 playerPlacedBets.Add(newBet);
 
-                // Each entry sends quantity 1 and the whole stake as its total. The label is
+                // Each entry sends the whole stake as its quantity and its total. The label is
                 // simply the amount as text.
                 simpleDraws.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = drawno,
-                    drawqty = 1,
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 
@@ -175,6 +176,11 @@ namespace  Lucky12Fruit
             foreach (BetData rebet in playerRebetsBets)
             {
                 totalRebetAmount += rebet.amount;
+                if (rebet.bet.betAmount + playerRebetsBets.Where(b => b.bet == rebet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // Check if player has enough coins
@@ -361,12 +367,12 @@ namespace  Lucky12Fruit
                 };
                 playerPlacedBets.Add(newBet);
 
-                // drawqty is always 1 and the whole chip amount goes into drawtotal, e.g. 30 on
-                // number 5 sends drawno "5", drawqty 1, drawtotal 30.
+                // The whole chip amount goes into drawqty and drawtotal, e.g. 30 on number 5 sends
+                // drawno "5", drawqty 30, drawtotal 30.
                 simpleDrawData.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = drawNo,
-                    drawqty = 1,
+                    drawqty = playerBet.amount,
                     drawtotal = playerBet.amount,
                     label = playerBet.amount.ToString()
                 });

@@ -507,6 +507,7 @@ namespace Lucky12Fruit
                         // controls and the wheel just as the take button does.
                         if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
                         {
+                            BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
                             m_TotalWinAmount_Popup.text = "0";
                             SetButtonInteractable(true);
                             m_TakeWinPopUp.SetActive(false);

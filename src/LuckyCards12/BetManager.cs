@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace LuckyCards12
@@ -130,6 +131,11 @@ namespace LuckyCards12
             foreach (var entry in playerRebetsBets)
             {
                 totalBetCost += entry.amount;
+                if (entry.bet.betAmount + playerRebetsBets.Where(b => b.bet == entry.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
             if (PlayerData.Instance.GetTotalCoins() < totalBetCost)
             {
@@ -283,7 +289,7 @@ namespace LuckyCards12
                 drawList.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = cardValue,
-                    drawqty = 1f,        // Number of draws
+                    drawqty = playerBet.amount,
                     drawtotal = playerBet.amount,
                     label = playerBet.amount.ToString()
                 });

@@ -487,6 +487,7 @@ namespace LuckyCards12
                         // controls and the wheel just as the take button does.
                         if (!ApiHandler.Instance.isPrinterEnabled && !isWinValueClaimed)
                         {
+                            BetManager.Instance.ClearPlayerBetsAndNoReturnCoins();
                             m_TotalWinAmount_Popup.text = "0";
                             SetButtonInteractable(true);
                             m_TakeWinPopUp.SetActive(false);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -121,6 +122,11 @@ namespace LuckyCards12_LanvoNo
             foreach (var bet in playerRebetsBets)
             {
                 totalRepayAmount += bet.amount;
+                if (bet.bet.betAmount + playerRebetsBets.Where(b => b.bet == bet.bet).Sum(b => b.amount) > 10000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // Check if the player has enough points in PlayerData
@@ -147,8 +153,7 @@ namespace LuckyCards12_LanvoNo
                 if (!bet.bet.isSpecialBet)
                     PlayerData.Instance.SubtractCoins(bet.amount);
 
-                // Sets the stake directly, skipping the 10,000 per-spot cap that the bet button
-                // applies.
+                // Sets the stake directly; the 10,000 per-spot cap was checked above.
                 bet.bet.betAmount += bet.amount;
                 bet.bet.SetCurrentBetAmountOnChips();
             }
@@ -287,7 +292,7 @@ namespace LuckyCards12_LanvoNo
                 simpleDraws.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = drawno,
-                    drawqty = 1, // Fixed qty
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace LuckyCards16
@@ -154,6 +155,11 @@ namespace LuckyCards16
 			foreach (BetData betData in playerRebetsBets)
 			{
 				totalRebetAmount += betData.amount;
+				if (betData.bet.betAmount + playerRebetsBets.Where(b => b.bet == betData.bet).Sum(b => b.amount) > 10000)
+				{
+					Debug.Log("Bet limit reached, cannot rebet!");
+					return;
+				}
 			}
 
 			// Check if player has enough coins
@@ -338,7 +344,7 @@ namespace LuckyCards16
                 var structSimpleBet = new ApiHandler.SimpleDraw
                 {
                     drawno = drawNo,
-                    drawqty = 1,
+                    drawqty = betData.amount,
                     drawtotal = betData.amount,
                     label = betData.amount.ToString()
                 };

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 namespace PingPong1
 {
     //This script is used to manage the bet
@@ -157,6 +158,11 @@ namespace PingPong1
                 // The check counts special bets too, while only non-special bets are deducted
                 // below.
                 totalCost += prevBet.amount;
+                if (prevBet.bet.betAmount + playerRebetsBets.Where(b => b.bet == prevBet.bet).Sum(b => b.amount) > 5000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             // Check if player has enough coins
@@ -296,7 +302,7 @@ namespace PingPong1
                 sl.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = stringValue,
-                    drawqty = 1,
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -144,6 +145,11 @@ namespace PingPong2
             foreach (BetData bet in playerRebetsBets)
             {
                 totalCost += bet.amount;
+                if (bet.bet.betAmount + playerRebetsBets.Where(b => b.bet == bet.bet).Sum(b => b.amount) > 5000)
+                {
+                    Debug.Log("Bet limit reached, cannot rebet!");
+                    return;
+                }
             }
 
             if (PlayerData.Instance.GetTotalCoins() < totalCost)
@@ -284,7 +290,7 @@ namespace PingPong2
                 drawsArray.Add(new ApiHandler.SimpleDraw
                 {
                     drawno = numberText, // ✅ fixed number, no padding
-                    drawqty = 1f,               // assuming 1 per number
+                    drawqty = bet.amount,
                     drawtotal = bet.amount,
                     label = bet.amount.ToString()
                 });

@@ -576,8 +576,8 @@ module.exports = function games(shared) {
     return ok({ success: true, message: 'Account report', data });
   }
 
-  // The user's bets on the current round, summed per number (sumDrawQty is what the games put
-  // back on the board as the stake).
+  // The user's bets on the current round: the quantities sent, summed per number (the games put
+  // sumDrawQty back on the board as the stake).
   function previousbets({ query }) {
     const user = findUserById(query.userId);
     if (!user) return fail('User not found', { data: [] });
@@ -587,7 +587,7 @@ module.exports = function games(shared) {
     const sums = new Map();
     for (const t of userTickets(user, g)) {
       if (t.roundId !== r._id || t.status === STATUS.CANCELLED) continue;
-      for (const d of t.draws) sums.set(d.drawno, (sums.get(d.drawno) || 0) + d.drawtotal);
+      for (const d of t.draws) sums.set(d.drawno, (sums.get(d.drawno) || 0) + d.drawqty);
     }
     return ok({ success: true, data: [...sums].map(([drawno, sum]) => ({ drawno, sumDrawQty: Math.round(sum) })) });
   }
